@@ -1,0 +1,19 @@
+using Ralveto.Imaging;
+using Ralveto.Imaging.Processing;
+
+namespace _4lsopalkellyviewer.Camera.ImageProcessing
+{
+    class EvenColumnOperator : ISpatialOperator
+    {
+        /// <summary>
+        /// lastImage is written on every call but never read here.
+        /// </summary>
+        GrayImage lastImage = new PGMImage(10, 10, 16);
+        public RawImage ProcessImage(GrayImage newImage)
+        {
+            EvenColumnDecorator oddFilterColumn = new EvenColumnDecorator(newImage);
+            lastImage = newImage;
+            return oddFilterColumn;
+        }
+    }
+}

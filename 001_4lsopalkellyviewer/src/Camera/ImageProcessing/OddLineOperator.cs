@@ -1,0 +1,19 @@
+using Ralveto.Imaging;
+using Ralveto.Imaging.Processing;
+
+namespace _4lsopalkellyviewer.Camera.ImageProcessing
+{
+    class OddLineOperator:ISpatialOperator
+    {
+        /// <summary>
+        /// lastImage is written on every call but never read here.
+        /// </summary>
+        GrayImage lastImage = new PGMImage(10, 10, 16);
+        public RawImage ProcessImage(GrayImage newImage)
+        {
+            OddLineDecorator oddFilterLine = new OddLineDecorator(newImage);
+            lastImage = newImage;
+            return oddFilterLine;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Linq;
+using System.Diagnostics;
+
+namespace _4lsopalkellyviewer.GUI.Controls
+{
+    public class TraceMessageFilter : TraceFilter
+    {
+        public override bool ShouldTrace(TraceEventCache cache, string source, TraceEventType eventType, int id, string formatOrMessage, object[] args, object data1, object[] data)
+        {
+            // This check is case sensitive and, like the later ones, calls formatOrMessage without
+            // a null check.
+            if (formatOrMessage.Contains("Camera Transaction"))
+                return false;
+
+            // Messages with any argument containing "extended" or "debug" in any case are dropped;
+            // a null element in args throws on ToString.
+            if (args != null && args.Any(x => x.ToString().ToLower().Contains("extended")))
+                return false;
+            
+            if (formatOrMessage.ToLower().Contains("debug"))
+                return false;
+
+            if (args != null && args.Any(x => x.ToString().ToLower().Contains("debug")))
+                return false;
+
+            // Of messages surviving the text filters, only Error and Information pass; warnings
+            // and all other types are dropped.
+            if (eventType == TraceEventType.Error || eventType == TraceEventType.Information)
+                return true;
+
+            return false;
+        }
+    }
+}

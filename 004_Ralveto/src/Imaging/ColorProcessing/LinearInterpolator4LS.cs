@@ -1,0 +1,146 @@
+namespace Ralveto.Imaging.ColorProcessing
+{
+    public class LinearInterpolator4LS : ColorReconstructor
+    {
+        private int bits2Discard;
+
+        public LinearInterpolator4LS(GrayImage image)
+            : base(image)
+        {
+            bits2Discard = image.BitsPerPixel - 8;
+        }
+
+        public override int Height
+        {
+            get
+            {
+                return ((3 * this.image.Height) / 4);
+            }
+        }
+
+        public override int this[int i, int j]
+        {
+            get
+            {
+                int pixel = unchecked((int)0xff000000);
+                //row in the intensity image, which is taller than this result image
+                int i_4 = ((4 * i + 3) / 3);
+                switch (i % 3)
+                {
+                    case 0:
+                        {
+                            //Red component
+                            pixel |= (((image[i_4, j]) >> bits2Discard) & 0xff) << 16;
+                            //Green component
+                            if (i_4 - 3 < 0 && i_4 + 1 >= image.Height)
+                                //Green component will be 0
+                                pixel &= unchecked((int)0xffff00ff);
+                            else if (i_4 - 3 < 0)
+                                pixel |= (((image[i_4 + 1, j]) >> bits2Discard) & 0xff) << 8;
+                            else if (i_4 + 1 >= image.Height)
+                                pixel |= (((image[i_4 - 3, j]) >> bits2Discard) & 0xff) << 8;
+                            else
+                                pixel |= (((image[i_4 - 3, j] + 3 * image[i_4 + 1, j]) >> (2 + bits2Discard)) & 0xff) << 8;
+                            //Blue component
+                            if (i_4 - 2 < 0 && i_4 + 2 >= image.Height)
+                                //Blue component will be 0
+                                pixel &= unchecked((int)0xffffff00);
+                            else if (i_4 - 2 < 0)
+                                pixel |= ((image[i_4 + 2, j]) >> bits2Discard) & 0xff;
+                            else if (i_4 + 2 >= image.Height)
+                                pixel |= ((image[i_4 - 2, j]) >> bits2Discard) & 0xff;
+                            else
+                                pixel |= (((image[i_4 - 2, j] + image[i_4 + 2, j]) >> (1 + bits2Discard)) & 0xff);
+                            break;
+                        }
+                    case 1:
+                        {
+                            //Red component
+                            if (i_4 - 1 < 0 && i_4 + 3 >= image.Height)
+                                //Red component will be 0
+                                pixel &= unchecked((int)0xff00ffff);
+                            else if (i_4 - 1 < 0)
+                                pixel |= (((image[i_4 + 3, j]) >> bits2Discard) & 0xff) << 16;
+                            else if (i_4 + 3 >= image.Height)
+                                pixel |= (((image[i_4 - 1, j]) >> bits2Discard) & 0xff) << 16;
+                            else
+                                pixel |= ((((3 * image[i_4 - 1, j] + image[i_4 + 3, j]) >> (2 + bits2Discard)) & 0xff) << 16);
+                            //Green component
+                            pixel |= (((image[i_4, j]) >> bits2Discard) & 0xff) << 8;
+                            //Blue component
+                            if (i_4 - 3 < 0 && i_4 + 1 >= image.Height)
+                                //Blue component will be 0
+                                pixel &= unchecked((int)0xffffff00);
+                            else if (i_4 - 3 < 0)
+                                pixel |= ((image[i_4 + 1, j]) >> bits2Discard) & 0xff;
+                            else if (i_4 + 1 >= image.Height)
+                                pixel |= ((image[i_4 - 3, j]) >> bits2Discard) & 0xff;
+                            else
+                                pixel |= ((image[i_4 - 3, j] + 3 * image[i_4 + 1, j]) >> (2 + bits2Discard)) & 0xff;
+                            break;
+                        }
+                    case 2:
+                        {
+                            //Red component
+                            if (i_4 - 2 < 0 && i_4 + 2 >= image.Height)
+                                //Red component will be 0
+                                pixel &= unchecked((int)0xff00ffff);
+                            else if (i_4 - 2 < 0)
+                                pixel |= (((image[i_4 + 2, j]) >> bits2Discard) & 0xff) << 16;
+                            else if (i_4 + 2 >= image.Height)
+                                pixel |= (((image[i_4 - 2, j]) >> bits2Discard) & 0xff) << 16;
+                            else
+                                pixel |= (((image[i_4 - 2, j] + image[i_4 + 2, j]) >> (1 + bits2Discard)) & 0xff) << 16;
+                            //Green component
+                            if (i_4 - 1 < 0 && i_4 + 3 >= image.Height)
+                                //Green component will be 0
+                                pixel &= unchecked((int)0xffff00ff);
+                            else if (i_4 - 1 < 0)
+                                pixel |= (((image[i_4 + 3, j]) >> bits2Discard) & 0xff) << 8;
+                            else if (i_4 + 3 >= image.Height)
+                                pixel |= (((image[i_4 - 1, j]) >> bits2Discard) & 0xff) << 8;
+                            else
+                                pixel |= ((((3 * image[i_4 - 1, j] + image[i_4 + 3, j]) >> (2 + bits2Discard)) & 0xff) << 8);
+                            //Blue component
+                            pixel |= ((image[i_4, j]) >> bits2Discard) & 0xff;
+                            break;
+                        }
+                }
+                return pixel;
+            }
+            set
+            {
+                int i_4 = ((4 * i + 3) / 3);
+                switch (i % 3)
+                {
+                    case 0:
+                        {
+                            //Red component
+                            image[i_4, j] &= unchecked((int)0xff00ffff);
+                            image[i_4, j] |= (value & 0xff) << 16;
+                            //Green component is currently set as zero
+                            break;
+                        }
+                    case 1:
+                        {
+                            //Red component currently set as zero
+                            //Green component
+                            image[i_4, j] &= unchecked((int)0xffff00ff);
+                            image[i_4, j] |= (value & 0xff) << 8;
+                            //Blue component currently set as zero
+                            break;
+                        }
+                    case 2:
+                        {
+                            //Red component currently set as zero
+                            //Green component currently set as zero
+                            //Blue component
+                            image[i_4, j] &= unchecked((int)0xffffff00);
+                            image[i_4, j] |= (value & 0xff);
+                            break;
+                        }
+                }
+            }
+        }
+    }
+}

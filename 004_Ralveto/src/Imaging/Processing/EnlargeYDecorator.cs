@@ -1,0 +1,50 @@
+namespace Ralveto.Imaging.Processing
+{
+    /// <summary>
+    /// Enlarges the Y size of an image by repeating the pixel value yEnlargeSize times, for each pixel in the image
+    /// </summary>
+    public class EnlargeYDecorator : VisualDecorator
+    {
+        /// <summary>
+        /// Must be non-zero, because it divides row indices.
+        /// </summary>
+        public int yEnlargeSize { get; set; }
+        public EnlargeYDecorator(GrayImage image, int YSize) :
+            base(image)
+        {
+            this.yEnlargeSize = YSize;
+        }
+
+        public override int Height
+        {
+            get
+            {
+                // Each source row appears yEnlargeSize times; with 3, a 100-row image reads as 300
+                // rows.
+                return base.Height * yEnlargeSize;
+            }
+        }
+
+        public override int this[int i, int j]
+        {
+            get
+            {
+                // Column 0 always reads from source row 0 whatever the row index.
+                if (j == 0)
+                    return base[0, j];
+
+                return base[i / this.yEnlargeSize, j];
+            }
+            set
+            {
+                if (j == 0)
+                {
+                    base[0, j] = value;
+                    return;
+                }
+                base[i / this.yEnlargeSize, j] = value;
+            }
+        }
+
+    }
+}

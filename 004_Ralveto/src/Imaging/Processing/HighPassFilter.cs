@@ -1,0 +1,30 @@
+namespace Ralveto.Imaging.Processing
+{
+    public class HighPassFilter : GenericImageDecorator
+    {
+        private int offset;
+        private MedianDecorator medianImg;
+
+        public HighPassFilter(GrayImage image, int offset, int kernelWidth, int kernelHeight) :
+            base(image)
+        {
+            this.offset = offset;
+            medianImg = new MedianDecorator(image, kernelWidth, kernelHeight);
+        }
+
+        public override int this[int i, int j]
+        {
+            get
+            {
+                // The local holds the largest pixel value for the bit depth, not a bit count; for
+                // 8 bits it is 255.
+                int bitsPerPixel = (1 << image.BitsPerPixel) - 1;
+                // Subtracting the median leaves only local detail, and the offset lifts negative
+                // detail above zero before clamping.
+                int res = image[i, j] - medianImg[i, j];
+                res += offset;
+                return res <= 0 ? 0 : (res <= bitsPerPixel ? res : bitsPerPixel);
+            }
+        }
+    }
+}
