@@ -1,5 +1,4 @@
 using Ralveto.Imaging.ColorProcessing;
-using Ralveto.Imaging.Core;
 using Ralveto.Imaging.Processing;
 
 namespace Ralveto.Imaging.Statistics

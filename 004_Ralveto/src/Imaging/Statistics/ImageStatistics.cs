@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using Ralveto.Imaging.ColorProcessing;
-using Ralveto.Imaging.Core;
 using Ralveto.Imaging.Processing;
 
 namespace Ralveto.Imaging.Statistics
