@@ -2,14 +2,13 @@ using _4LSOpalKellyAPI.Camera;
 using _4LSOpalKellyAPI.Exceptions;
 using _4LSOpalKellyAPI.Model;
 using _4LSOpalKellyAPI.Utilities;
-using _4lsopalkellyviewer.DataDomain.XmlScript;
+using static _4lsopalkellyviewer.DataDomain.XmlScript;
 using _4lsopalkellyviewer.Utilities;
 using Ralveto.Components;
 using Ralveto.Drivers.LightController;
 using Ralveto.Imaging;
 using Ralveto.Imaging.Processing;
 using Ralveto.Imaging.Statistics;
-using Microsoft.WindowsAPICodePack.Shell;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -45,7 +44,7 @@ namespace _4lsopalkellyviewer.GUI
     {
       InitializeComponent();
 
-      if( SensorFamily.CurrentSensor.Color == SensorColor.Color )
+      if( SensorFamily.CurrentSensor.Color == SensorColor.RGB )
       {
         InitHardware( dsWrapper );
         try
@@ -188,8 +187,7 @@ namespace _4lsopalkellyviewer.GUI
           value = (int)meter.MeasureRed;
           break;
         // Both green lines, and any unlisted line, read the green meter channel.
-        case LineDescription.GREEN_R:
-        case LineDescription.GREEN_B:
+        case LineDescription.GREEN:
         default:
           value = (int)meter.MeasureGreen;
           break;

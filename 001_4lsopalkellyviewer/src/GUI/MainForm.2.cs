@@ -4,11 +4,9 @@ using Ralveto.Controls.Charting.Events;
 using Ralveto.Drivers.Grabbers;
 using Ralveto.Drivers.Grabbers.CameraExtensions;
 using Ralveto.Drivers.Grabbers.Events;
-using Ralveto.Drivers.Sensors;
 using Ralveto.Imaging;
 using Ralveto.Imaging.Processing;
 using Ralveto.Imaging.Statistics;
-using Ralveto.NI.BusEye.Helpers;
 using _4LSOpalKellyAPI.Camera;
 using _4lsopalkellyviewer.Camera.ImageProcessing;
 using _4lsopalkellyviewer.GUI.Controls;
@@ -16,10 +14,7 @@ using _4lsopalkellyviewer.Properties;
 using _4lsopalkellyviewer.Utilities;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using SensorTestFramework;
-using SensorTestFramework.Attributes;
 using SensorTestFramework.Events;
-using SensorTestFramework.TestTasks.FilterWheel;
-using SensorTestFramework.TestTasks.TopBottomLight;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -140,7 +135,7 @@ namespace _4lsopalkellyviewer.GUI
                 SubImageDecorator subImg = new SubImageDecorator(img, XMin, 0, XLength, ImageHeight);
                 GrayImage temp_image = new VisualDecorator(subImg)
                 {
-                    InFormat = img.BitsPerPixel == 12 ? InputFormat.MONO_12 : InputFormat.MONO_8
+                    InFormat = img.BitsPerPixel == 12 ? InputFormat.TwelveBitsLSB : InputFormat.EightBitsLSB
                 };
                 RawImage lastFilter_image = temp_image;
                 if (imageDecorators.Count() != 0)

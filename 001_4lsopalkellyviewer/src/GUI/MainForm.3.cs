@@ -7,26 +7,19 @@ using Ralveto.Imaging;
 using System;
 using System.Collections.Generic;
 using _4LSOpalKellyAPI.Camera;
-using TestFramework;
 using _4LSOpalKellyAPI.Model;
 using System.IO;
 using System.Linq;
-using AdvancedDataGridView;
-using Ralveto.Drivers.Grabbers.Config;
-using _4lsopalkellyviewer.Model;
 using System.Threading.Tasks;
 using System.Threading;
 using _4lsopalkellyviewer.Utilities;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Ralveto.Imaging.Filters;
-using Ralveto.Drivers.ILSDrivers.Opto;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
-using Ralveto.Drivers.ILSDrivers.LightSource;
 
 namespace _4lsopalkellyviewer.GUI
 {
@@ -143,9 +136,9 @@ namespace _4lsopalkellyviewer.GUI
 			{
 				if (!initiating)
 				{
-					if (rb32V.Checked) this.dsWrapper.Driver.SetVDDA(PowerLevel.Low);
-					else if (rb33V.Checked) this.dsWrapper.Driver.SetVDDA(PowerLevel.High);
-					else if (rb34V.Checked) this.dsWrapper.Driver.SetVDDA(PowerLevel.VHigh);
+					if (rb32V.Checked) this.dsWrapper.Driver.SetVDDA(PowerLevel.Min);
+					else if (rb33V.Checked) this.dsWrapper.Driver.SetVDDA(PowerLevel.Nominal);
+					else if (rb34V.Checked) this.dsWrapper.Driver.SetVDDA(PowerLevel.Max);
 				}
 			}
 			catch (Exception ex)
@@ -169,9 +162,9 @@ namespace _4lsopalkellyviewer.GUI
 			{
 				if (!initiating)
 				{
-					if (rb17V.Checked) this.dsWrapper.Driver.SetVDDD(PowerLevel.Low);
-					else if (rb18V.Checked) this.dsWrapper.Driver.SetVDDD(PowerLevel.High);
-					else if (rb19V.Checked) this.dsWrapper.Driver.SetVDDD(PowerLevel.VHigh);
+					if (rb17V.Checked) this.dsWrapper.Driver.SetVDDD(PowerLevel.Min);
+					else if (rb18V.Checked) this.dsWrapper.Driver.SetVDDD(PowerLevel.Nominal);
+					else if (rb19V.Checked) this.dsWrapper.Driver.SetVDDD(PowerLevel.Max);
 				}
 			}
 			catch (Exception ex)
@@ -198,18 +191,18 @@ namespace _4lsopalkellyviewer.GUI
 					// Both supplies are set in the same step, VDDD first and then VDDA.
 					if (rb17V32V.Checked)
 					{
-						this.dsWrapper.Driver.SetVDDD(PowerLevel.Low);
-						this.dsWrapper.Driver.SetVDDA(PowerLevel.Low);
+						this.dsWrapper.Driver.SetVDDD(PowerLevel.Min);
+						this.dsWrapper.Driver.SetVDDA(PowerLevel.Min);
 					}
 					else if (rb18V33V.Checked)
 					{
-						this.dsWrapper.Driver.SetVDDD(PowerLevel.High);
-						this.dsWrapper.Driver.SetVDDA(PowerLevel.High);
+						this.dsWrapper.Driver.SetVDDD(PowerLevel.Nominal);
+						this.dsWrapper.Driver.SetVDDA(PowerLevel.Nominal);
 					}
 					else if (rb19V34V.Checked)
 					{
-						this.dsWrapper.Driver.SetVDDD(PowerLevel.VHigh);
-						this.dsWrapper.Driver.SetVDDA(PowerLevel.VHigh);
+						this.dsWrapper.Driver.SetVDDD(PowerLevel.Max);
+						this.dsWrapper.Driver.SetVDDA(PowerLevel.Max);
 					}
 				}
 			}
@@ -236,15 +229,15 @@ namespace _4lsopalkellyviewer.GUI
 				{
 					if (rb1TO1.Checked)
 					{
-						this.dsWrapper.Driver.SetReadOutMode(_4LSOpalKellyAPI.Model.ReadOutMode.FourChannel);
+						this.dsWrapper.Driver.SetReadOutMode(_4LSOpalKellyAPI.Model.ReadOutMode.Read1TO1);
 					}
 					else if (rb2TO1.Checked)
 					{
-						this.dsWrapper.Driver.SetReadOutMode(_4LSOpalKellyAPI.Model.ReadOutMode.Average2Channel);
+						this.dsWrapper.Driver.SetReadOutMode(_4LSOpalKellyAPI.Model.ReadOutMode.Read2TO1);
 					}
 					else if (rb4TO1.Checked)
 					{
-						this.dsWrapper.Driver.SetReadOutMode(_4LSOpalKellyAPI.Model.ReadOutMode.Average4Channel);
+						this.dsWrapper.Driver.SetReadOutMode(_4LSOpalKellyAPI.Model.ReadOutMode.Read4TO1);
 					}
 				}
 			}
@@ -310,7 +303,7 @@ namespace _4lsopalkellyviewer.GUI
 				if (!initiating)
 				{
 					// Anything other than 8-bit selects 12-bit.
-					this.dsWrapper.Driver.SetBitMode(rb8bit.Checked ? BitMode.S8Bit : BitMode.S12Bit);
+					this.dsWrapper.Driver.SetBitMode(rb8bit.Checked ? BitMode.EightBit : BitMode.TwelveBit);
 				}
 			}
 			catch (Exception ex)

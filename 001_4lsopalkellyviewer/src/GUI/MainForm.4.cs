@@ -11,30 +11,15 @@ using _4lsopalkellyviewer.Properties;
 using _4lsopalkellyviewer.Tests;
 using _4lsopalkellyviewer.Utilities;
 using Ralveto.Drivers;
-using Ralveto.LogBook.Utilities;
-using Ralveto.Timers;
-using SensorTestFramework.Runner_temporary_copy.Capsules;
-using TaskDialog = Microsoft.WindowsAPICodePack.Dialogs.TaskDialog;
 using System.Linq;
 using SensorTestFramework.TestSystem;
 using _4LSOpalKellyAPI.Camera;
-using Ralveto.Video;
-using Ralveto.Storage.Configurations;
-using Ralveto.Video.Saving;
-using Ralveto.Video.Utilities;
 using Ralveto.Components;
-using Ralveto.Dialogs;
 using Ralveto.Imaging;
-using _4lsopalkellyviewer.Camera.ImageProcessors;
-using SensorTestFramework.DebugArea;
 using _4lsopalkellyviewer.Exceptions;
 using Ralveto.Drivers.Grabbers;
 using _4lsopalkellyviewer.Camera.ImageProcessing;
 using System.Text.RegularExpressions;
-using Ralveto.Mathematics;
-using Ralveto.Configurations;
-using Ralveto.Camera.Components;
-using Ralveto.Components.Xml;
 using _4LSOpalKellyAPI.Model;
 using System.Diagnostics;
 using _4LSOpalKellyAPI.Exceptions;
@@ -275,26 +260,26 @@ namespace _4lsopalkellyviewer.GUI
             rbTop.AddRadioCheckedBinding(dsWrapper.Driver, "Tap", Tap.Top);
             rbBTM.AddRadioCheckedBinding(dsWrapper.Driver, "Tap", Tap.Bottom);
 
-            rb12Bit.AddRadioCheckedBinding(dsWrapper.Driver, "BitMode", BitMode.BIT_MODE_12);
-            rb8bit.AddRadioCheckedBinding(dsWrapper.Driver, "BitMode", BitMode.BIT_MODE_8);
+            rb12Bit.AddRadioCheckedBinding(dsWrapper.Driver, "BitMode", BitMode.TwelveBit);
+            rb8bit.AddRadioCheckedBinding(dsWrapper.Driver, "BitMode", BitMode.EightBit);
 
-            rb17V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.PowerLevel_3_75V);
-            rb18V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.PowerLevel_3_85V);
-            rb19V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.PowerLevel_4_00V);
+            rb17V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.Min);
+            rb18V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.Nominal);
+            rb19V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.Max);
 
-            rb32V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDA", PowerLevel.PowerLevel_3_75V);
-            rb33V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDA", PowerLevel.PowerLevel_3_85V);
-            rb34V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDA", PowerLevel.PowerLevel_4_00V);
+            rb32V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDA", PowerLevel.Min);
+            rb33V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDA", PowerLevel.Nominal);
+            rb34V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDA", PowerLevel.Max);
 
-            rb1TO1.AddRadioCheckedBinding(dsWrapper.Driver, "ReadOutMode", ReadOutMode.ReadOutMode_PixelDoubled);
-            rb2TO1.AddRadioCheckedBinding(dsWrapper.Driver, "ReadOutMode", ReadOutMode.ReadOutMode_PixelCombined);
-            rb4TO1.AddRadioCheckedBinding(dsWrapper.Driver, "ReadOutMode", ReadOutMode.ReadOutMode_Standard);
+            rb1TO1.AddRadioCheckedBinding(dsWrapper.Driver, "ReadOutMode", ReadOutMode.Read1TO1);
+            rb2TO1.AddRadioCheckedBinding(dsWrapper.Driver, "ReadOutMode", ReadOutMode.Read2TO1);
+            rb4TO1.AddRadioCheckedBinding(dsWrapper.Driver, "ReadOutMode", ReadOutMode.Read4TO1);
 
 
             // These combined buttons bind only to VDDD. Any link to VDDA depends on the driver.
-            rb17V32V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.PowerLevel_3_75V);
-            rb18V33V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.PowerLevel_3_85V);
-            rb19V34V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.PowerLevel_4_00V);
+            rb17V32V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.Min);
+            rb18V33V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.Nominal);
+            rb19V34V.AddRadioCheckedBinding(dsWrapper.Driver, "VDDD", PowerLevel.Max);
 
 
             // The true argument turns on formatting for this binding.

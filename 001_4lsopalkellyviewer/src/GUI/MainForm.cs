@@ -5,10 +5,7 @@ namespace _4lsopalkellyviewer.GUI
     using _4lsopalkellyviewer.Utilities;
     using Ralveto.Components;
     using Ralveto.Controls;
-    using Ralveto.DataAcquisition.Compression;
     using Ralveto.Imaging;
-    using Ralveto.IO;
-    using Ralveto.IO.Ports;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -19,11 +16,8 @@ namespace _4lsopalkellyviewer.GUI
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using SensorTestFramework.Events;
-    using _4lsopalkellyviewer.Model;
     using _4LSOpalKellyAPI.Camera;
     using Ralveto.Data;
-    using Microsoft.WindowsAPICodePack.Dialogs;
-    using Ralveto.Core;
 
     public partial class MainForm : Form, INotifyPropertyChanged
     {
@@ -277,7 +271,7 @@ namespace _4lsopalkellyviewer.GUI
             // description, and Finished hides it.
             dsWrapper.OnProgressMessage += new EventHandler<ProgressStatus>((s, evt) =>
             {
-                if (evt == ProgressStatus.Finished)
+                if (evt == ProgressStatus.FINISHED)
                     Program.HideLoading();
                 else
                     Program.ShowLoading(evt.GetDescription());

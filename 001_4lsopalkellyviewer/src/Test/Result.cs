@@ -14,7 +14,7 @@ namespace _4lsopalkellyviewer.Test
     /// number when reported; Browsable(false) hides a property from property grids only and does
     /// not affect reporting.
     /// </summary>
-    public sealed class Result : TestResult, ITraceabilityTestResult, I4LSTraceabilityTestResult
+    public sealed class Result : TestResult, ITestResult, ITraceabilityTestResult, I4LSTraceabilityTestResult
     {
         public SensorFamily Sensor { get; set; }
 

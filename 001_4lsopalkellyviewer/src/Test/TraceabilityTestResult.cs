@@ -1,8 +1,6 @@
 using _4lsopalkellyviewer.Test;
 using _4LSOpalKellyAPI.Camera;
 using SensorTestFramework.TestSystem;
-using Ralveto.Manufacturing;
-using Ralveto.Manufacturing.SensorProduction;
 
 namespace _4lsopalkellyviewer.Test
 {

@@ -4,7 +4,7 @@ using _4LSOpalKellyAPI.Camera;
 using _4LSOpalKellyAPI.Model;
 using _4LSOpalKellyAPI.Utilities;
 using _4lsopalkellyviewer.DataDomain;
-using _4lsopalkellyviewer.DataDomain.XmlScript;
+using static _4lsopalkellyviewer.DataDomain.XmlScript;
 using _4lsopalkellyviewer.Test;
 using _4lsopalkellyviewer.Test.Test_Units;
 using _4lsopalkellyviewer.Utilities;
@@ -263,7 +263,7 @@ namespace _4lsopalkellyviewer.Tests
             get
             {
                 // Any mode other than _12bits runs the 8-bit testers.
-                if (BitModeOperation == BitMode._12bits)
+                if (BitModeOperation == BitMode.TwelveBit)
                 {
                     yield return BlackOffsetCalibration12BitsTester.Factory;
                     yield return GainCalibration12BitsTester.Factory;

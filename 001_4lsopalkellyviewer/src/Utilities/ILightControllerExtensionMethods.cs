@@ -1,4 +1,4 @@
-using _4lsopalkellyviewer.DataDomain.XmlScript.LightCalibrationTestParams;
+using static _4lsopalkellyviewer.DataDomain.XmlScript.LightCalibrationTestParams;
 using Ralveto.Drivers.LightController;
 using _4LSOpalKellyAPI.Model;
 using _4LSOpalKellyAPI.Camera;

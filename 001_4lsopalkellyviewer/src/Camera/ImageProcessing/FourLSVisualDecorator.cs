@@ -46,7 +46,7 @@ namespace _4lsopalkellyviewer.Camera.ImageProcessing
         {
             // Colour devices use the first block of labels. Any other device is offset by 4
             // entries.
-            if (device.Color == _4LSOpalKellyAPI.Model.SensorColor.COLOR)
+            if (device.Color == _4LSOpalKellyAPI.Model.SensorColor.RGB)
             {
                 this.isRGB = true;
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
-using _4lsopalkellyviewer.DataDomain.XmlScript;
+using static _4lsopalkellyviewer.DataDomain.XmlScript;
 using _4lsopalkellyviewer.Utilities;
 using _4LSOpalKellyAPI;
 using _4LSOpalKellyAPI.Camera;
@@ -87,7 +87,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
                 result.OffsetAdjustment8BitResults.Add(Search(testInfo.RegisterStart, testInfo.RegisterStop, tap, testInfo.SetpointDN));
             }
 
-            this.Score = Score.Passed;
+            this.Score = Score.Pass;
 
             Trace.Unindent();
             Trace.WriteLine(string.Empty);
@@ -174,11 +174,11 @@ namespace _4lsopalkellyviewer.Test.Test_Units
             Trace.WriteLine(string.Format("Found ideal value: {0:0.00} at register value {1} ({2})",
                                           result,
                                           midPoint,
-                                          Score.Passed));
+                                          Score.Pass));
 
             return new Result.TapAdjustmentResult() { Description = tap.Description.ToString(),
                                                       Register = regName,
-                                                      Score = Score.Passed,
+                                                      Score = Score.Pass,
                                                       Setpoint = setPoint,
                                                       Value = midPoint };
         }

@@ -1,7 +1,7 @@
 using _4LSOpalKellyAPI.Camera;
 using _4LSOpalKellyAPI.Model;
 using _4LSOpalKellyAPI.Utilities;
-using _4lsopalkellyviewer.DataDomain.XmlScript;
+using static _4lsopalkellyviewer.DataDomain.XmlScript;
 using _4lsopalkellyviewer.Utilities;
 using Ralveto.Components;
 using Ralveto.Drivers.Grabbers;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
-using _4lsopalkellyviewer.DataDomain.XmlScript;
+using static _4lsopalkellyviewer.DataDomain.XmlScript;
 using _4lsopalkellyviewer.Utilities;
 using _4LSOpalKellyAPI;
 using _4LSOpalKellyAPI.Camera;
@@ -127,7 +127,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
                 }
             }
 
-            this.Score = Score.Passed;
+            this.Score = Score.Pass;
             
             Trace.Unindent();
             Trace.WriteLine(string.Empty);
@@ -213,12 +213,12 @@ namespace _4lsopalkellyviewer.Test.Test_Units
             Trace.WriteLine(string.Format("Found ideal value: {0:0.00} at register value {1} ({2})",
                                           result,
                                           midPoint,
-                                          Score.Passed));
+                                          Score.Pass));
 
             return new Result.SegmentAdjustmentResults() { Description = segment.Description.ToString(),
                                                            Line = line.Description.ToString(), 
                                                            Register = regName,
-                                                           Score = Score.Passed,
+                                                           Score = Score.Pass,
                                                            Setpoint = setPoint,
                                                            Value = midPoint };
         }
