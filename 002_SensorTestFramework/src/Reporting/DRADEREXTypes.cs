@@ -26,6 +26,8 @@ namespace SensorTestFramework.Reporting {
         T5000,
         [Description("")]
         T6000,
+        [Description("")]
+        VALI,
     }
     /// <summary>
     /// Lot codes used in reports; PS1 is the only lot defined.

@@ -3,10 +3,8 @@ using System;
 using Ralveto.Drivers.LightController;
 using Ralveto.Drivers.Grabbers;
 using Ralveto.Drivers.PowerMeter;
-using SensorTestFramework.TestSystem.Rima;
 using SensorTestFramework.TestSystem.TestUnits;
 using SensorTestFramework.Events;
-using SensorTestFramework.TestSystem.Protocol;
 
 namespace SensorTestFramework.TestSystem
 { 

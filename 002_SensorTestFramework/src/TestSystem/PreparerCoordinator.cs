@@ -95,7 +95,7 @@ namespace SensorTestFramework.TestSystem
                 }
                 catch (TestAbortedException abortEx)
                 {
-                    userMsgEvt?.Invoke(this, abortEx.Message);
+                    userMsgEvt?.Invoke(this, new MessageEventArgs(abortEx.Message));
                     Trace.TraceError("Exiting operation prematurely: " + abortEx.Message);
                 }
                 catch(Exception e)

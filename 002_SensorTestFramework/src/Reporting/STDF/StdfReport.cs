@@ -422,7 +422,7 @@ namespace SensorTestFramework.Reporting.STDF
 			}
 			return entryList;
 		}
-		List<Entry> GetProperties(ITestResult result, uint compositeOrdinal = 0)
+		internal List<Entry> GetProperties(ITestResult result, uint compositeOrdinal = 0)
 		{
 			var resultType = result.GetType();
 			return GetProperties(resultType.GetProperties(BindingFlags.Public | BindingFlags.Instance), result);
@@ -474,7 +474,7 @@ namespace SensorTestFramework.Reporting.STDF
 		/// <summary>
 		/// The representation of meta data for an entry in the report
 		/// </summary>
-		private class Entry
+		internal class Entry
 		{
 			public Entry(uint ordinal, string name, object value, Type type, Unit unit)
 			{
@@ -494,7 +494,7 @@ namespace SensorTestFramework.Reporting.STDF
 				return $"#{Ordinal} {Name}: {Value}";
 			}
 		}
-		private class Unit
+		internal class Unit
 		{
 			public Unit(string prefix, sbyte scalingExponent, string FormatString)
 			{
