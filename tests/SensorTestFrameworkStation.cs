@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Ralveto.Data;
+using Ralveto.Drivers.Grabbers;
+using Ralveto.Drivers.Grabbers.CameraExtensions;
+using Ralveto.Drivers.LightController;
+using Ralveto.Drivers.PowerMeter;
+using Ralveto.Imaging.Statistics;
+using SensorTestFramework.Reporting;
+using SensorTestFramework.TestSystem;
+
+namespace Program.Tests
+{
+    // What a program using the framework hands in: a result, a tester and a preparer, coordinators.
+    public enum Family { FourLS }
+
+    public class LineValue
+    {
+        [TestColumn(1, "Value")]
+        public double Value { get; set; }
+    }
+
+    public class StationResult : TestResult, IMultiTestResult<int>
+    {
+        [TestColumn(2, "Platform")] public string SensorType { get; set; }
+        [TestColumn(10, "Serial Number")] public string SerialNumber { get; set; }
+        [TestColumn(20, "Test Date")] public DateTime TestDate { get; set; }
+        [TestColumn(40, "Total Score")] public Score TotalScore => TestComplete | MeanScore;
+        [TestColumn(50, "Lot ID")] public string LotId { get; set; }
+        [TestColumn(60, "Tester")] public string Tester { get; set; }
+        [TestColumn(90, "Mean DN")] public double MeanDN { get; set; }
+        [TestColumn(95, "Mean Test")] public Score MeanScore { get; set; }
+        [TestColumn(100, "Line", IsComposite = true)] public List<LineValue> Lines { get; set; }
+        public string ArticleNumber { get; set; } = "4LS-1.2";
+        public string TestCode => "VALI";
+        public string ProductFamilyCode => "4lsusb";
+        public TimeSpan TestSpan { get; set; }
+        public Score TestComplete { get; set; }
+        public int Channel { get; set; }
+        public List<int> Channels { get; set; }
+    }
+
+    public class Traceability : ITraceabilityTestResult
+    {
+        public string Tester { get; set; } = "Bench";
+        public string SerialNumber { get; set; } = "SN7";
+        public string LotId { get; set; } = "L1";
+    }
+
+    public sealed class Light : ILightController
+    {
+        public bool IsConnected => true;
+        public float ControlValue { get; set; }
+        public IEnumerable<float> ControlRange => new float[] { 0, 511 };
+        public void Dispose() { }
+    }
+
+    /// <summary>Grabs one frame: the mean of each row and of the frame, within 1000..3000 DN.</summary>
+    public sealed class MeanTester : GenericTester<StationResult>, ITesterCreator<StationResult>
+    {
+        private readonly Exception fails;
+        public MeanTester(Exception fails = null) { this.fails = fails; }
+
+        public GenericTester<StationResult> Create(ICameraDataProvider camera, ILightController lightCtrller, IPowerMeter pwrMeter, DirectoryInfo outDirInfo)
+            => new MeanTester(fails) { Camera = camera };
+
+        public override void Run(StationResult result)
+        {
+            OnReportProgress("Grabbing");
+            if (fails != null) throw fails;
+            var image = Camera.CaptureSequence(1, 5000).Single();
+            for (int y = 0; y < image.Height; y++)
+                result.Lines.Add(new LineValue { Value = Enumerable.Range(0, image.Width).Average(x => image[y, x]) });
+            result.MeanDN = image.MeanDN();
+            result.Channels.Add(result.Channel);
+            Score = result.MeanScore = result.MeanDN >= 1000 && result.MeanDN <= 3000 ? Score.Pass : Score.Fail;
+        }
+    }
+
+    public sealed class WidthPreparer : GenericPreparer, IPreparerCreator<Family>
+    {
+        public GenericPreparer Create(Family sensor, ICameraDataProvider camera, DirectoryInfo outDirInfo) => new WidthPreparer { Camera = camera };
+
+        public override void Run() => Camera.WriteRegister(new RegisterPayload { Address = 0, Value = 16 });
+    }
+
+    public sealed class Station : TestCoordinator<StationResult, Family>
+    {
+        public Exception TesterFails;
+        public DirectoryInfo RunDirectory;
+        public override ITestResult LowerTestLimits => new StationResult { MeanDN = 1000 };
+        public override ITestResult HigherTestLimits => new StationResult { MeanDN = 3000 };
+        protected override IEnumerable<ITesterCreator<StationResult>> TestBuilders => new[] { new MeanTester(TesterFails) };
+        protected override IEnumerable<IPreparerCreator<Family>> PreparerBuilders => new[] { new WidthPreparer() };
+        public override void LoadScript(string path) => scriptLoaded = true;
+
+        protected override DirectoryInfo GetTestRunDirectoryInfo(string sensorName, string serialNumber, DateTime date)
+            => RunDirectory = base.GetTestRunDirectoryInfo(sensorName, serialNumber, date);
+    }
+
+    public sealed class TwoChannelStation : MultiTestCoordinator<StationResult, Family, int>
+    {
+        public override ITestResult LowerTestLimits => new StationResult { MeanDN = 1000 };
+        public override ITestResult HigherTestLimits => new StationResult { MeanDN = 3000 };
+        protected override IDictionary<int, IEnumerable<ITesterCreator<StationResult>>> TestBuilders
+            => new Dictionary<int, IEnumerable<ITesterCreator<StationResult>>> { { 1, new[] { new MeanTester() } }, { 2, new[] { new MeanTester() } } };
+        public override void LoadScript(string path) => scriptLoaded = true;
+    }
+
+    /// <summary>Reads an STDF V4 file (little-endian) into (REC_TYP, REC_SUB, fields) records.</summary>
+    public static class StdfFile
+    {
+        public static List<Tuple<byte, byte, BinaryReader>> Read(string path)
+        {
+            var records = new List<Tuple<byte, byte, BinaryReader>>();
+            using (var file = new BinaryReader(File.OpenRead(path)))
+                while (file.BaseStream.Position < file.BaseStream.Length)
+                {
+                    int length = file.ReadUInt16();
+                    byte type = file.ReadByte(), sub = file.ReadByte();
+                    byte[] fields = file.ReadBytes(length);
+                    if (fields.Length != length) throw new EndOfStreamException();
+                    records.Add(Tuple.Create(type, sub, new BinaryReader(new MemoryStream(fields))));
+                }
+            return records;
+        }
+
+        public static string Cn(this BinaryReader r) => Encoding.ASCII.GetString(r.ReadBytes(r.ReadByte()));
+    }
+}
