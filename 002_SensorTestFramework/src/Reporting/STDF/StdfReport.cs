@@ -34,8 +34,8 @@ namespace SensorTestFramework.Reporting.STDF
 
 		private enum PtrOptionalFlags
 		{
-			NoHighLimit = 0b01000010,
-			NoLowLimit = 0b10000010,
+			NoHighLimit = 0b10000010,
+			NoLowLimit = 0b01000010,
 			NoLimits = 0b11000010
 		}
 
