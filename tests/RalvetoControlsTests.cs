@@ -1,0 +1,87 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Ralveto.Controls;
+using Ralveto.Controls.Charting;
+using Ralveto.Imaging;
+using Xunit;
+
+namespace Program.Tests
+{
+    // Windows Forms on Mono: one test at a time (run under xvfb-run).
+    [Collection("RalvetoWinForms")]
+    public class RalvetoControlsTests
+    {
+        private class Adapter : DisplayAdapter
+        {
+            public void Enter() { OnMouseEnter(EventArgs.Empty); }
+        }
+
+        [Fact]
+        public void DisplayAdapterShowsTheImageWithItsHandCursor()
+        {
+            var img = new PGMImage(20, 10, 8);
+            for (int i = 2; i < 6; i++)
+                for (int j = 8; j < 12; j++)
+                    img[i, j] = 255;
+            using (var form = new Form { ClientSize = new Size(100, 100) })
+            {
+                var view = new Adapter { Dock = DockStyle.Fill, BackColor = Color.Blue };
+                form.Controls.Add(view);
+                form.Show();
+                view.DrawImage(img);
+                var shot = new Bitmap(view.Width, view.Height);
+                view.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size));
+
+                Assert.True(shot.GetPixel(10, 4).R > 200);
+                Assert.True(shot.GetPixel(2, 8).R < 50);
+                Assert.Equal(Color.Blue.ToArgb(), shot.GetPixel(60, 60).ToArgb());
+                int row, col;
+                Assert.True(view.HitTestPixel(new Point(10, 4), out row, out col));
+                Assert.Equal(new[] { 4, 10 }, new[] { row, col });
+                Assert.False(view.HitTestPixel(new Point(60, 60), out row, out col));
+
+                // The cursor bytes from the resources load as a cursor of their own.
+                view.Enter();
+                Assert.NotSame(Cursors.Hand, view.Cursor);
+            }
+        }
+
+        [Fact]
+        public void FastPlotDrawsASeriesAndRefusesBadLimits()
+        {
+            using (var form = new Form { ClientSize = new Size(300, 200) })
+            {
+                var plot = new FastPlot { Dock = DockStyle.Fill, BackColor = Color.Black };
+                form.Controls.Add(plot);
+                form.Show();
+                int painted = 0;
+                plot.ChartPainted += (s, e) => painted++;
+                plot.DrawCurve(Enumerable.Range(0, 50).Select(x => new PointF(x, x % 10)));
+                var shot = plot.RenderToBitmap(300, 200);
+
+                Assert.True(painted > 0);
+                Assert.Contains(Pixels(shot), c => c.ToArgb() == Color.Lime.ToArgb());
+                Assert.Throws<ArgumentException>(() => plot.DrawCurve(new PointF[0], 5, 1, 0, 1));
+                var five = Enumerable.Repeat(new[] { new PointF(0, 0) }.AsEnumerable(), 5);
+                Assert.Throws<ArgumentException>(() => plot.DrawCurve(five, 0, 1, 0, 1));
+            }
+        }
+
+        [Fact]
+        public void StepsPanelShowsTheResourceBitmaps()
+        {
+            var panel = new StepsAndProgressPanel { Tests = new[] { "offset", "gain" }.ToList() };
+            panel.Draw();
+            var icons = panel.Controls.OfType<PictureBox>().ToList();
+            Assert.Equal(2, icons.Count);
+            Assert.All(icons, p => Assert.NotNull(p.Image));
+        }
+
+        private static Color[] Pixels(Bitmap bmp)
+        {
+            return Enumerable.Range(0, bmp.Width * bmp.Height).Select(k => bmp.GetPixel(k % bmp.Width, k / bmp.Width)).ToArray();
+        }
+    }
+}
