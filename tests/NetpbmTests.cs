@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Text;
 using Ralveto.Imaging;
 using Xunit;
 
@@ -18,6 +20,51 @@ namespace Program.Tests
             Assert.Equal(5, back.Width);
             Assert.Equal(3, back.Height);
             Assert.Equal(4000, back[1, 2]);
+        }
+
+        [Fact]
+        public void PpmSurvivesSaveAndLoadWithItsTags()
+        {
+            var img = new PPMImage(4, 2, 8);
+            img.Tags.Add("lot 7");
+            img[1, 3] = unchecked((int)0xFF102030);
+            var ms = new MemoryStream();
+            img.Save(ms);
+            ms.Position = 0;
+            var back = PPMImage.FromStream(ms);
+            Assert.Equal(new[] { 4, 2 }, new[] { back.Width, back.Height });
+            Assert.Equal(unchecked((int)0xFF102030), back[1, 3]);
+            Assert.Equal("lot 7", Assert.Single(back.Tags));
+        }
+
+        [Fact]
+        public void PlainPgmIsRead()
+        {
+            var back = PGMImage.FromStream(Ascii("P2\n# plain\n3 2\n255\n1 2 3\n4 5 6\n"));
+            Assert.Equal(6, back[1, 2]);
+            Assert.Equal(255, back.MaxGreyValue);
+        }
+
+        [Theory]
+        [InlineData("P7\n2 2\n255\n")]      // not a PGM magic number
+        [InlineData("P5\n2 x 2\n255\n")]    // letter inside the sizes
+        [InlineData("P5\n2 2\n")]           // header ends before the maximum
+        public void BadHeaderIsRefusedAndTheNextImageStillLoads(string header)
+        {
+            Assert.Throws<FormatException>(() => PGMImage.FromStream(Ascii(header)));
+            var good = PGMImage.FromStream(Ascii("P5\n3 2\n255\n\u0001\u0002\u0003\u0004\u0005\u0006"));
+            Assert.Equal(new[] { 3, 2, 6 }, new[] { good.Width, good.Height, good[1, 2] });
+        }
+
+        [Fact]
+        public void ShortPixelDataIsRefused()
+        {
+            Assert.Throws<FormatException>(() => PPMImage.FromStream(Ascii("P6\n2 2\n255\n\u0001\u0002")));
+        }
+
+        private static Stream Ascii(string s)
+        {
+            return new MemoryStream(Encoding.ASCII.GetBytes(s));
         }
     }
 }

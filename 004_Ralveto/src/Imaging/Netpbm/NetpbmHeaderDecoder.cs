@@ -106,7 +106,6 @@ namespace Ralveto.Imaging.Netpbm
         private class AsciiDecodingState : State
         {
             private StringBuilder strBuilder = new StringBuilder();
-            static AsciiHeaderEntry whatToFecth = AsciiHeaderEntry.Width;
             public AsciiDecodingState(NetpbmHeaderDecoder context, char c) : base(context)
             {
                 this.strBuilder.Append(c);
@@ -122,19 +121,19 @@ namespace Ralveto.Imaging.Netpbm
                 else if (Char.IsWhiteSpace(c) || (fetchComment = (c == '#')))
                 {
                     Int32 result = Int32.Parse(strBuilder.ToString());
-                    switch (whatToFecth)
+                    switch (context.whatToFecth)
                     {
                         case AsciiHeaderEntry.Width:
                             context.header.Width = result;
-                            whatToFecth = AsciiHeaderEntry.Height;
+                            context.whatToFecth = AsciiHeaderEntry.Height;
                             break;
                         case AsciiHeaderEntry.Height:
                             context.header.Height = result;
-                            whatToFecth = AsciiHeaderEntry.MaxIntensity;
+                            context.whatToFecth = AsciiHeaderEntry.MaxIntensity;
                             break;
                         case AsciiHeaderEntry.MaxIntensity:
                             context.header.MaxIntensity = result;
-                            whatToFecth = AsciiHeaderEntry.Width;
+                            context.whatToFecth = AsciiHeaderEntry.Width;
                             if (!fetchComment)
                                 context.FoundValidHeader = true;
                             else
@@ -153,6 +152,8 @@ namespace Ralveto.Imaging.Netpbm
         }
 
         State state;
+        // Per decoder, so a header refused half-way does not shift the next image's fields.
+        AsciiHeaderEntry whatToFecth = AsciiHeaderEntry.Width;
         INetpbmHeader header;
         char binMagicNumber;
         char asciiMagicNumber;
