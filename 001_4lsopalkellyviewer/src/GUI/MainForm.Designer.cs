@@ -1858,6 +1858,7 @@ namespace _4lsopalkellyviewer.GUI
       // assemblyVersionChecker1
       // 
       this.assemblyVersionChecker1.Dock = System.Windows.Forms.DockStyle.Bottom;
+      this.assemblyVersionChecker1.ForeColor = System.Drawing.Color.WhiteSmoke;
       this.assemblyVersionChecker1.Location = new System.Drawing.Point( 0, 504 );
       this.assemblyVersionChecker1.Name = "assemblyVersionChecker1";
       this.assemblyVersionChecker1.Size = new System.Drawing.Size( 206, 40 );
