@@ -84,18 +84,7 @@ namespace Zuby.ADGV
                 FilterString = string.Join(" AND ", filters.Select(f =>
                     $"(Convert([{f.Key.DataPropertyName}], 'System.String') LIKE '%{Regex.Replace(f.Value, @"[\[\]*%]", "[$0]").Replace("'", "''")}%')"))
             };
-            if (FilterStringChangedInvokeBeforeDatasourceUpdate)
-            {
-                FilterStringChanged?.Invoke(this, e);
-            }
-            if (DataSource is BindingSource source)
-            {
-                source.Filter = e.FilterString;
-            }
-            if (!FilterStringChangedInvokeBeforeDatasourceUpdate)
-            {
-                FilterStringChanged?.Invoke(this, e);
-            }
+            RaiseAndApply(FilterStringChanged, e, FilterStringChangedInvokeBeforeDatasourceUpdate, source => source.Filter = e.FilterString);
         }
 
         private void SetSort(DataGridViewColumn column, SortOrder order)
@@ -108,17 +97,25 @@ namespace Zuby.ADGV
             {
                 SortString = column == null ? "" : $"{column.DataPropertyName} {(order == SortOrder.Ascending ? "ASC" : "DESC")}"
             };
-            if (SortStringChangedInvokeBeforeDatasourceUpdate)
+            RaiseAndApply(SortStringChanged, e, SortStringChangedInvokeBeforeDatasourceUpdate, source => source.Sort = e.SortString);
+        }
+
+        /// <summary>
+        /// Raises the event before or after the change reaches the BindingSource data source.
+        /// </summary>
+        private void RaiseAndApply<T>(EventHandler<T> changed, T e, bool invokeBefore, Action<BindingSource> apply) where T : EventArgs
+        {
+            if (invokeBefore)
             {
-                SortStringChanged?.Invoke(this, e);
+                changed?.Invoke(this, e);
             }
             if (DataSource is BindingSource source)
             {
-                source.Sort = e.SortString;
+                apply(source);
             }
-            if (!SortStringChangedInvokeBeforeDatasourceUpdate)
+            if (!invokeBefore)
             {
-                SortStringChanged?.Invoke(this, e);
+                changed?.Invoke(this, e);
             }
         }
 
