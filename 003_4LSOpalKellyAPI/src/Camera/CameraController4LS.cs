@@ -1,13 +1,8 @@
-using Ralveto.Drivers.Cameras;
 using System;
 using Ralveto.Components;
-using Ralveto.Core.DataComm;
-using Ralveto.Core.Utility;
 using System.ComponentModel;
 using _4LSOpalKellyAPI.Model;
 using System.Runtime.CompilerServices;
-using Ralveto.Drivers.Cameras.BitFlowCameraSDK_API;
-using Ralveto.Utility;
 
 namespace _4LSOpalKellyAPI.Camera
 {

@@ -443,7 +443,7 @@ namespace _4LSOpalKellyAPI.Camera
             this.updatingUI = true;
 
             // Read the ADC bit-mode.
-            uint adcMode = this.ReadRegister(busFPGA, "sensor_adc_mode") & 0x01;
+            uint adcMode = ReadRegister(busFPGA, "sensor_adc_mode") & 0x01;
             switch (adcMode)
             {
                 case 0:
@@ -456,7 +456,7 @@ namespace _4LSOpalKellyAPI.Camera
             }
 
             // Read the ReadOut mode.
-            uint outputMode = this.ReadRegister(busFPGA, "outputs_per_segment") & 0x03;
+            uint outputMode = ReadRegister(busFPGA, "outputs_per_segment") & 0x03;
             switch (outputMode)
             {
                 case 0:
@@ -475,7 +475,7 @@ namespace _4LSOpalKellyAPI.Camera
                     break;
             }
 
-            uint tap = this.ReadRegister(busFPGA, "fpga_select_mode") & 0x01;
+            uint tap = ReadRegister(busFPGA, "fpga_select_mode") & 0x01;
             switch (tap)
             {
                 case 0: // top-only: 0

@@ -262,10 +262,10 @@ namespace _4LSOpalKellyAPI.Camera
                     switch (boardType)
                     {
                         case BoardType.V1_X:
-                            DriverStack.LoadSystemFile(@"Driverstack Files\4LS_V1_Full_System.system");
+                            DriverStack.LoadSystemFile(@"Driverstack Files/4LS_V1_Full_System.system");
                             break;
                         case BoardType.V2_X:
-                            DriverStack.LoadSystemFile(@"Driverstack Files\4LS_V2_Full_System.system");
+                            DriverStack.LoadSystemFile(@"Driverstack Files/4LS_V2_Full_System.system");
                             break;
                     }
 
@@ -311,10 +311,12 @@ namespace _4LSOpalKellyAPI.Camera
                 // The height is twice the frame counter. Example: a counter of 512 gives a height
                 // of 1024.
                 cameraController.Height = (int)DriverStack.ReadCounter(@"counter_number_of_frames") * 2;
-                // Bindings push the driver's IsConnected and IsConfigured into this object only;
-                // ControlUpdateMode.Never stops the values flowing back to the driver.
-                Driver.DataBindings.Add(new Binding(nameof(Driver4LS.IsConnected), this, nameof(IsConnected)) { DataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged, ControlUpdateMode = ControlUpdateMode.Never });
-                Driver.DataBindings.Add(new Binding(nameof(Driver4LS.IsConfigured), this, nameof(IsConfigured)) { DataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged, ControlUpdateMode = ControlUpdateMode.Never });
+                // The driver's IsConnected and IsConfigured are pushed into this object only, never
+                // back to the driver (Mono refuses a Binding to the driver's read-only properties).
+                var driver = Driver;
+                PropertyChangedEventHandler push = (sender, e) => { IsConnected = driver.IsConnected; IsConfigured = driver.IsConfigured; };
+                driver.PropertyChanged += push;
+                push(driver, null);
             }
             catch (Exception ex)
             {

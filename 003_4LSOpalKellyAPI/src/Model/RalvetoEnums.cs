@@ -26,8 +26,8 @@ namespace _4LSOpalKellyAPI.Model
 
     public enum Access
     {
-        Read,
-        Write,
+        ReadOnly,
+        WriteOnly,
         ReadWrite
     }
 

@@ -18,13 +18,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo15KRGB = new SensorInfo
         (
             systemName: "_4LS_15K_RGB",
-            userDefName: "4LS 15K RGB",
-            serialNumber: "508030006",
-            taps: new List<TapInfo>
+            name: "4LS 15K RGB",
+            productKey: "508030006",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -57,7 +57,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -99,13 +99,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo15KMono = new SensorInfo
         (
             systemName: "_4LS_15K_MONO",
-            userDefName: "4LS 15K Mono",
-            serialNumber: "507830006",
-            taps: new List<TapInfo>
+            name: "4LS 15K Mono",
+            productKey: "507830006",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -137,7 +137,7 @@ namespace _4LSOpalKellyAPI.Model
                     }
                 ),
                 new TapInfo(
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -178,13 +178,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo12KRGB = new SensorInfo
         (
             systemName: "_4LS_12K5_RGB",
-            userDefName: "4LS 12K5 RGB",
-            serialNumber: "508060005",
-            taps: new List<TapInfo>
+            name: "4LS 12K5 RGB",
+            productKey: "508060005",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -215,7 +215,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -254,12 +254,12 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo10KRGB = new SensorInfo
         (
             systemName: "_4LS_10K_RGB",
-            userDefName: "4LS 10K RGB",
-            serialNumber: "508080005",
-            taps: new List<TapInfo>
+            name: "4LS 10K RGB",
+            productKey: "508080005",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo(
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -288,7 +288,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -325,13 +325,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo10KMono = new SensorInfo
         (
             systemName: "_4LS_10K_MONO",
-            userDefName: "4LS 10K Mono",
-            serialNumber: "508070005",
-            taps: new List<TapInfo>
+            name: "4LS 10K Mono",
+            productKey: "508070005",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -360,7 +360,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -398,13 +398,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo5KRGB = new SensorInfo
         (
             systemName: "_4LS_5K_RGB",
-            userDefName: "4LS 5K RGB",
-            serialNumber: "508120002",
-            taps: new List<TapInfo>
+            name: "4LS 5K RGB",
+            productKey: "508120002",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -429,7 +429,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -460,13 +460,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo5KMono = new SensorInfo
         (
             systemName: "_4LS_5K_MONO",
-            userDefName: "4LS 5K Mono",
-            serialNumber: "507830007",
-            taps: new List<TapInfo>
+            name: "4LS 5K Mono",
+            productKey: "507830007",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -491,7 +491,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -523,13 +523,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo5KROIRGB = new SensorInfo
         (
             systemName: "_4LS_5K_ROI_RGB",
-            userDefName: "4LS 5K ROI RGB",
-            serialNumber: "508120002",
-            taps: new List<TapInfo>
+            name: "4LS 5K ROI RGB",
+            productKey: "508120002",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -554,7 +554,7 @@ namespace _4LSOpalKellyAPI.Model
                 ),
                 new TapInfo
                 (
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo(
@@ -586,13 +586,13 @@ namespace _4LSOpalKellyAPI.Model
         public static readonly SensorInfo tapInfo5KROIMono = new SensorInfo
         (
             systemName: "_4LS_5K_ROI_MONO",
-            userDefName: "4LS 5K ROI Mono",
-            serialNumber: "507830007",
-            taps: new List<TapInfo>
+            name: "4LS 5K ROI Mono",
+            productKey: "507830007",
+            tapInfo: new List<TapInfo>
             {
                 new TapInfo
                 (
-                    tapEnum: Tap.Top,
+                    desc: Tap.Top,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
@@ -616,7 +616,7 @@ namespace _4LSOpalKellyAPI.Model
                     }
                 ),
                 new TapInfo(
-                    tapEnum: Tap.Bottom,
+                    desc: Tap.Bottom,
                     lines: new List<LineInfo>
                     {
                         new LineInfo
