@@ -37,11 +37,11 @@ namespace _4LSOpalKellyAPI.Camera
                 }
                 else if (controller.Sensor.SystemName.Equals(SensorInfoDB.tapInfo5KROIRGB.SystemName) || controller.Sensor.SystemName.Equals(SensorInfoDB.tapInfo5KROIMono.SystemName))
                 {
-                    return (float)(((exposureSetting * 256) + 223) * 12.5);
+                    return (float)(((exposureSetting * 256) + 223) * 0.0125);
                 }
                 else if (controller.Sensor.SystemName.Equals(SensorInfoDB.tapInfo12KRGB.SystemName))
                 {
-                    return (float)(((exposureSetting * 256) + 562) * 12.5);
+                    return (float)(((exposureSetting * 256) + 562) * 0.0125);
                 }
                 else
                     return (float)(((exposureSetting * 256) + 558) * 0.0125);
