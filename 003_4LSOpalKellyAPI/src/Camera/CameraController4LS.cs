@@ -1,13 +1,8 @@
-using Ralveto.Drivers.Cameras;
 using System;
 using Ralveto.Components;
-using Ralveto.Core.DataComm;
-using Ralveto.Core.Utility;
 using System.ComponentModel;
 using _4LSOpalKellyAPI.Model;
 using System.Runtime.CompilerServices;
-using Ralveto.Drivers.Cameras.BitFlowCameraSDK_API;
-using Ralveto.Utility;
 
 namespace _4LSOpalKellyAPI.Camera
 {
@@ -42,11 +37,11 @@ namespace _4LSOpalKellyAPI.Camera
                 }
                 else if (controller.Sensor.SystemName.Equals(SensorInfoDB.tapInfo5KROIRGB.SystemName) || controller.Sensor.SystemName.Equals(SensorInfoDB.tapInfo5KROIMono.SystemName))
                 {
-                    return (float)(((exposureSetting * 256) + 223) * 12.5);
+                    return (float)(((exposureSetting * 256) + 223) * 0.0125);
                 }
                 else if (controller.Sensor.SystemName.Equals(SensorInfoDB.tapInfo12KRGB.SystemName))
                 {
-                    return (float)(((exposureSetting * 256) + 562) * 12.5);
+                    return (float)(((exposureSetting * 256) + 562) * 0.0125);
                 }
                 else
                     return (float)(((exposureSetting * 256) + 558) * 0.0125);
