@@ -19,6 +19,8 @@ namespace _4lsopalkellyviewer.GUI
     {
       this.cameraController = cameraController;
       InitializeComponent();
+      // Covers the screen under the mouse, also where no window manager maximizes windows.
+      this.Bounds = Screen.FromPoint(Cursor.Position).Bounds;
       display.FitToCanvas();
     }
 
@@ -64,8 +66,8 @@ namespace _4lsopalkellyviewer.GUI
       this.FormBorderStyle = FormBorderStyle.None;
       this.Name = "FullScreenForm";
       this.ShowInTaskbar = false;
+      this.StartPosition = FormStartPosition.Manual;
       this.Text = "Full screen";
-      this.WindowState = FormWindowState.Maximized;
       this.ResumeLayout(false);
     }
   }

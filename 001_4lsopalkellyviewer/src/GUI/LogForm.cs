@@ -15,7 +15,7 @@ namespace _4lsopalkellyviewer.GUI
   public class LogForm : Form
   {
     private IContainer components = new Container();
-    private RichTextBox rtbLog;
+    private TextBox tbLog;
     private TextBoxTraceListener traceListener;
 
     public LogForm()
@@ -33,11 +33,11 @@ namespace _4lsopalkellyviewer.GUI
       {
         using (var reader = new StreamReader(new FileStream(logFile.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
         {
-          rtbLog.AppendText(reader.ReadToEnd());
+          tbLog.AppendText(reader.ReadToEnd());
         }
       }
 
-      traceListener = new TextBoxTraceListener(components) { TextBox = rtbLog, Filter = new TraceMessageFilter() };
+      traceListener = new TextBoxTraceListener(components) { TextBox = tbLog, Filter = new TraceMessageFilter() };
       Trace.Listeners.Add(traceListener);
     }
 
@@ -56,13 +56,15 @@ namespace _4lsopalkellyviewer.GUI
 
     private void InitializeComponent()
     {
-      this.rtbLog = new RichTextBox { Name = "rtbLog", Dock = DockStyle.Fill, ReadOnly = true, BackColor = System.Drawing.SystemColors.Window, WordWrap = false };
+      // A plain text box: the listener's RichTextBox path writes each message over the selected
+      // previous one.
+      this.tbLog = new TextBox { Name = "tbLog", Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, BackColor = System.Drawing.SystemColors.Window, WordWrap = false };
       this.SuspendLayout();
       // 
       // LogForm
       // 
       this.ClientSize = new System.Drawing.Size(800, 450);
-      this.Controls.Add(this.rtbLog);
+      this.Controls.Add(this.tbLog);
       this.Icon = global::_4lsopalkellyviewer.Properties.Resources.log;
       this.Name = "LogForm";
       this.Text = "Log";
