@@ -15,6 +15,7 @@ using System.Linq;
 using SensorTestFramework.TestSystem;
 using _4LSOpalKellyAPI.Camera;
 using Ralveto.Components;
+using Ralveto.Data;
 using Ralveto.Imaging;
 using _4lsopalkellyviewer.Exceptions;
 using Ralveto.Drivers.Grabbers;
@@ -284,6 +285,7 @@ namespace _4lsopalkellyviewer.GUI
 
             // The true argument turns on formatting for this binding.
             btnMaxLineRate.DataBindings.Add("Checked", dsWrapper.Driver, "IsMaxFramerate", true);
+            this.FollowPropertyChanged();
 
             this.tbRedLightAdjustment.Value = 0;
             this.tbClearLightAdjustment.Value = 0;

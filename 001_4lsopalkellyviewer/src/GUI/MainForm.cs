@@ -314,7 +314,9 @@ namespace _4lsopalkellyviewer.GUI
             // Stop is bound as the negation of Play, and video and image capture then follow Stop,
             // so capture is only offered while Stop is enabled; changing Play's Enabled drives all
             // three.
-            this.btnStop.DataBindings.Add(new NegateBinding(nameof(btnStop.Enabled), btnPlay, nameof(btnPlay.Enabled), false, DataSourceUpdateMode.OnPropertyChanged));
+            // The Enabled bindings below only read their source: a modal dialog disables the form's
+            // controls under Mono, and writing that back would disable their sources too.
+            this.btnStop.DataBindings.Add(new NegateBinding(nameof(btnStop.Enabled), btnPlay, nameof(btnPlay.Enabled), false, DataSourceUpdateMode.Never));
             this.btnCaptureVideo.DataBindings.Add(nameof(btnCaptureVideo.Enabled), btnStop, nameof(btnStop.Enabled));
             this.btnCaptureImage.DataBindings.Add(nameof(btnCaptureImage.Enabled), btnStop, nameof(btnStop.Enabled));
             // XMin and XLength go through the Text property without formatting, while the height
@@ -326,24 +328,25 @@ namespace _4lsopalkellyviewer.GUI
             btn12BitMode.DataBindings.Add(nameof(btn12BitMode.Checked), rb12Bit, nameof(rb12Bit.Checked), false, DataSourceUpdateMode.OnPropertyChanged);
             btn8BitMode.DataBindings.Add(nameof(btn8BitMode.Checked), rb8bit, nameof(rb8bit.Checked), false, DataSourceUpdateMode.OnPropertyChanged);
 
-            btnPowerUp.DataBindings.Add(nameof(btnPowerUp.Enabled), btnPowerON, nameof(btnPowerON.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
-            btnPowerDown.DataBindings.Add(nameof(btnPowerDown.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
-            tsUserTogglePanels.DataBindings.Add(nameof(tsUserTogglePanels.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
-            tsImageControl.DataBindings.Add(nameof(tsImageControl.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
-            btnTestMode.DataBindings.Add(nameof(btnTestMode.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
-            btnTemperature.DataBindings.Add(nameof(btnTemperature.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
-            btnReadVoltage.DataBindings.Add(nameof(btnReadVoltage.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.OnPropertyChanged);
+            btnPowerUp.DataBindings.Add(nameof(btnPowerUp.Enabled), btnPowerON, nameof(btnPowerON.Enabled), false, DataSourceUpdateMode.Never);
+            btnPowerDown.DataBindings.Add(nameof(btnPowerDown.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.Never);
+            tsUserTogglePanels.DataBindings.Add(nameof(tsUserTogglePanels.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.Never);
+            tsImageControl.DataBindings.Add(nameof(tsImageControl.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.Never);
+            btnTestMode.DataBindings.Add(nameof(btnTestMode.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.Never);
+            btnTemperature.DataBindings.Add(nameof(btnTemperature.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.Never);
+            btnReadVoltage.DataBindings.Add(nameof(btnReadVoltage.Enabled), btnPowerOFF, nameof(btnPowerOFF.Enabled), false, DataSourceUpdateMode.Never);
 
             // Power-OFF enablement follows dsWrapper.IsConfigured, and the Power Up/Down menu
             // items, the user toggle panels, the image toolstrip, test mode, temperature and
             // voltage buttons all chain off btnPowerOFF.Enabled, so configuring the driver stack
             // is what unlocks them.
-            this.btnPowerOFF.DataBindings.Add(nameof(btnPowerOFF.Enabled), dsWrapper, nameof(dsWrapper.IsConfigured), false, DataSourceUpdateMode.OnPropertyChanged);
-            this.btnPowerON.DataBindings.Add(new NegateBinding(nameof(btnPowerON.Enabled), dsWrapper, nameof(dsWrapper.IsConfigured), false, DataSourceUpdateMode.OnPropertyChanged));
+            this.btnPowerOFF.DataBindings.Add(nameof(btnPowerOFF.Enabled), dsWrapper, nameof(dsWrapper.IsConfigured), false, DataSourceUpdateMode.Never);
+            this.btnPowerON.DataBindings.Add(new NegateBinding(nameof(btnPowerON.Enabled), dsWrapper, nameof(dsWrapper.IsConfigured), false, DataSourceUpdateMode.Never));
 
             // IsConnected on the form mirrors dsWrapper.IsConfigured one way; the form never
             // writes the connection state back to the wrapper through this binding.
             this.DataBindings.Add(nameof(this.IsConnected), dsWrapper, nameof(dsWrapper.IsConfigured), false, DataSourceUpdateMode.OnPropertyChanged);
+            this.FollowPropertyChanged();
 
         }
 
