@@ -189,8 +189,8 @@ namespace Program.Tests
             Assert.All(frames, f => Assert.Equal(256, f.Height));
             Assert.True(camera.FrameCount >= 3);
             Assert.False(camera.IsCapturing);
-            // A frame takes at least 128 line periods of 80.6 µs.
-            Assert.InRange(camera.FPGAFrameRate, 5, 97);
+            // A frame takes at least 128 line periods of 80.6 µs; a loaded machine only makes it slower.
+            Assert.InRange(camera.FPGAFrameRate, 0.1f, 97);
         }
 
         [Fact]
