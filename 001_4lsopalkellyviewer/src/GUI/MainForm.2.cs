@@ -193,7 +193,7 @@ namespace _4lsopalkellyviewer.GUI
                 lblStatusMessage.Text = !string.IsNullOrEmpty(e.Message) ? e.Message : string.Format("Executing {0}...", WriteFriendlyName(e.Type.Name));
             }
 
-            if (e.Category == ProgressType.FinishTask)
+            if (e.Category == ProgressType.RoutineFinish)
             {
                 // The taskbar progress is numOfTestTasksSoFar out of numOfTestTasks, and these
                 // counters are only advanced here.

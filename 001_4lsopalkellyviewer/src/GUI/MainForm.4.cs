@@ -55,12 +55,15 @@ namespace _4lsopalkellyviewer.GUI
                 preFilledValues.TestBoxID = "NA";
                 preFilledValues.CarrierBoardID = "NA";
                 preFilledValues.Sensor = SensorFamily.CurrentSensor;
+                preFilledValues.ArticleNumber = SensorFamily.CurrentSensor.ProductKey;
 
                 // The engine runs on a pool thread so the UI stays responsive. The preceding field
                 // setup happens on the UI thread before the await.
                 Test.Result result = await Task.Run(() => testEngine.ExecuteTests(this.dsWrapper.CameraController,
                     this.dsWrapper.LightController, this.dsWrapper.PowerMeter, preFilledValues,
                     SensorFamily.CurrentSensor, testCancelationToken, false));
+
+                Program.ShowUITestCompleted(result);
             }
             catch (Exception ex)
             {
@@ -81,6 +84,7 @@ namespace _4lsopalkellyviewer.GUI
                 // The taskbar status, loading bar and stop button are always reset, whether the
                 // run succeeded or failed.
                 this.SetTaskbarIconStatusClear();
+                Program.HideLoading();
 
                 pbLoading.Visible = btnStopTest.Visible = false;
                 lblStatusMessage.Text = string.Empty;

@@ -20,12 +20,9 @@ namespace _4lsopalkellyviewer.Utilities
         /// </summary>
         public static void DriveLightToSetPoint(this ILightController light, LineInfo line, TCSDriverstackPowermeter meter, Step step, int fullWell)
         {
-            char[] trimChars = { '0', '1', '2', '3' };
-            // Trailing digits 0 to 3 are stripped from the description, and "clear" maps to WHITE,
-            // so for example "Red2" becomes RED. The result must be a COLOR name or Enum.Parse
-            // throws.
-            var desc = (line.Description.ToString().TrimEnd(trimChars).ToLower() == "clear") ? "WHITE" : line.Description.ToString().TrimEnd(trimChars).ToUpper();
-            DriverStackBase.COLOR descToChannel = (DriverStackBase.COLOR)Enum.Parse(typeof(DriverStackBase.COLOR), desc);
+            // The channel is the colour the line is lit with, so Mono, TOP and BOTTOM lines find
+            // theirs too.
+            DriverStackBase.COLOR descToChannel = line.LightColor;
             // Single throws unless the step has exactly one entry for this channel.
             var setpoint = step.LightMeter.Channel.Single(x => x.Channel == descToChannel).Setpoint;
             var controlValue = step.Light.Channel.Single(x => x.Channel == descToChannel).Setpoint;

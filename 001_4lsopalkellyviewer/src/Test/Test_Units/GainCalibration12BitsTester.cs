@@ -128,7 +128,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
 
         regValue = (int)(Math.Floor((start + stop) / 2.0));
 
-        if (regValue == stop)
+        if (regValue == start)
         {
           double m = this.MeanForGain(ref tap, ref line, ref segment, regAgl, start);
 
