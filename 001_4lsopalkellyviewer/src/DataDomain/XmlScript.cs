@@ -150,7 +150,7 @@ namespace _4lsopalkellyviewer.DataDomain
                     }
 
                     //Save to all scripts in the Scripts folder
-                    var files = Directory.GetFiles("Scripts\\");
+                    var files = Directory.GetFiles(Path.GetDirectoryName(path));
                     foreach (var file in files)
                     {
                         XDocument xDocument;

@@ -121,6 +121,8 @@ namespace _4lsopalkellyviewer.GUI
       timer.Start();
 
       var calibration = DataDomain.XmlScript.Singleton.LightCalibration;
+      // Each grab must hold the rows GetMeanImageWithoutBlackArea averages.
+      DriverStack.SetCounter( "counter_number_of_frames", frames );
 
       int currentBitDepth = 12;
       // Only steps matching the sensor's current bit mode are run, so the bit-depth change below
@@ -154,12 +156,8 @@ namespace _4lsopalkellyviewer.GUI
             var configPair = CalibrateChannel( line, calibrationStep.TargetDN, token );
             Log( string.Format( "Best Values -> Brightness: {0} | PMReading: {1}", configPair.Item1, configPair.Item2 ) );
 
-            // CLEAR lines map to the WHITE light channel; other descriptions must match a COLOR
-            // name after upper-casing, or Enum.Parse throws.
-            var descToChannel = (DriverStackBase.COLOR)
-              Enum.Parse(
-              typeof( DriverStackBase.COLOR ),
-              ( line.Description.ToString() == "CLEAR" ? "WHITE" : line.Description.ToString().ToUpper() ) );
+            // The line's light colour names the channel, as DriveLightToSetPoint reads it back.
+            var descToChannel = line.LightColor;
 
             // Single throws unless the step has exactly one entry for that channel.
             calibrationStep.Light.Channel.Single( x => x.Channel == descToChannel ).Setpoint = configPair.Item1;
