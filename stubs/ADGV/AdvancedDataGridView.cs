@@ -3,8 +3,14 @@
 // the filter and sort strings are DataView expressions, passed through FilterStringChanged and
 // SortStringChanged and then set on the grid's BindingSource data source. Values are matched as stored
 // (numbers in decimal, enums as their numbers), not as the grid formats them.
+// The viewer's grid handlers are written for .NET's DataGridView, which Mono's differs from in two places:
+// Mono raises no DataBindingComplete when a new filter or sort resets the rows, and it commits an edit by
+// converting the typed text with the column type's converter first, raising CellValidating with the converted
+// value and never raising CellParsing. This grid raises DataBindingComplete after each filter and sort, and its
+// text cells hand CellValidating the typed text and convert it through CellParsing, as .NET's grid does.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -112,6 +118,7 @@ namespace Zuby.ADGV
             if (DataSource is BindingSource source)
             {
                 apply(source);
+                OnDataBindingComplete(new DataGridViewBindingCompleteEventArgs(ListChangedType.Reset));
             }
             if (!invokeBefore)
             {
@@ -157,6 +164,10 @@ namespace Zuby.ADGV
         protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
         {
             base.OnColumnAdded(e);
+            if (e.Column.CellTemplate?.GetType() == typeof(DataGridViewTextBoxCell))
+            {
+                e.Column.CellTemplate = new TextBoxCell();
+            }
             // The grid sorts its columns itself, through the data source's sort string.
             if (FilterAndSortEnabled && e.Column.SortMode == DataGridViewColumnSortMode.Automatic)
             {
@@ -181,6 +192,31 @@ namespace Zuby.ADGV
             headerMenu.Items.Add("Filter...", null, (s, a) => AskFilter(column));
             headerMenu.Items.Add("Clear filter", null, (s, a) => SetFilter(column, null));
             headerMenu.Show(this, GetCellDisplayRectangle(e.ColumnIndex, -1, false).Left, ColumnHeadersHeight);
+        }
+
+        /// <summary>
+        /// Text cell that keeps the typed text through the parse, so CellValidating sees the text, and converts it
+        /// when the value is stored: through CellParsing, else with the column type's converter.
+        /// </summary>
+        private sealed class TextBoxCell : DataGridViewTextBoxCell
+        {
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+            {
+                return formattedValue;
+            }
+
+            protected override bool SetValue(int rowIndex, object value)
+            {
+                // Mono gives its cells no value type of their own; the bound column has it.
+                Type type = OwningColumn?.ValueType ?? ValueType;
+                if (value is string text && type != typeof(string))
+                {
+                    var e = new DataGridViewCellParsingEventArgs(rowIndex, ColumnIndex, text, type, InheritedStyle);
+                    ((AdvancedDataGridView)DataGridView).OnCellParsing(e);
+                    value = e.ParsingApplied ? e.Value : base.ParseFormattedValue(e.Value, InheritedStyle, null, null);
+                }
+                return base.SetValue(rowIndex, value);
+            }
         }
     }
 }

@@ -532,6 +532,8 @@ namespace _4lsopalkellyviewer.GUI
             dgRegisters.Columns["Address"].DefaultCellStyle.Format = (sender as ToolStripButton).Checked ? "X2" : "N0";
             toggleHexDecValuesToolStripMenuItem.Text = (sender as ToolStripButton).Checked ? "Decimal View" : "Hexadecimal View";
             btnHexDec.Checked = dgRegisters.Columns["Value"].DefaultCellStyle.Format == "X2";
+            // Mono does not repaint the grid when a column's format changes.
+            dgRegisters.Invalidate();
         }
 
         private void toggleHexDecValuesToolStripMenuItem_Click(object sender, EventArgs e)
