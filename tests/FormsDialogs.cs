@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -56,6 +57,27 @@ namespace Program.Tests
                 call();
             }
             return captions;
+        }
+
+        /// <summary>The viewer's own (internal) settings.</summary>
+        public static readonly ApplicationSettingsBase ViewerSettings = (ApplicationSettingsBase)typeof(MainForm).Assembly
+            .GetType("_4lsopalkellyviewer.Properties.Settings").GetProperty("Default").GetValue(null);
+
+        /// <summary>
+        /// Runs the test and puts back the thread's synchronization context, which the first control made on
+        /// the thread replaces with Windows Forms' own (later tests on the thread would post to it).
+        /// </summary>
+        public static void KeepingContext(Action test)
+        {
+            SynchronizationContext context = SynchronizationContext.Current;
+            try
+            {
+                test();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         /// <summary>Calls a private instance method, e.g. an event handler.</summary>

@@ -27,21 +27,24 @@ namespace Program.Tests
         /// <summary>Runs the test on the window opened from the Registers button, and closes it.</summary>
         private void WithRegisters(Action test)
         {
-            MainForm main = MainWindowWithBoard(SensorFamily._4LS_5K_RGB);
-            Call(main, "btnRegisters_Click", main, EventArgs.Empty);
-            form = RegistersForm.GetInstance(null);
-            grid = Field<DataGridView>(form, "dgRegisters");
-            driver = Field<Driver4LS>(form, "driver");
-            Application.DoEvents();
-            try
+            KeepingContext(() =>
             {
-                test();
-            }
-            finally
-            {
-                form.Close();
-                main.Dispose();
-            }
+                MainForm main = MainWindowWithBoard(SensorFamily._4LS_5K_RGB);
+                Call(main, "btnRegisters_Click", main, EventArgs.Empty);
+                form = RegistersForm.GetInstance(null);
+                grid = Field<DataGridView>(form, "dgRegisters");
+                driver = Field<Driver4LS>(form, "driver");
+                Application.DoEvents();
+                try
+                {
+                    test();
+                }
+                finally
+                {
+                    form.Close();
+                    main.Dispose();
+                }
+            });
         }
 
         private DataGridViewRow Row(string name, Tap tap = Tap.Top) => grid.Rows.Cast<DataGridViewRow>().First(r =>
@@ -67,6 +70,24 @@ namespace Program.Tests
             Assert.True(((DataGridViewDisableButtonCell)readOnly.Cells["btnRead"]).Enabled);
             Assert.True(((DataGridViewDisableButtonCell)readWrite.Cells["btnWrite"]).Enabled);
         });
+
+        [Fact]
+        public void AdvancedFunctionalityShowsEveryRegisterAndLetsReadOnlyOnesBeSent()
+        {
+            ViewerSettings["IsActiveAdvancedFunctionality"] = true;
+            try
+            {
+                WithRegisters(() =>
+                {
+                    Assert.Equal(driver.Registers.Count, grid.Rows.Count);
+                    Assert.True(((DataGridViewDisableButtonCell)Row("CRReg").Cells["btnWrite"]).Enabled);
+                });
+            }
+            finally
+            {
+                ViewerSettings["IsActiveAdvancedFunctionality"] = false;
+            }
+        }
 
         [Fact]
         public void SendWritesTheRowToTheBoardAndGetReadsItBack() => WithRegisters(() =>

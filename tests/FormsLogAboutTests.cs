@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using _4lsopalkellyviewer.GUI;
+using _4lsopalkellyviewer.Utilities;
+using Xunit;
+using static Program.Tests.FormsDialogs;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The Log window and the About box, opened from the main window's Help menu.
+    /// </summary>
+    [Collection("DriverStack")]
+    public class FormsLogAboutTests
+    {
+        [Fact]
+        public void LogWindowShowsTheLogFileAndThenEachTraceLineAsItIsWritten()
+        {
+            KeepingContext(() =>
+            {
+                FileInfo logFile = ExecutionLogFileUtilities.GetLogFile();
+                File.AppendAllText(logFile.FullName, "Application Start" + Environment.NewLine);
+                using (var main = new MainForm())
+                {
+                    Call(main, "logToolStripMenuItem_Click", main, EventArgs.Empty);
+                    LogForm log = Application.OpenForms.OfType<LogForm>().Single();
+                    try
+                    {
+                        Trace.WriteLine("Read register: regbus_fpga roi_enable <- 0x00");
+                        string text = Field<RichTextBox>(log, "rtbLog").Text;
+
+                        Assert.StartsWith("Application Start", text);
+                        Assert.Contains("Read register: regbus_fpga roi_enable <- 0x00", text);
+                    }
+                    finally
+                    {
+                        log.Close();
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void AboutBoxOpensWithTheProgramsTitle()
+        {
+            KeepingContext(() =>
+            {
+                using (var main = new MainForm())
+                {
+                    var captions = Answer(() => Call(main, "btnAbout_Click", main, EventArgs.Empty), "OK");
+
+                    Assert.Equal(new[] { "About 4LS Viewer" }, captions);
+                }
+            });
+        }
+    }
+}
