@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using _4LSOpalKellyAPI.Camera;
 using _4LSOpalKellyAPI.Model;

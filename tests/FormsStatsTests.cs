@@ -8,7 +8,6 @@ using _4LSOpalKellyAPI.Utilities;
 using _4lsopalkellyviewer.Camera.ImageProcessing;
 using _4lsopalkellyviewer.GUI;
 using Ralveto.Controls.Charting;
-using Ralveto.Imaging;
 using Xunit;
 using static Program.Tests.FormsDialogs;
 
