@@ -43,10 +43,9 @@ namespace Program.Tests
 
         public CalibrationTests()
         {
-            // The window's thread: awaits come back to it through its messages. Mono's own context,
-            // which a new control installs, posts to the thread that first made one: another test's.
+            // The window's thread: awaits come back to it through its messages (see KeepingContext).
             WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new ControlContext());
+            SynchronizationContext.SetSynchronizationContext(new FormsDialogs.ControlContext());
             answer.Tick += (s, e) =>
             {
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
@@ -62,18 +61,6 @@ namespace Program.Tests
         {
             answer.Dispose();
             SynchronizationContext.SetSynchronizationContext(context);
-        }
-
-        /// <summary>Posts to a control made on this thread, so the thread's message loop runs the callbacks.</summary>
-        internal sealed class ControlContext : SynchronizationContext
-        {
-            private readonly Control control = new Control();
-
-            public ControlContext() => control.CreateControl();
-
-            public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
-
-            public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
         }
 
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, Private).GetValue(owner);

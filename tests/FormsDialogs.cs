@@ -64,20 +64,35 @@ namespace Program.Tests
             .GetType("_4lsopalkellyviewer.Properties.Settings").GetProperty("Default").GetValue(null);
 
         /// <summary>
-        /// Runs the test and puts back the thread's synchronization context, which the first control made on
-        /// the thread replaces with Windows Forms' own (later tests on the thread would post to it).
+        /// Runs the test with its awaits posted to a control of this thread, and puts back the thread's
+        /// synchronization context. Mono's own context, which a new control installs, posts to the thread
+        /// that first made one: another test's.
         /// </summary>
         public static void KeepingContext(Action test)
         {
             SynchronizationContext context = SynchronizationContext.Current;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             try
             {
+                SynchronizationContext.SetSynchronizationContext(new ControlContext());
                 test();
             }
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(context);
             }
+        }
+
+        /// <summary>Posts to a control made on this thread, so the thread's message loop runs the callbacks.</summary>
+        internal sealed class ControlContext : SynchronizationContext
+        {
+            private readonly Control control = new Control();
+
+            public ControlContext() => control.CreateControl();
+
+            public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
+
+            public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
         }
 
         /// <summary>Calls a private instance method, e.g. an event handler.</summary>

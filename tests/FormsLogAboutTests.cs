@@ -30,7 +30,7 @@ namespace Program.Tests
                     try
                     {
                         Trace.WriteLine("Read register: regbus_fpga roi_enable <- 0x00");
-                        string text = Field<RichTextBox>(log, "rtbLog").Text;
+                        string text = Field<TextBox>(log, "tbLog").Text;
 
                         Assert.StartsWith("Application Start", text);
                         Assert.Contains("Read register: regbus_fpga roi_enable <- 0x00", text);
