@@ -36,9 +36,13 @@ namespace _4lsopalkellyviewer.GUI
         {
             if (linePlot0.InvokeRequired)
             {
-                // Frame events arrive off the UI thread; Invoke blocks the capture thread until
-                // this frame has been drawn, so frames cannot pile up behind the UI.
-                linePlot0.Invoke(new Action<object, ImageReceivedEventArgs>(cameraController_ImageTransaction), sender, e);
+                // Frame events arrive on the capture thread while it holds the driver's lock. It
+                // waits for the UI to draw the frame, so frames cannot pile up, but only briefly,
+                // as a UI call may be waiting on that lock; a frame that comes while the last one
+                // is still queued is dropped.
+                if (plotFrame?.IsCompleted != false)
+                    plotFrame = linePlot0.BeginInvoke(new Action<object, ImageReceivedEventArgs>(cameraController_ImageTransaction), sender, e);
+                plotFrame.AsyncWaitHandle.WaitOne(100);
                 return;
             }
 
@@ -58,8 +62,10 @@ namespace _4lsopalkellyviewer.GUI
 
             PGMImage imgPGM = new PGMImage(e.Width, e.Height, (int)e.BitsPerPixel, e.PixelData);
             // Crop to the selected horizontal region at full height; XMin and XLength are in
-            // source-image columns.
-            SubImageDecorator subImage = new SubImageDecorator(imgPGM, XMin, 0, XLength, ImageHeight);
+            // source-image columns. A region starting past the columns left ends at the last one; a
+            // frame grabbed before a height change, or for an odd height (the counter rounds down),
+            // has fewer rows than ImageHeight.
+            SubImageDecorator subImage = new SubImageDecorator(imgPGM, XMin, 0, Math.Min(XLength, imgPGM.Width - XMin), Math.Min(ImageHeight, imgPGM.Height));
 
             FourLSVisualDecorator myImage = new FourLSVisualDecorator(subImage, SensorFamily.CurrentSensor, dsWrapper.Driver.Tap);
             // Kept for the save-line menu, which cuts rows out of the most recent decorated frame.
@@ -107,7 +113,9 @@ namespace _4lsopalkellyviewer.GUI
         {
             if (myDisplay.InvokeRequired)
             {
-                myDisplay.Invoke(new Action<object, ImageProcessedEventArgs>(cameraController_ImageProcessed), sender, e);
+                if (displayFrame?.IsCompleted != false)
+                    displayFrame = myDisplay.BeginInvoke(new Action<object, ImageProcessedEventArgs>(cameraController_ImageProcessed), sender, e);
+                displayFrame.AsyncWaitHandle.WaitOne(100);
                 return;
             }
 
@@ -132,7 +140,7 @@ namespace _4lsopalkellyviewer.GUI
             // flyweights are not used by two frames at once.
             lock (imageLocker)
             {
-                SubImageDecorator subImg = new SubImageDecorator(img, XMin, 0, XLength, ImageHeight);
+                SubImageDecorator subImg = new SubImageDecorator(img, XMin, 0, Math.Min(XLength, img.Width - XMin), Math.Min(ImageHeight, img.Height));
                 GrayImage temp_image = new VisualDecorator(subImg)
                 {
                     InFormat = img.BitsPerPixel == 12 ? InputFormat.TwelveBitsLSB : InputFormat.EightBitsLSB
@@ -425,16 +433,14 @@ namespace _4lsopalkellyviewer.GUI
             {
                 ContextMenuStrip parent = (sender as ToolStripItem).Owner as ContextMenuStrip;
                 var plot = parent.SourceControl as Ralveto.Controls.Charting.FastPlot;
-                // The "line0" plot saves row 1 and every other plot saves row 0. This is the
-                // reverse of the rows drawn in the image handler.
-                var subImg = plot.Tag.Equals("line0") ? new SubImageDecorator(image, 0, 1, image.Width, 1) : new SubImageDecorator(image, 0, 0, image.Width, 1);
+                // The second line's plot saves row 1 and the others row 0, as drawn.
+                var subImg = plot.Tag.Equals("line1") ? new SubImageDecorator(image, 0, 1, image.Width, 1) : new SubImageDecorator(image, 0, 0, image.Width, 1);
 
-                // A .csv name is written as CSV and then also passed to Save under the same file
-                // name.
+                // A .csv name is written as CSV, any other name as PGM.
                 if (Path.GetExtension(saveFIleDlg.FileName) == ".csv")
                     Utilities.ExtensionMethods.SaveAsCSV(subImg, saveFIleDlg.FileName);
-
-                subImg.Save(saveFIleDlg.FileName);
+                else
+                    subImg.Save(saveFIleDlg.FileName);
                 MessageBox.Show(this, "The image has been saved!", "Saved successfully", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }

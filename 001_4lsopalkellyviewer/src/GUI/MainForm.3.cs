@@ -65,7 +65,7 @@ namespace _4lsopalkellyviewer.GUI
 
 				// Files are written in parallel off the UI thread. The radio buttons and text
 				// boxes are read from worker threads inside this loop.
-				await Task.Run(() => Parallel.ForEach(imgLst, img =>
+				await Task.Run(() => Parallel.ForEach(imgLst, (img, state, index) =>
 				{
 					string path = txtOutFolder.Text + Path.DirectorySeparatorChar +
 									SensorFamily.CurrentSensor.SystemName +
@@ -73,7 +73,7 @@ namespace _4lsopalkellyviewer.GUI
 									(!string.IsNullOrEmpty(txtSerialNumber.Text) ? txtSerialNumber.Text + "_" : "") +
 									(rbTop.Checked ? "Top" : "Bottom") +
 									"_" +
-									imgLst.IndexOf(img) +
+									index +
 									".pgm";
 
 					Trace.TraceInformation("Saving image: " + Path.GetFileName(path));

@@ -352,13 +352,12 @@ namespace _4lsopalkellyviewer.GUI
             get { return isConnected; }
             set
             {
-                // Only actual changes update the icon, log and notify. The log line reads the
-                // driver's state, not the new value.
+                // Only actual changes update the icon, log and notify.
                 if (value != isConnected)
                 {
                     isConnected = value;
                     this.USBLinkIcon.Image = value ? Resources.computer_microprocessor : Resources.Disconnected;
-                    Trace.WriteLine("Sensor powered " + (dsWrapper.Driver.IsConnected ? "up" : "down") + ".");
+                    Trace.WriteLine("Sensor powered " + (value ? "up" : "down") + ".");
                     this.Notify("IsConnected");
                 }
             }

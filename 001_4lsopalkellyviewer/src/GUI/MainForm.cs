@@ -40,6 +40,7 @@ namespace _4lsopalkellyviewer.GUI
         private ManualResetEventSlim _canDisplayImage = new ManualResetEventSlim(true); // flag to know when it is safe to update image on the form
         private object imageLocker = new object();
         private string lastTestedSN = string.Empty;
+        private IAsyncResult plotFrame, displayFrame; // the frames last queued to the UI thread
         #endregion
 
         #region controls

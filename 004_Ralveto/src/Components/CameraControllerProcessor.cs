@@ -81,7 +81,9 @@ namespace Ralveto.Components
                     StartCapture();
                 }
 
-                await Task.Run(() =>
+                // A thread of its own for the whole recording, so the pool keeps its threads for
+                // the frames' processing.
+                await Task.Factory.StartNew(() =>
                 {
                     foreach (var frame in frames.GetConsumingEnumerable(cancel.Token))
                     {
@@ -93,7 +95,7 @@ namespace Ralveto.Components
                             break;
                         }
                     }
-                }).ConfigureAwait(false);
+                }, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
