@@ -446,6 +446,27 @@ namespace Program.Tests
     public class MainWindowLifeTests
     {
         [Fact]
+        public void StartAsksForTheSensorInitializesItAndPlaysUntilStopped()
+        {
+            using (var w = new MainWindowHarness())
+            {
+                var title = w.Ui(() => w.Form.Text);
+                var hardware = w.Ui(() => w.Get<ToolStripStatusLabel>("tbConnectedHardware").Text);
+                w.Call("btnStop_Click");
+                w.Call("btnPlay_Click");
+                w.Frames(3);
+                var frames = w.Ui(() => w.Get<Label>("lblFrameCount").Text);
+                w.Call("btnStop_Click");
+
+                Assert.Equal("Select the device", w.Captions.First());
+                Assert.Equal("4LS Viewer - 4LS 5K RGB", title);
+                Assert.EndsWith(" / 4LS 5K RGB", hardware);
+                Assert.Matches("Frame: [1-9]", frames);
+                Assert.False(w.Wrapper.CameraController.IsCapturing);
+            }
+        }
+
+        [Fact]
         public void PowerDownThenUpAgainAndExitPowersDown()
         {
             using (var w = new MainWindowHarness())
