@@ -15,6 +15,7 @@ using SensorTestFramework.Events;
 using SensorTestFramework.Storage;
 using SensorTestFramework.TestSystem;
 using Xunit;
+using static Program.Tests.FormsDialogs;
 
 namespace Program.Tests
 {
@@ -45,7 +46,7 @@ namespace Program.Tests
         {
             // The window's thread: awaits come back to it through its messages (see KeepingContext).
             WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new FormsDialogs.ControlContext());
+            SynchronizationContext.SetSynchronizationContext(new ControlContext());
             answer.Tick += (s, e) =>
             {
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
@@ -62,10 +63,6 @@ namespace Program.Tests
             answer.Dispose();
             SynchronizationContext.SetSynchronizationContext(context);
         }
-
-        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, Private).GetValue(owner);
-
-        private static void Call(object owner, string name) => owner.GetType().GetMethod(name, Private).Invoke(owner, null);
 
         private static bool LockedUI => (bool)program.GetProperty("LockedUI", Private).GetValue(null);
 

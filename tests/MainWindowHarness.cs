@@ -29,7 +29,7 @@ namespace Program.Tests
                 // made it, so this thread gets a context of its own for the window's awaits.
                 WindowsFormsSynchronizationContext.AutoInstall = false;
                 Form = new MainForm();
-                SynchronizationContext.SetSynchronizationContext(new FormContext(Form));
+                SynchronizationContext.SetSynchronizationContext(new FormsDialogs.ControlContext());
                 program.GetProperty("mainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Form);
                 using (var answer = new System.Windows.Forms.Timer { Interval = 50 })
                 {
@@ -57,7 +57,7 @@ namespace Program.Tests
 
         public bool Closed => !ui.IsAlive;
 
-        public T Field<T>(string name) => (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+        public T Field<T>(string name) => FormsDialogs.Field<T>(Form, name);
 
         public T Get<T>(string control) => Ui(() => Field<T>(control));
 
@@ -109,20 +109,6 @@ namespace Program.Tests
                     form.Close();
                 }
             }
-        }
-
-        private sealed class FormContext : SynchronizationContext
-        {
-            private readonly Control control;
-
-            public FormContext(Control control)
-            {
-                this.control = control;
-            }
-
-            public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
-
-            public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
         }
 
         private static IEnumerable<Control> All(Control parent) =>
