@@ -1,7 +1,7 @@
 // Stand-in for ADGV's AdvancedDataGridView (Zuby.ADGV), with only the members the viewer uses.
 // A click on a column header opens a menu to sort the column or filter it by a text its values contain;
-// the filter and sort strings are DataView expressions, passed through FilterStringChanged and
-// SortStringChanged and then set on the grid's BindingSource data source. Values are matched as stored
+// the filter and sort strings are DataView expressions, the filter passed through FilterStringChanged, and
+// then set on the grid's BindingSource data source. Values are matched as stored
 // (numbers in decimal, enums as their numbers), not as the grid formats them.
 // The viewer's grid handlers are written for .NET's DataGridView, which Mono's differs from in two places:
 // Mono raises no DataBindingComplete when a new filter or sort resets the rows, and it commits an edit by
@@ -35,17 +35,7 @@ namespace Zuby.ADGV
             public string FilterString { get; set; }
         }
 
-        public class SortEventArgs : EventArgs
-        {
-            /// <summary>
-            /// The sort about to be set on the data source; handlers may change it.
-            /// </summary>
-            public string SortString { get; set; }
-        }
-
         public event EventHandler<FilterEventArgs> FilterStringChanged;
-
-        public event EventHandler<SortEventArgs> SortStringChanged;
 
         public bool FilterAndSortEnabled { get; set; }
 
@@ -99,11 +89,8 @@ namespace Zuby.ADGV
             {
                 c.HeaderCell.SortGlyphDirection = c == column ? order : SortOrder.None;
             }
-            var e = new SortEventArgs
-            {
-                SortString = column == null ? "" : $"{column.DataPropertyName} {(order == SortOrder.Ascending ? "ASC" : "DESC")}"
-            };
-            RaiseAndApply(SortStringChanged, e, SortStringChangedInvokeBeforeDatasourceUpdate, source => source.Sort = e.SortString);
+            string sort = column == null ? "" : $"{column.DataPropertyName} {(order == SortOrder.Ascending ? "ASC" : "DESC")}";
+            RaiseAndApply(null, EventArgs.Empty, true, source => source.Sort = sort);
         }
 
         /// <summary>

@@ -118,16 +118,25 @@ namespace _4LSOpalKellyAPI.Camera
 
         public static IntPtr system_create()
         {
+            // The callers check a system file's '\' path with File.Exists before they load it, and Mono takes that '\'
+            // as part of the name (MONO_IOMAP maps no relative path there): the working folder's system files are
+            // also linked under such names.
+            if (Path.DirectorySeparatorChar != '\\' && Directory.Exists("Driverstack Files"))
+                foreach (string file in Directory.GetFiles("Driverstack Files", "*.system"))
+                    symlink(file, "Driverstack Files\\" + Path.GetFileName(file));
             lock (sync) return NewHandle(new SimulatedBoard());
         }
 
+        [DllImport("libc")]
+        private static extern int symlink(string target, string link);
+
         public static uint system_option_set(IntPtr system, string option) => OnSystem(system, board => board.SetOption(option) ? OK : NOT_FOUND);
 
-        /// <summary>Loads a ".system" file: the magic line "4LS-SIM-SYSTEM" then key=value lines.</summary>
+        /// <summary>Loads a ".system" file: the magic line "4LS-SIM-SYSTEM" then key=value lines; '\' separates folders.</summary>
         public static uint system_load(IntPtr system, string filePath)
         {
             string[] lines;
-            try { lines = File.ReadAllLines(filePath); }
+            try { lines = File.ReadAllLines(filePath.Replace('\\', Path.DirectorySeparatorChar)); }
             catch (Exception) { return NOT_FOUND; }
             return OnSystem(system, board => board.Load(lines) ? OK : FILE_INVALID);
         }

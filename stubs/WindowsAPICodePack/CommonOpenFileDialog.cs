@@ -9,13 +9,12 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
     /// </summary>
     public enum CommonFileDialogResult
     {
-        None,
         Ok,
         Cancel
     }
 
     /// <summary>
-    /// Open dialog that picks a folder when IsFolderPicker is set, otherwise a file.
+    /// Open dialog that picks a folder, as the viewer asks for with IsFolderPicker.
     /// </summary>
     public class CommonOpenFileDialog
     {
@@ -24,22 +23,20 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         public bool IsFolderPicker { get; set; }
 
         /// <summary>
-        /// The chosen folder or file, set when the dialog closes with Ok.
+        /// The chosen folder, set when the dialog closes with Ok.
         /// </summary>
         public string FileName { get; private set; }
 
         public CommonFileDialogResult ShowDialog()
         {
-            using (CommonDialog dialog = IsFolderPicker
-                ? (CommonDialog)new FolderBrowserDialog { SelectedPath = InitialDirectory }
-                : new OpenFileDialog { InitialDirectory = InitialDirectory })
+            using (var dialog = new FolderBrowserDialog { SelectedPath = InitialDirectory })
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
                     return CommonFileDialogResult.Cancel;
                 }
 
-                FileName = (dialog as FolderBrowserDialog)?.SelectedPath ?? ((OpenFileDialog)dialog).FileName;
+                FileName = dialog.SelectedPath;
                 return CommonFileDialogResult.Ok;
             }
         }

@@ -29,12 +29,51 @@ namespace _4lsopalkellyviewer.GUI
 
     private void InitializeComponent()
     {
-      this.pbLogo = new PictureBox { Name = "pbLogo", Image = Resources._4LS, SizeMode = PictureBoxSizeMode.Zoom, Location = new System.Drawing.Point(12, 12), Size = new System.Drawing.Size(64, 64) };
-      this.lblProduct = new Label { Name = "lblProduct", Location = new System.Drawing.Point(90, 15), AutoSize = true, Font = new System.Drawing.Font("Calibri", 12F, System.Drawing.FontStyle.Bold) };
-      this.lblVersion = new Label { Name = "lblVersion", Location = new System.Drawing.Point(90, 45), AutoSize = true };
-      this.tbLicense = new TextBox { Name = "tbLicense", Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Location = new System.Drawing.Point(12, 90), Size = new System.Drawing.Size(440, 220), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
-      this.btnOK = new Button { Name = "btnOK", Text = "OK", DialogResult = DialogResult.OK, Location = new System.Drawing.Point(377, 320), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+      this.pbLogo = new PictureBox();
+      this.lblProduct = new Label();
+      this.lblVersion = new Label();
+      this.tbLicense = new TextBox();
+      this.btnOK = new Button();
       this.SuspendLayout();
+      // 
+      // pbLogo
+      // 
+      this.pbLogo.Name = "pbLogo";
+      this.pbLogo.Image = Resources._4LS;
+      this.pbLogo.SizeMode = PictureBoxSizeMode.Zoom;
+      this.pbLogo.Location = new System.Drawing.Point(12, 12);
+      this.pbLogo.Size = new System.Drawing.Size(64, 64);
+      // 
+      // lblProduct
+      // 
+      this.lblProduct.Name = "lblProduct";
+      this.lblProduct.Location = new System.Drawing.Point(90, 15);
+      this.lblProduct.AutoSize = true;
+      this.lblProduct.Font = new System.Drawing.Font("Calibri", 12F, System.Drawing.FontStyle.Bold);
+      // 
+      // lblVersion
+      // 
+      this.lblVersion.Name = "lblVersion";
+      this.lblVersion.Location = new System.Drawing.Point(90, 45);
+      this.lblVersion.AutoSize = true;
+      // 
+      // tbLicense
+      // 
+      this.tbLicense.Name = "tbLicense";
+      this.tbLicense.Multiline = true;
+      this.tbLicense.ReadOnly = true;
+      this.tbLicense.ScrollBars = ScrollBars.Vertical;
+      this.tbLicense.Location = new System.Drawing.Point(12, 90);
+      this.tbLicense.Size = new System.Drawing.Size(440, 220);
+      this.tbLicense.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+      // 
+      // btnOK
+      // 
+      this.btnOK.Name = "btnOK";
+      this.btnOK.Text = "OK";
+      this.btnOK.DialogResult = DialogResult.OK;
+      this.btnOK.Location = new System.Drawing.Point(377, 320);
+      this.btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
       // 
       // CustomAboutBox
       // 

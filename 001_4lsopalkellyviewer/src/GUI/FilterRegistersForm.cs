@@ -29,11 +29,35 @@ namespace _4lsopalkellyviewer.GUI
 
     private void InitializeComponent()
     {
-      this.clbRegisters = new CheckedListBox { Name = "clbRegisters", CheckOnClick = true, Location = new System.Drawing.Point(12, 12), Size = new System.Drawing.Size(300, 400), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
-      this.btnOK = new Button { Name = "btnOK", Text = "OK", DialogResult = DialogResult.OK, Location = new System.Drawing.Point(156, 420), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-      this.btnCancel = new Button { Name = "btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new System.Drawing.Point(237, 420), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+      this.clbRegisters = new CheckedListBox();
+      this.btnOK = new Button();
+      this.btnCancel = new Button();
       this.SuspendLayout();
+      // 
+      // clbRegisters
+      // 
+      this.clbRegisters.Name = "clbRegisters";
+      this.clbRegisters.CheckOnClick = true;
+      this.clbRegisters.Location = new System.Drawing.Point(12, 12);
+      this.clbRegisters.Size = new System.Drawing.Size(300, 400);
+      this.clbRegisters.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+      // 
+      // btnOK
+      // 
+      this.btnOK.Name = "btnOK";
+      this.btnOK.Text = "OK";
+      this.btnOK.DialogResult = DialogResult.OK;
+      this.btnOK.Location = new System.Drawing.Point(156, 420);
+      this.btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
       this.btnOK.Click += new EventHandler(this.btnOK_Click);
+      // 
+      // btnCancel
+      // 
+      this.btnCancel.Name = "btnCancel";
+      this.btnCancel.Text = "Cancel";
+      this.btnCancel.DialogResult = DialogResult.Cancel;
+      this.btnCancel.Location = new System.Drawing.Point(237, 420);
+      this.btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
       // 
       // FilterRegistersForm
       // 

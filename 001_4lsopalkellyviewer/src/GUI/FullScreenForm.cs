@@ -56,8 +56,13 @@ namespace _4lsopalkellyviewer.GUI
 
     private void InitializeComponent()
     {
-      this.display = new DisplayAdapter { Name = "display", Dock = DockStyle.Fill };
+      this.display = new DisplayAdapter();
       this.SuspendLayout();
+      // 
+      // display
+      // 
+      this.display.Name = "display";
+      this.display.Dock = DockStyle.Fill;
       // 
       // FullScreenForm
       // 

@@ -58,8 +58,18 @@ namespace _4lsopalkellyviewer.GUI
     {
       // A plain text box: the listener's RichTextBox path writes each message over the selected
       // previous one.
-      this.tbLog = new TextBox { Name = "tbLog", Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, BackColor = System.Drawing.SystemColors.Window, WordWrap = false };
+      this.tbLog = new TextBox();
       this.SuspendLayout();
+      // 
+      // tbLog
+      // 
+      this.tbLog.Name = "tbLog";
+      this.tbLog.Dock = DockStyle.Fill;
+      this.tbLog.Multiline = true;
+      this.tbLog.ReadOnly = true;
+      this.tbLog.ScrollBars = ScrollBars.Both;
+      this.tbLog.BackColor = System.Drawing.SystemColors.Window;
+      this.tbLog.WordWrap = false;
       // 
       // LogForm
       // 

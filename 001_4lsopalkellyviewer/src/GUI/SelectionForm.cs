@@ -51,12 +51,45 @@ namespace _4lsopalkellyviewer.GUI
 
     private void InitializeComponent()
     {
-      this.lblSensor = new Label { Text = "Sensor:", Location = new System.Drawing.Point(12, 15), AutoSize = true };
-      this.cbSensor = new ComboBox { Name = "cbSensor", DropDownStyle = ComboBoxStyle.DropDownList, Location = new System.Drawing.Point(70, 12), Width = 180 };
-      this.lblBoard = new Label { Text = "Board:", Location = new System.Drawing.Point(12, 45), AutoSize = true };
-      this.cbBoard = new ComboBox { Name = "cbBoard", DropDownStyle = ComboBoxStyle.DropDownList, Location = new System.Drawing.Point(70, 42), Width = 180 };
-      this.btnOK = new Button { Name = "btnOK", Text = "OK", DialogResult = DialogResult.OK, Location = new System.Drawing.Point(175, 75) };
+      this.lblSensor = new Label();
+      this.cbSensor = new ComboBox();
+      this.lblBoard = new Label();
+      this.cbBoard = new ComboBox();
+      this.btnOK = new Button();
       this.SuspendLayout();
+      // 
+      // lblSensor
+      // 
+      this.lblSensor.Text = "Sensor:";
+      this.lblSensor.Location = new System.Drawing.Point(12, 15);
+      this.lblSensor.AutoSize = true;
+      // 
+      // cbSensor
+      // 
+      this.cbSensor.Name = "cbSensor";
+      this.cbSensor.DropDownStyle = ComboBoxStyle.DropDownList;
+      this.cbSensor.Location = new System.Drawing.Point(70, 12);
+      this.cbSensor.Width = 180;
+      // 
+      // lblBoard
+      // 
+      this.lblBoard.Text = "Board:";
+      this.lblBoard.Location = new System.Drawing.Point(12, 45);
+      this.lblBoard.AutoSize = true;
+      // 
+      // cbBoard
+      // 
+      this.cbBoard.Name = "cbBoard";
+      this.cbBoard.DropDownStyle = ComboBoxStyle.DropDownList;
+      this.cbBoard.Location = new System.Drawing.Point(70, 42);
+      this.cbBoard.Width = 180;
+      // 
+      // btnOK
+      // 
+      this.btnOK.Name = "btnOK";
+      this.btnOK.Text = "OK";
+      this.btnOK.DialogResult = DialogResult.OK;
+      this.btnOK.Location = new System.Drawing.Point(175, 75);
       // 
       // SelectionForm
       // 

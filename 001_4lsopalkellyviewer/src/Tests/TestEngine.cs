@@ -262,7 +262,7 @@ namespace _4lsopalkellyviewer.Tests
         {
             get
             {
-                // Any mode other than _12bits runs the 8-bit testers.
+                // Any mode other than TwelveBit runs the 8-bit testers.
                 if (BitModeOperation == BitMode.TwelveBit)
                 {
                     yield return BlackOffsetCalibration12BitsTester.Factory;

@@ -262,10 +262,10 @@ namespace _4LSOpalKellyAPI.Camera
                     switch (boardType)
                     {
                         case BoardType.V1_X:
-                            DriverStack.LoadSystemFile(@"Driverstack Files/4LS_V1_Full_System.system");
+                            DriverStack.LoadSystemFile(@"Driverstack Files\4LS_V1_Full_System.system");
                             break;
                         case BoardType.V2_X:
-                            DriverStack.LoadSystemFile(@"Driverstack Files/4LS_V2_Full_System.system");
+                            DriverStack.LoadSystemFile(@"Driverstack Files\4LS_V2_Full_System.system");
                             break;
                     }
 

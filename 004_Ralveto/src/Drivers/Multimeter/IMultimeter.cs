@@ -6,12 +6,12 @@ namespace Ralveto.Drivers.Multimeter
     /// Contract for a multimeter driver: connection control, change notifications, and the latest
     /// reading paired with its unit text.
     ///   Interface to use the multimeter U3560A from Keysight.
+    /// All four events carry plain EventArgs, so handlers must call GetReading or
+    /// GetCurrentScreenDisplay to get data.
     /// </summary>
     public interface IMultimeter
     {
         /// <summary>
-        /// All four events carry plain EventArgs, so handlers must call GetReading or
-        /// GetCurrentScreenDisplay to get data.
         /// Event that is triggered when the reading value changes.
         /// </summary>
         event EventHandler<EventArgs> OnReadingChange;
@@ -37,8 +37,7 @@ namespace Ralveto.Drivers.Multimeter
         /// Gets latest reading.
         /// Method to get the current measure read of the multimeter.
         /// </summary>
-        /// <returns>Reading and unit.</returns>
-        /// <returns>Tuple Item1 contains the current reading and Item2 contains the scale ("pA", for example)</returns>
+        /// <returns>Reading and unit: Tuple Item1 contains the current reading and Item2 contains the scale ("pA", for example)</returns>
         Tuple<double, string> GetReading();
     }
 }
