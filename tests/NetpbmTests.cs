@@ -62,6 +62,17 @@ namespace Program.Tests
             Assert.Throws<FormatException>(() => PPMImage.FromStream(Ascii("P6\n2 2\n255\n\u0001\u0002")));
         }
 
+        [Fact]
+        public void AnyMaxvalIsReadWithItsSampleSizeAndScale()
+        {
+            // One byte per sample below 256, else two; 16-bit colour scaled by the file's maxval.
+            var bits = PGMImage.FromStream(Ascii("P5\n2 1\n1\n\u0001\u0000"));
+            Assert.Equal(new[] { 1, 0 }, new[] { bits[0, 0], bits[0, 1] });
+            Assert.Equal(300, PGMImage.FromStream(Ascii("P5\n1 1\n300\n\u0001\u002C"))[0, 0]);
+            var ppm = PPMImage.FromStream(new MemoryStream(Encoding.GetEncoding(28591).GetBytes("P6\n1 1\n4095\n\u000F\u00FF\u0008\u0000\u0000\u0000")));
+            Assert.Equal(unchecked((int)0xFFFF7F00), ppm[0, 0]);
+        }
+
         private static Stream Ascii(string s)
         {
             return new MemoryStream(Encoding.ASCII.GetBytes(s));

@@ -44,6 +44,32 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void CircularCutUsesItsRadiusAndFlipsWriteWhereTheyRead()
+        {
+            var cut = new CircularCutCornersDecorator(Ramp(), 1);
+            Assert.Equal(new[] { 0, 10 }, new[] { cut[0, 3], cut[2, 2] });
+
+            var img = Ramp();
+            var h = new FlipHorizontalImageDecorator(img);
+            var v = new FlipVerticalImageDecorator(img);
+            h[1, 0] = 99;
+            v[0, 1] = 98;
+            Assert.Equal(new[] { 99, 98, 99, 98 }, new[] { h[1, 0], v[0, 1], img[1, 3], img[3, 1] });
+        }
+
+        [Fact]
+        public void LowPassMeanIsCentredAndCoversTheLastRowsAndColumns()
+        {
+            // 6x6 flat at 100 with one pixel of 190 at (3, 3): a 3x3 mean around it gives 110.
+            var img = new PGMImage(6, 6, 8);
+            for (int i = 0; i < 6; i++)
+                for (int j = 0; j < 6; j++)
+                    img[i, j] = i == 3 && j == 3 ? 190 : 100;
+            var lp = new LowPassFilterMatrix(img, 3);
+            Assert.Equal(new[] { 100, 110, 110, 110, 100 }, new[] { lp[1, 1], lp[2, 2], lp[4, 4], lp[2, 4], lp[5, 5] });
+        }
+
+        [Fact]
         public void FilterDecoratorsComputeTheirNeighbourhoods()
         {
             var img = Ramp();
@@ -119,6 +145,16 @@ namespace Program.Tests
             Assert.Throws<InvalidOperationException>(() => mid[0].DSNUrms());
             Assert.Throws<InvalidOperationException>(() => dark.PRNUrms());
             Assert.Throws<InvalidOperationException>(() => EMVAStatistics.DynamicRange(dark, mid));
+        }
+
+        [Fact]
+        public void EmvaGainAndQuantumEfficiencyUseTheMeanTemporalVariance()
+        {
+            // Temporal variance 2 in the dark (mean 11) and 50 at mid light (mean 105).
+            var dark = new GrayImage[] { Frame(10, 10, 10, 10), Frame(12, 12, 12, 12) };
+            var mid = new GrayImage[] { Frame(100, 100, 100, 100), Frame(110, 110, 110, 110) };
+            Assert.Equal(48.0 / 94, EMVAStatistics.K(dark, mid), 6);
+            Assert.Equal(94.0 / 10 / (48.0 / 94), EMVAStatistics.QuantumEfficiency(dark, mid, 2, 5), 6);
         }
 
         [Fact]

@@ -314,7 +314,7 @@ namespace Ralveto.Imaging
             {
                 if (value < 1 || value > 0xffff || this.width < 0 || this.height < 0)
                     throw new FormatException("Invalid image header values.");
-                int bytesPerPixel = (int)Math.Ceiling(Math.Round(Math.Log(value, 2)) / 8);
+                int bytesPerPixel = value < 256 ? 1 : 2;
                 int dataLength = checked(this.Width * this.Height * bytesPerPixel);
                 this.maxGreyValue = value;
                 this.BitsPerPixel = GetNumBits(value);

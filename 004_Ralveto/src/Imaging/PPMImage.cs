@@ -252,7 +252,8 @@ namespace Ralveto.Imaging
                 // Pixels are stored row by row, so pixel (1, 2) of a 4-wide 8-bit image starts at
                 // byte 18.
                 int byteIndex = i * width * bytesPerPixelThree + j * bytesPerPixelThree;
-                const float convrt = 65535f;
+                // 16-bit samples are scaled by the file's maximum, or by 65535 when none was read.
+                float convrt = maxColorIntensity != -1 ? maxColorIntensity : 65535f;
                 // The alpha byte is always set to 0xFF so the returned value is an opaque ARGB
                 // colour.
                 if (!is16Bits)
@@ -292,7 +293,7 @@ namespace Ralveto.Imaging
                 }
                 else
                 {
-                    const int max = 0x0000ffff;
+                    int max = maxColorIntensity != -1 ? maxColorIntensity : 0x0000ffff;
                     ushort aux;
                     // Channels are written red first, since k = 2 selects bits 16 to 23 of the
                     // ARGB value.
@@ -492,10 +493,9 @@ namespace Ralveto.Imaging
             }
             set
             {
-                // Rounds the number of bits up to whole bytes, for example 255 gives 1 byte and
-                // 65535 gives 2.
-                int bitsPerColorChannel =
-                    (int)System.Math.Ceiling(System.Math.Round(System.Math.Log(value, 2)) / 8);
+                // One byte per sample below 256, else two, for example 255 gives 1 byte and
+                // 256 gives 2.
+                int bitsPerColorChannel = value < 256 ? 1 : 2;
                 maxColorIntensity = value;
 
                 // BitsPerPixel becomes 24 or 48, so depths such as 36 are never produced here.

@@ -12,8 +12,7 @@ namespace Ralveto.Imaging.Processing
         {
             this.width = image.Width;
             this.height = image.Height;
-            // The radius argument is not used; the field is set to 124.
-            this.radius = this.radius = 124;
+            this.radius = radius;
         }
 
         public override int Width { get { return width; } }

@@ -16,8 +16,7 @@ namespace Ralveto.Imaging.Processing
             }
             set
             {
-                // Writes are not mirrored and go to the unflipped position.
-                image[i, j] = value;
+                image[i, image.Width - 1 - j] = value;
             }
         }
     }

@@ -34,22 +34,21 @@ namespace Ralveto.Imaging.Processing
         {
             get
             {
-                // The window spans from i - (squareSize - 1) up to i, so the current pixel sits at
-                // the bottom-right corner, not the centre.
-                if (i < squareSize - 1 || j < squareSize - 1 || i > Height - squareSize - 1 || j > Width - squareSize - 1)
+                // The window spans from i - h to i - h + squareSize - 1, centred on the pixel;
+                // pixels whose window leaves the image are returned unfiltered.
+                int h = ((int)squareSize - 1) / 2;
+                if (i < h || j < h || i > Height - squareSize + h || j > Width - squareSize + h)
                     return image[i, j];
 
-                int res = 0;
+                float res = 0;
                 int k = 0;
-                for (int y = i - ((int)squareSize - 1); y < i - (squareSize - 1) + squareSize; y++)
-                    for (int x = j - ((int)squareSize - 1); x < j - (squareSize - 1) + squareSize; x++)
+                for (int y = i - h; y < i - h + squareSize; y++)
+                    for (int x = j - h; x < j - h + squareSize; x++)
                     {
-                        // Each product is truncated before summing, so the result can be slightly
-                        // below the true weighted sum.
-                        res += (int)(matrix[k] * image[y, x]);
+                        res += matrix[k] * image[y, x];
                         k++;
                     }
-                return res;
+                return (int)Math.Round(res);
             }
         }
     }

@@ -112,9 +112,7 @@ namespace Ralveto.Imaging.Statistics
             if (!midLightMean.IsMidLight())
                 throw new InvalidOperationException("Please check illumination for the mid light images");
 
-            // The variance images are reduced with VarianceDN, which gives their spatial spread,
-            // not their mean.
-            return (ImageStatistics.VarianceDN(midLightVar) - ImageStatistics.VarianceDN(darkVar)) / (ImageStatistics.MeanDN(midLightMean) - ImageStatistics.MeanDN(darkMean));
+            return (ImageStatistics.MeanDN(midLightVar) - ImageStatistics.MeanDN(darkVar)) / (ImageStatistics.MeanDN(midLightMean) - ImageStatistics.MeanDN(darkMean));
         }
 
         public static double QuantumEfficiency(
@@ -137,7 +135,7 @@ namespace Ralveto.Imaging.Statistics
             // Responsivity divided by the K expression above. Both rely on the mid-light mean
             // being above the dark mean.
             return (ImageStatistics.MeanDN(midLightMean) - ImageStatistics.MeanDN(darkMean)) / (irradiance * exposureTime) /
-                ((ImageStatistics.VarianceDN(midLightVar) - ImageStatistics.VarianceDN(darkVar)) / (ImageStatistics.MeanDN(midLightMean) - ImageStatistics.MeanDN(darkMean)));
+                ((ImageStatistics.MeanDN(midLightVar) - ImageStatistics.MeanDN(darkVar)) / (ImageStatistics.MeanDN(midLightMean) - ImageStatistics.MeanDN(darkMean)));
         }
 
         public static double DynamicRange(
