@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Ralveto.Components;
 using Ralveto.Controls;
 using Ralveto.Controls.Charting;
 using Ralveto.Imaging;
@@ -66,7 +67,21 @@ namespace Program.Tests
                 Assert.Throws<ArgumentException>(() => plot.DrawCurve(new PointF[0], 5, 1, 0, 1));
                 var five = Enumerable.Repeat(new[] { new PointF(0, 0) }.AsEnumerable(), 5);
                 Assert.Throws<ArgumentException>(() => plot.DrawCurve(five, 0, 1, 0, 1));
+                Assert.Throws<ArgumentException>(() => plot.DrawCurve(five.Select(s => Tuple.Create(s, Color.Red, "x")), 0, 1, 0, 1));
+                // The refused series were not kept: the plot still paints its one curve.
+                Assert.Contains(Pixels(plot.RenderToBitmap(300, 200)), c => c.ToArgb() == Color.Lime.ToArgb());
             }
+        }
+
+        [Fact]
+        public void SuccessToastAfterAnErrorToastShowsAsSuccess()
+        {
+            ToastNotification.ShowError("Run", "failed", 3600);
+            ToastNotification.ShowSuccess("Run", "passed", 3600);
+            var toast = Application.OpenForms.Cast<Form>().Single(f => f.Visible && !f.IsDisposed && f.GetType().Name == "ToastNotificationForm");
+            Assert.Equal("passed", toast.Controls.OfType<TextBox>().Single().Text);
+            Assert.Equal("Success", toast.GetType().GetProperty("Notification").GetValue(toast).ToString());
+            toast.Dispose();
         }
 
         [Fact]

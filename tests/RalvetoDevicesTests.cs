@@ -1,8 +1,11 @@
 using System;
+using System.Diagnostics;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Ralveto.Data;
 using Ralveto.Drivers.Grabbers;
+using Ralveto.Drivers.Grabbers.CameraExtensions;
 using Ralveto.Drivers.Grabbers.ErrorChecking;
 using Ralveto.Drivers.Grabbers.Events;
 using Ralveto.Imaging;
@@ -60,6 +63,51 @@ namespace Program.Tests
             Assert.Throws<RegisterOperationException>(() => line.WriteRegister(new RegisterPayload(2, false, 0, 256)));
             line.Dispose();
             Assert.Throws<ObjectDisposedException>(() => line.StartCapture());
+        }
+
+        [Fact]
+        public void CaptureSequenceAsyncEndsWhenTheFirstFrameComesAtOnce()
+        {
+            // A one-pixel frame comes as soon as the model starts; each sequence must still end.
+            var camera = new StaticLineCameraModel(new[] { 7 });
+            camera.WriteRegister(new RegisterPayload(0, false, 0, 1));
+            for (int n = 0; n < 40; n++)
+            {
+                var task = camera.CaptureSequenceAsync(1, 5000);
+                Assert.True(task.Wait(10000));
+                Assert.Equal(7, task.Result.Single()[0, 0]);
+            }
+        }
+
+        // A provider of processed frames that sends one frame as it starts.
+        private sealed class OneFrameProvider : IDataProcessed
+        {
+            public ImageData Data;
+            public event EventHandler<ImageDataProcessedEventArgs> ImageProcessed;
+            public event EventHandler<ExceptionEventArgs> Exception { add { } remove { } }
+            public event EventHandler<ImageReceivedEventArgs> ImageTransaction { add { } remove { } }
+            public event EventHandler<InterruptEventArgs> Interrupt { add { } remove { } }
+            public int Height => 1;
+            public int Width => 2;
+            public bool IsCapturing => false;
+            public bool IsConnected => true;
+            public void StartCapture() => ImageProcessed?.Invoke(this, new ImageDataProcessedEventArgs(0, 2, 1, 12, 0, 0, Data, 0, 0));
+            public void StopCapture() { }
+            public void WriteRegister(IRegisterPayload payload) { }
+            public int ReadRegister(IRegisterPayload payload) => 0;
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void RawProcessedCaptureEndsAtItsCountWithRawClippedToTheBitDepth()
+        {
+            var data = new ImageData(12, 1, 2);
+            data.SetDataRaw(new ushort[] { 5000, 1600 });
+            Assert.Equal(new byte[] { 255, 100 }, data.RawData1Byte);
+            var watch = Stopwatch.StartNew();
+            var frame = new OneFrameProvider { Data = data }.CaptureSequenceRawProcessed(1, 10000).Single().Single();
+            Assert.True(watch.ElapsedMilliseconds < 5000);
+            Assert.Equal(new[] { 4095, 1600 }, frame.Raw.GetRawData);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -28,6 +29,8 @@ namespace Program.Tests
             var db = Loaded(Db);
             var gain = db.RegisterFile.Single(r => r.Address == 32);
             Assert.Equal("x7", ((IDbComplexType)gain.Type)[7]);
+            Assert.True(((IDbComplexType)gain.Type).Contains(new KeyValuePair<uint, string>(7, "x7")));
+            Assert.False(((IDbComplexType)gain.Type).Contains(new KeyValuePair<uint, string>(7, "x8")));
             Assert.Equal(new[] { "16=1", "16=3", "33=9", "32=7" }, Sequence(db));
 
             var ms = new MemoryStream();

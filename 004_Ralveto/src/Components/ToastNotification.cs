@@ -59,14 +59,14 @@ namespace Ralveto.Components
         }
 
         /// <summary>
-        /// The type is used only when a new form is created. While a toast is still open it is
-        /// reused with its original type and icon, and only the title, text and duration are
-        /// replaced.
+        /// While a toast of the same type is still open it is reused, and only the title, text
+        /// and duration are replaced; an open toast of another type is disposed and replaced.
         /// </summary>
         static void InitializeInstance(ToastNotificationForm.NotificationType type)
         {
-            if (toastNotificationForm == null || toastNotificationForm.IsDisposed)
+            if (toastNotificationForm == null || toastNotificationForm.IsDisposed || toastNotificationForm.Notification != type)
             {
+                toastNotificationForm?.Dispose();
                 toastNotificationForm = new ToastNotificationForm(type);
             }
         }

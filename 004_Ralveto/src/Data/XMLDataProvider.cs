@@ -403,7 +403,7 @@ namespace Ralveto.Data
 
             public bool Contains(KeyValuePair<uint, string> item)
             {
-                return this.Contains<KeyValuePair<uint, string>>(item);
+                return this.Any(pair => pair.Equals(item));
             }
 
             public bool ContainsKey(uint key)

@@ -831,13 +831,11 @@ namespace Ralveto.Controls.Charting
             this.yAxis.MinValue = yMin;
             this.yAxis.MaxValue = yMax;
 
-            // The series are copied into an array before the count check. If more than four are
-            // given, the field has already been replaced by the time the exception is thrown.
-            this.series = data.ToArray();
-            if(series.Length > 4)
+            if(data.Count() > 4)
             {
                 throw new ArgumentException("Cannot plot more than 4 series.");
             }
+            this.series = data.ToArray();
 
             // Get the area to repaint
             using (Region invalidationRegion = new Region((redrawAll == true) ? (RectangleF)ClientRectangle : chartArea))
@@ -886,6 +884,11 @@ namespace Ralveto.Controls.Charting
             // This overload writes colors and labels into the existing arrays by index. The other
             // overloads reset them to the defaults, so custom colors last only until one of those
             // is called.
+            if (data.Count() > 4)
+            {
+                throw new ArgumentException("Cannot plot more than 4 series.");
+            }
+
             series = new List<PointF>[data.Count()];
             var d = data.ToArray();
             for (int i = 0; i < d.Length; i++)
@@ -893,11 +896,6 @@ namespace Ralveto.Controls.Charting
                 this.series[i] = d[i].Item1.ToList();
                 this.seriesColors[i] = d[i].Item2;
                 this.seriesLabels[i] = d[i].Item3;
-            }
-
-            if (series.Length > 4)
-            {
-                throw new ArgumentException("Cannot plot more than 4 series.");
             }
 
             // Get the area to repaint

@@ -65,6 +65,7 @@ namespace Ralveto.Drivers.Grabbers
         /// </summary>
         private static int Count;
         private static int numImagesCaptured;
+        private static AutoResetEvent aresetEvent;
 
         /// <summary>
         /// Handles the Raw Image
@@ -94,6 +95,10 @@ namespace Ralveto.Drivers.Grabbers
                 PPMImage processed = new PPMImage(e.Width, e.Height, 8, e.PixelData);
                 images[e.SensorID].Add(new Images(raw, processed));
                 numImagesCaptured++;
+                if (numImagesCaptured == Count)
+                {
+                    aresetEvent.Set();
+                }
             }
         }
 
@@ -132,7 +137,7 @@ namespace Ralveto.Drivers.Grabbers
             images = new List<List<Images>>();
             numImagesCaptured = 0;
             Count = count;
-            AutoResetEvent aresetEvent = new AutoResetEvent(false);
+            aresetEvent = new AutoResetEvent(false);
 
             try
             {
@@ -350,7 +355,7 @@ namespace Ralveto.Drivers.Grabbers
                 this.rawData2Byte[i_or_2] = Convert.ToByte((data[i] & 0xFF00) >> 8);
                 this.rawData2Byte[i_or_2 + 1] = Convert.ToByte(data[i] & 0xFF);
 
-                this.rawData1Byte[i] = Convert.ToByte(data[i] / this.dividingFactor);
+                this.rawData1Byte[i] = Convert.ToByte(Math.Min(data[i] / this.dividingFactor, 255));
                 this.rawData[i] = data[i];
                 if (this.rawData[i] > ((1 << this.numBits) - 1))
                 {

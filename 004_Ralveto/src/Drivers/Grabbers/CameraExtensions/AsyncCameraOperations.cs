@@ -38,6 +38,12 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
             try {
                 controller.ImageTransaction += res.OnImageCapture;
                 res.OperationCompleted += userCallback;
+                lock(locker) {
+
+                    // Registration comes before StartCapture; SignalEndOfOperation looks the result
+                    // up here, so a frame that comes at once finds its entry.
+                    association.Add(res, controller);
+                }
 
                 // The caller's capture state is recorded first so that completion stops capture
                 // only when this operation was the one that started it.
@@ -48,16 +54,12 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
                 // The timer is armed after StartCapture so the timeout window counts from when
                 // frames can start arriving.
                 res.StartTimeMonitoring(millisecondsTimeout);
-                lock(locker) {
-
-                    // Registration comes last; SignalEndOfOperation looks the result up here, so a
-                    // completion that fires before this line would find no entry.
-                    association.Add(res, controller);
-                }
                 return res;
             } catch {
-                // On any failure the handlers are detached and the result disposed before
-                // rethrowing, so no event keeps a reference to a half-built operation.
+                // On any failure the handlers are detached, the entry removed and the result
+                // disposed before rethrowing, so nothing keeps a reference to a half-built
+                // operation.
+                lock(locker) association.Remove(res);
                 controller.ImageTransaction -= res.OnImageCapture;
                 res.OperationCompleted -= userCallback;
                 res.Dispose();
