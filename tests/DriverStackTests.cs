@@ -58,6 +58,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public async Task FullSystemBringsUpTheBoardOfTheSensorItIsGiven()
+        {
+            SensorFamily.CurrentSensor = SensorFamily._4LS_15K_RGB;
+            var wrapper = new DriverStackWrapper();
+            await wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X);
+
+            Assert.Equal(5152, wrapper.Driver.GrabImage().Width);
+        }
+
+        [Fact]
         public async Task EightBitExposureOfTheRoiSensorIsGivenInMicroseconds()
         {
             var wrapper = await Connect(SensorFamily._4LS_5K_ROI_RGB);
@@ -173,6 +183,8 @@ namespace Program.Tests
             Assert.InRange(blue, 1, 50);
             Assert.InRange(meter.MeasureRed, 0, 3);
             Assert.Throws<DriverstackException>(() => wrapper.LightController.ControlValue = 512);
+            Assert.Equal(0, wrapper.LightController.ControlValue);
+            Assert.Equal(511, wrapper.LightController.ControlRange.Last());
         }
 
         [Fact]

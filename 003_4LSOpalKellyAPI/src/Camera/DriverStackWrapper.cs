@@ -209,7 +209,7 @@ namespace _4LSOpalKellyAPI.Camera
                 this.cameraController.StopCapture();
             try
             {
-                await InitializeDriverStack(boardType);
+                await InitializeDriverStack(sensorType, boardType);
 
                 // The flag stays false when the DriverStack setup failed, so the camera is not
                 // configured on a stack that never opened; the error was already shown.
@@ -227,7 +227,7 @@ namespace _4LSOpalKellyAPI.Camera
         /// Errors are reported with a message box instead of thrown, so callers must check
         /// isConfiguredDriverstack. FINISHED is raised on success and on failure.
         /// </summary>
-        internal async Task InitializeDriverStack(BoardType boardType)
+        internal async Task InitializeDriverStack(SensorFamily sensorType, BoardType boardType)
         {
             OnProgressMessage?.Invoke(this, ProgressStatus.INITIALIZE_SYSTEM);
 
@@ -249,10 +249,9 @@ namespace _4LSOpalKellyAPI.Camera
                     //force garbage collector
                     GC.Collect();
                     DriverStack.CreateDriverStack();
-                    // The option comes from the global CurrentSensor and not from the sensor
-                    // passed to InitializeFullSystem, so CurrentSensor must be set before this
-                    // runs. Example: "_4LS_15K_RGB" becomes "15K".
-                    DriverStack.SetOption(SensorFamily.CurrentSensor.SystemName
+                    // The option comes from the sensor passed to InitializeFullSystem. Example:
+                    // "_4LS_15K_RGB" becomes "15K".
+                    DriverStack.SetOption(sensorType.SystemName
                         .Replace(@"_4LS_", string.Empty)
                         .Replace(@"_RGB", string.Empty)
                         .Replace(@"_MONO", string.Empty));

@@ -67,10 +67,11 @@ namespace _4LSOpalKellyAPI.Utilities
             }
             set
             {
-                // The float is truncated to an unsigned integer; 300.7 becomes 300.
-                controlValue = (uint)value;
+                // The float is truncated to an unsigned integer; 300.7 becomes 300. It is kept only
+                // once the light has taken it.
+                SetValue((uint)value);
 
-                SetValue(controlValue);
+                controlValue = (uint)value;
             }
         }
 
@@ -81,9 +82,8 @@ namespace _4LSOpalKellyAPI.Utilities
         {
             get
             {
-                // Enumerable.Range(0, 511) yields 0 through 510, so 511 is accepted by SetValue
-                // but not listed here.
-                var range = Enumerable.Range(0, 511).Select(c => (float)c);
+                // 0 through 511, the values SetValue accepts.
+                var range = Enumerable.Range(0, 512).Select(c => (float)c);
 
                 return range;
             }
