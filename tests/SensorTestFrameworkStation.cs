@@ -6,6 +6,7 @@ using System.Text;
 using Ralveto.Data;
 using Ralveto.Drivers.Grabbers;
 using Ralveto.Drivers.Grabbers.CameraExtensions;
+using Ralveto.Drivers.Grabbers.Events;
 using Ralveto.Drivers.LightController;
 using Ralveto.Drivers.PowerMeter;
 using Ralveto.Imaging.Statistics;
@@ -108,6 +109,24 @@ namespace Program.Tests
         protected override IDictionary<int, IEnumerable<ITesterCreator<StationResult>>> TestBuilders
             => new Dictionary<int, IEnumerable<ITesterCreator<StationResult>>> { { 1, new[] { new MeanTester() } }, { 2, new[] { new MeanTester() } } };
         public override void LoadScript(string path) => scriptLoaded = true;
+    }
+
+    /// <summary>A camera of several channels: on channel c its frames have one row of 1000 * c DN.</summary>
+    public sealed class ChannelCamera : IMultiChannelCamera<int>
+    {
+        private readonly StaticLineCameraModel model = new StaticLineCameraModel();
+        private int channel;
+        public ChannelCamera(int channel) { Channel = channel; }
+        public int Channel { get => channel; set { channel = value; model.LineValues = new[] { 1000 * value }; } }
+        public event EventHandler<ImageReceivedEventArgs> ImageTransaction { add => model.ImageTransaction += value; remove => model.ImageTransaction -= value; }
+        public event EventHandler<InterruptEventArgs> Interrupt { add { } remove { } }
+        public bool IsCapturing => model.IsCapturing;
+        public bool IsConnected => true;
+        public void StartCapture() => model.StartCapture();
+        public void StopCapture() => model.StopCapture();
+        public void WriteRegister(IRegisterPayload payload) => model.WriteRegister(payload);
+        public int ReadRegister(IRegisterPayload payload) => model.ReadRegister(payload);
+        public void Dispose() => model.Dispose();
     }
 
     /// <summary>Reads an STDF V4 file (little-endian) into (REC_TYP, REC_SUB, fields) records.</summary>

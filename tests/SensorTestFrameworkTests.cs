@@ -111,6 +111,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void MultiCoordinatorSwitchesTheCameraToEachChannelAndBack()
+        {
+            var station = new TwoChannelStation();
+            station.LoadScript("script.xml");
+            var channels = new ChannelCamera(3);
+
+            var result = station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-channels" }, Family.FourLS, new CancellationTokenSource());
+
+            Assert.Equal(new[] { 1000.0, 2000.0 }, result.Lines.Select(l => l.Value));
+            Assert.Equal(3, channels.Channel);
+        }
+
+        [Fact]
         public void CsvHasTheColumnNamesThenOneRowPerResultWithListsExpanded()
         {
             var result = new StationResult { SerialNumber = "SN,1", LotId = "L1", MeanDN = 2000.5, MeanScore = Score.Fail, TestDate = new DateTime(2024, 1, 15, 13, 5, 9) };

@@ -20,7 +20,8 @@ namespace SensorTestFramework.TestSystem
         /// As <see cref="TestCoordinator{TResult, TSensorFamily}.ExecuteTests(ICameraDataProvider, ILightController, IPowerMeter, ITraceabilityTestResult, TSensorFamily, CancellationTokenSource, bool)"/>,
         /// but the testers run channel by channel in <see cref="TestBuilders"/> order, all writing into one result:
         /// its Channel is set before a channel's testers start, and that channel's asynchronous tests
-        /// are waited on before the next channel is set.
+        /// are waited on before the next channel is set. A camera of several channels is switched with it,
+        /// and put back on the channel it started on when the run ends.
         /// </summary>
         /// <returns>The <see cref="TResult"/> instance containing all test results available</returns>
         public virtual TResult ExecuteTests(
@@ -42,6 +43,11 @@ namespace SensorTestFramework.TestSystem
 
             TResult result = new TResult() { SensorType = sensorType.ToString(), TestDate = t0 };
             DirectoryInfo dir = GetTestRunDirectoryInfo(result.SensorType, traceability.SerialNumber, result.TestDate);
+            IMultiChannelCamera<TChannel> multiChannelCamera = camera as IMultiChannelCamera<TChannel>;
+            if (multiChannelCamera != null)
+            {
+                initialState = multiChannelCamera.Channel;
+            }
             using (TraceListener fileTrace = new TextWriterTraceListener(dir + @"\Test_Log.txt"))
             {
                 try
@@ -81,6 +87,10 @@ namespace SensorTestFramework.TestSystem
                     foreach (KeyValuePair<TChannel, IEnumerable<ITesterCreator<TResult>>> channel in this.TestBuilders)
                     {
                         result.Channel = channel.Key;
+                        if (multiChannelCamera != null)
+                        {
+                            multiChannelCamera.Channel = channel.Key;
+                        }
                         foreach (ITesterCreator<TResult> builder in channel.Value)
                         {
                             GenericTester<TResult> test = builder.Create(camera, lightCtrller, pwrMeter, dir);
@@ -125,6 +135,10 @@ namespace SensorTestFramework.TestSystem
                 }
                 finally
                 {
+                    if (multiChannelCamera != null)
+                    {
+                        multiChannelCamera.Channel = initialState;
+                    }
                     try
                     {
                         result.TestSpan = DateTime.UtcNow.Subtract(t0);
