@@ -76,10 +76,11 @@ namespace Program.Tests
         [Fact]
         public void SuccessToastAfterAnErrorToastShowsAsSuccess()
         {
-            ToastNotification.ShowError("Run", "failed", 3600);
-            ToastNotification.ShowSuccess("Run", "passed", 3600);
-            var toast = Application.OpenForms.Cast<Form>().Single(f => f.Visible && !f.IsDisposed && f.GetType().Name == "ToastNotificationForm");
-            Assert.Equal("passed", toast.Controls.OfType<TextBox>().Single().Text);
+            ToastNotification.ShowError("Run", "toast test failed", 3600);
+            ToastNotification.ShowSuccess("Run", "toast test passed", 3600);
+            var toasts = Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Controls.OfType<TextBox>().Any(t => t.Text.StartsWith("toast test"))).ToList();
+            var toast = Assert.Single(toasts);
+            Assert.Equal("toast test passed", toast.Controls.OfType<TextBox>().Single().Text);
             Assert.Equal("Success", toast.GetType().GetProperty("Notification").GetValue(toast).ToString());
             toast.Dispose();
         }

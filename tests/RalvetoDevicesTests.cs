@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Ralveto.Data;
 using Ralveto.Drivers.Grabbers;
 using Ralveto.Drivers.Grabbers.CameraExtensions;
@@ -66,7 +67,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void CaptureSequenceAsyncEndsWhenTheFirstFrameComesAtOnce()
+        public async Task CaptureSequenceAsyncEndsWhenTheFirstFrameComesAtOnce()
         {
             // A one-pixel frame comes as soon as the model starts; each sequence must still end.
             var camera = new StaticLineCameraModel(new[] { 7 });
@@ -74,8 +75,8 @@ namespace Program.Tests
             for (int n = 0; n < 40; n++)
             {
                 var task = camera.CaptureSequenceAsync(1, 5000);
-                Assert.True(task.Wait(10000));
-                Assert.Equal(7, task.Result.Single()[0, 0]);
+                Assert.Same(task, await Task.WhenAny(task, Task.Delay(10000)));
+                Assert.Equal(7, (await task).Single()[0, 0]);
             }
         }
 
