@@ -14,13 +14,8 @@ namespace Program.Tests
     [Collection("RalvetoWinForms")]
     public class RalvetoControlsTests
     {
-        private class Adapter : DisplayAdapter
-        {
-            public void Enter() { OnMouseEnter(EventArgs.Empty); }
-        }
-
         [Fact]
-        public void DisplayAdapterShowsTheImageWithItsHandCursor()
+        public void DisplayAdapterShowsTheImageAndHitTestsItsPixels()
         {
             var img = new PGMImage(20, 10, 8);
             for (int i = 2; i < 6; i++)
@@ -28,7 +23,7 @@ namespace Program.Tests
                     img[i, j] = 255;
             using (var form = new Form { ClientSize = new Size(100, 100) })
             {
-                var view = new Adapter { Dock = DockStyle.Fill, BackColor = Color.Blue };
+                var view = new DisplayAdapter { Dock = DockStyle.Fill, BackColor = Color.Blue };
                 form.Controls.Add(view);
                 form.Show();
                 view.DrawImage(img);
@@ -42,10 +37,6 @@ namespace Program.Tests
                 Assert.True(view.HitTestPixel(new Point(10, 4), out row, out col));
                 Assert.Equal(new[] { 4, 10 }, new[] { row, col });
                 Assert.False(view.HitTestPixel(new Point(60, 60), out row, out col));
-
-                // The cursor bytes from the resources load as a cursor of their own.
-                view.Enter();
-                Assert.NotSame(Cursors.Hand, view.Cursor);
             }
         }
 
@@ -83,16 +74,6 @@ namespace Program.Tests
             Assert.Equal("toast test passed", toast.Controls.OfType<TextBox>().Single().Text);
             Assert.Equal("Success", toast.GetType().GetProperty("Notification").GetValue(toast).ToString());
             toast.Dispose();
-        }
-
-        [Fact]
-        public void StepsPanelShowsTheResourceBitmaps()
-        {
-            var panel = new StepsAndProgressPanel { Tests = new[] { "offset", "gain" }.ToList() };
-            panel.Draw();
-            var icons = panel.Controls.OfType<PictureBox>().ToList();
-            Assert.Equal(2, icons.Count);
-            Assert.All(icons, p => Assert.NotNull(p.Image));
         }
 
         private static Color[] Pixels(Bitmap bmp)

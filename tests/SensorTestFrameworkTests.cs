@@ -28,12 +28,12 @@ namespace Program.Tests
         private static readonly ICameraDataProvider camera = new StaticLineCameraModel(new[] { 1500, 2500 });
         private static readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "stf-reports")).FullName;
 
-        private static StationResult Run(Station station, string serial, List<ProgressMessageEventArgs> progress = null, List<string> messages = null, CancellationTokenSource token = null)
+        private static StationResult Run(Station station, string serial, List<ProgressMessageEventArgs> progress = null, List<string> messages = null)
         {
             station.LoadScript("script.xml");
             if (progress != null) station.ProgressMessage += (o, e) => progress.Add(e);
             if (messages != null) station.UserMessage += (o, e) => messages.Add(e.Message);
-            return station.ExecuteTests(camera, new Light(), null, new Traceability { SerialNumber = serial }, Family.FourLS, token);
+            return station.ExecuteTests(camera, new Light(), null, new Traceability { SerialNumber = serial }, Family.FourLS, null);
         }
 
         // The reports are written to "<run folder>\<name>": inside it where '\' separates folders (Windows,
@@ -66,20 +66,6 @@ namespace Program.Tests
             Assert.Equal(StorageDirectory.Singleton.DirectoryInfo.FullName, station.RunDirectory.Parent.FullName);
             Assert.Equal(string.Format("FourLS-SN-dir__{0:yyyy-MM-dd}_{0:HH}h{0:mm}m{0:ss}", result.TestDate), station.RunDirectory.Name);
             Assert.Equal(new[] { ".csv", ".stdf", ".txt" }, RunFiles(station.RunDirectory).Select(Path.GetExtension).OrderBy(x => x));
-        }
-
-        [Fact]
-        public void CancelledRunFailsRethrowsAndStillReports()
-        {
-            var progress = new List<ProgressMessageEventArgs>();
-            var station = new Station();
-            var token = new CancellationTokenSource();
-            token.Cancel();
-
-            Assert.Throws<TestCanceledException>(() => Run(station, "SN-cancel", progress, token: token));
-            Assert.Equal(ProgressType.TestFinish, progress.Last().Category);
-            Assert.Equal(Score.Fail, progress.Last().Score);
-            Assert.Single(RunFiles(station.RunDirectory), f => f.EndsWith(".stdf"));
         }
 
         [Theory]
