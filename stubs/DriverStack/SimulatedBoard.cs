@@ -57,9 +57,6 @@ namespace _4LSOpalKellyAPI.Camera
         private static readonly Dictionary<string, int> widths = new Dictionary<string, int>
             { ["15K"] = 15456, ["12K5"] = 12880, ["10K"] = 10304, ["5K"] = 5152, ["5K_ROI"] = 5152 };
 
-        /// <summary>Colour response (red, green, blue) of line 0 and 1 of the top tap, then of the bottom tap.</summary>
-        private static readonly double[][] filters = { new[] { .9, 1, .8 }, new[] { 1, .05, .02 }, new[] { .02, .08, 1 }, new[] { .05, 1, .08 } };
-
         private const double referenceExposure = (8 * 256 + 680) * 16.667e-9;
 
         #endregion
@@ -304,9 +301,10 @@ namespace _4LSOpalKellyAPI.Camera
 
         /// <summary>
         /// Reads the selected tap's two lines counter times: row 2k is line 0, row 2k+1 line 1. Values
-        /// (12-bit DN, 8-bit mode divides by 16) are the black level set by BLOReg plus the light the
-        /// line's filter passes, scaled by exposure and the AGL2Reg (line 0) or AGL1Reg (line 1) gain
-        /// of the segment; the 16 columns at each end are dark; test mode gives a ramp.
+        /// (12-bit DN, 8-bit mode divides by 16) are the black level set by BLOReg plus the light of
+        /// every colour (it is told the sensor's size, not its colour filters), scaled by exposure and
+        /// the AGL2Reg (line 0) or AGL1Reg (line 1) gain of the segment; the 16 columns at each end
+        /// are dark; test mode gives a ramp.
         /// </summary>
         public Frame Snap()
         {
@@ -324,7 +322,7 @@ namespace _4LSOpalKellyAPI.Camera
                 for (var line = 0; line < 2; line++)
                 {
                     var gain = 0.5 + Math.Min(sensor[line == 0 ? "AGL2Reg" : "AGL1Reg"][tap * 6 + s], 255) / 64.0;
-                    var light = Enumerable.Range(0, 3).Sum(c => filters[tap * 2 + line][c] * Light.Emission(c));
+                    var light = Enumerable.Range(0, 3).Sum(c => Light.Emission(c));
                     signal[line * 6 + s] = 4000 * light * exposure * gain * (0.96 + 0.08 * Fixed(100 + tap * 12 + line * 6 + s));
                 }
             }
