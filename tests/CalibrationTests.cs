@@ -211,7 +211,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void LightCalibrationWritesTheFoundLevelsIntoEveryScriptWhichThenLoads()
+        public void LightCalibrationHoldsItsFormOpenAndWritesTheFoundLevelsIntoEveryScriptWhichThenLoads()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"light-{DateTime.Now.Ticks}", "scripts"));
             foreach (var file in Directory.GetFiles(scripts))
@@ -233,10 +233,14 @@ namespace Program.Tests
             var calibrate = Field<Button>(form, "btnCalibrate");
             Assert.True(Pump(() => calibrate.Enabled));
             calibrate.PerformClick();
+            // Closing is refused while it runs, and allowed once it has ended.
+            form.Close();
+            Assert.False(form.IsDisposed);
             Assert.True(Pump(() => Field<Label>(form, "lblCalibrationDone").Visible));
             var passed = Field<PictureBox>(form, "pbPass").Visible;
-            form.Dispose();
+            form.Close();
 
+            Assert.True(form.IsDisposed);
             Assert.Empty(boxes);
             Assert.True(passed);
             Assert.Equal(7, folder.GetFiles().Length);

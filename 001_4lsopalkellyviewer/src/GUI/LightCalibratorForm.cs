@@ -346,6 +346,8 @@ namespace _4lsopalkellyviewer.GUI
       btnCalibrate.Enabled = false;
       btnStop.Visible = true;
       pbLoading.Visible = true;
+      // Closing is refused while the calibration runs (Stop cancels it).
+      this.FormClosing += window_FormClosing_Cancel;
       ClearLog();
 
       try
@@ -395,6 +397,7 @@ namespace _4lsopalkellyviewer.GUI
         pbLoading.Visible = false;
         btnStop.Visible = false;
         btnCalibrate.Enabled = true;
+        this.FormClosing -= window_FormClosing_Cancel;
 
         pbFail.Visible = isCalibrationFail;
         pbPass.Visible = !pbFail.Visible;
