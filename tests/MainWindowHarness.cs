@@ -13,7 +13,8 @@ namespace Program.Tests
     /// <summary>
     /// The main window run as Program runs it, on a UI thread of its own, with the 5K RGB sensor
     /// chosen in the start-up dialog and powered up. Dialogs it opens are answered: a file dialog
-    /// gets <see cref="NextFile"/> and is saved, any other form is closed and its caption kept.
+    /// gets <see cref="NextFile"/> and is saved, any other form (and a file dialog while NextFile is
+    /// null: Cancel) is closed and its caption kept.
     /// </summary>
     public sealed class MainWindowHarness : IDisposable
     {
@@ -98,7 +99,7 @@ namespace Program.Tests
             {
                 var controls = All(form).ToList();
                 var fileName = controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                if (fileName != null)
+                if (fileName != null && NextFile != null)
                 {
                     fileName.Text = NextFile;
                     controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();

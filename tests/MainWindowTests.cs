@@ -115,10 +115,13 @@ namespace Program.Tests
         [Theory]
         [InlineData("rbAvi", ".avi")]
         [InlineData("rbAwVideo", ".awvideo")]
-        public void RecordingWritesTheFramesUntilStopped(string format, string extension)
+        public void RecordingWritesTheFramesUntilStoppedAlsoAfterACancelledSaveAs(string format, string extension)
         {
-            w.NextFile = Path.Combine(dir, "video" + extension);
             w.Ui(() => w.Get<RadioButton>(format).Checked = true);
+            // Cancel in the Save As dialog first: the next click asks again.
+            w.NextFile = null;
+            w.Call("btnRecord_Click");
+            w.NextFile = Path.Combine(dir, "video" + extension);
 
             w.Call("btnRecord_Click");
             w.Frames(3);

@@ -550,7 +550,6 @@ namespace _4lsopalkellyviewer.GUI
             // with a new token.
             if (stopVideo == null || stopVideo.IsCancellationRequested)
             {
-                stopVideo = new CancellationTokenSource();
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 // The overwrite prompt is off, so an existing file of the same name is replaced
                 // without asking.
@@ -564,7 +563,7 @@ namespace _4lsopalkellyviewer.GUI
                         saveFileDialog.Filter = "AwVideo files (*.awvideo)|*.awvideo|All files (*.*)|*.*";
                         if (saveFileDialog.ShowDialog() != DialogResult.OK)
                             return;
-                        dsWrapper.CameraController.CaptureAwVideoAsync(saveFileDialog.FileName, stopVideo, 0);
+                        dsWrapper.CameraController.CaptureAwVideoAsync(saveFileDialog.FileName, stopVideo = new CancellationTokenSource(), 0);
                     }
                     else
                     {
@@ -572,7 +571,7 @@ namespace _4lsopalkellyviewer.GUI
                         saveFileDialog.Filter = "Avi files (*.avi)|*.avi|All files (*.*)|*.*";
                         if (saveFileDialog.ShowDialog() != DialogResult.OK)
                             return;
-                        dsWrapper.CameraController.CaptureAviVideoAsync(saveFileDialog.FileName, stopVideo, 0);
+                        dsWrapper.CameraController.CaptureAviVideoAsync(saveFileDialog.FileName, stopVideo = new CancellationTokenSource(), 0);
                     }
                     btnRecord.Text = "Stop recording";
                     // Height and region changes are locked while recording so the frame size stays
