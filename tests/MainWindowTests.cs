@@ -291,6 +291,8 @@ namespace Program.Tests
             PlotMenu("linePlot0", "saveImageToolStripMenuItem", "saveImagePlotMenuItem_Click");
             w.NextFile = Path.Combine(dir, "line1.csv");
             PlotMenu("linePlot1", "saveImageToolStripMenuItem", "saveImagePlotMenuItem_Click");
+            w.NextFile = Path.Combine(dir, "histogram1.csv");
+            PlotMenu("histogramPlot1", "toolStripMenuItem2", "saveImagePlotMenuItem_Click");
             TestPattern(false);
 
             // Line 0 of the pattern counts up from 0, line 1 from 64.
@@ -300,6 +302,7 @@ namespace Program.Tests
             Assert.Equal(15 + 5152 * 2, pgm.Length);
             Assert.Equal(3, csv.Length);
             Assert.StartsWith("Row_0;64;65;66;", csv[2]);
+            Assert.StartsWith("Row_0;64;65;66;", File.ReadAllLines(Path.Combine(dir, "histogram1.csv"))[2]);
         }
 
         [Fact]

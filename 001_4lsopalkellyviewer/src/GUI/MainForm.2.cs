@@ -433,7 +433,7 @@ namespace _4lsopalkellyviewer.GUI
             {
                 ContextMenuStrip parent = (sender as ToolStripItem).Owner as ContextMenuStrip;
                 var plot = parent.SourceControl as Ralveto.Controls.Charting.FastPlot;
-                // The second line's plot saves row 1 and the others row 0, as drawn.
+                // The second line's plots save row 1 and the others row 0, as drawn.
                 var subImg = plot.Tag.Equals("line1") ? new SubImageDecorator(image, 0, 1, image.Width, 1) : new SubImageDecorator(image, 0, 0, image.Width, 1);
 
                 // A .csv name is written as CSV, any other name as PGM.

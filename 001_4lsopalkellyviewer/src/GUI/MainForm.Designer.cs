@@ -1718,7 +1718,7 @@ namespace _4lsopalkellyviewer.GUI
       this.histogramPlot0.ShowMouseXYPosition = true;
       this.histogramPlot0.Size = new System.Drawing.Size( 228, 81 );
       this.histogramPlot0.TabIndex = 0;
-      this.histogramPlot0.Tag = "histogram0";
+      this.histogramPlot0.Tag = "line0";
       this.histogramPlot0.Text = "Histogram 0";
       this.histogramPlot0.XAxis.Color = System.Drawing.Color.White;
       this.histogramPlot0.YAxis.Color = System.Drawing.Color.White;
@@ -1761,7 +1761,7 @@ namespace _4lsopalkellyviewer.GUI
       this.histogramPlot1.ShowMouseXYPosition = true;
       this.histogramPlot1.Size = new System.Drawing.Size( 228, 81 );
       this.histogramPlot1.TabIndex = 1;
-      this.histogramPlot1.Tag = "histogram1";
+      this.histogramPlot1.Tag = "line1";
       this.histogramPlot1.Text = "Histogram 1";
       this.histogramPlot1.XAxis.Color = System.Drawing.Color.White;
       this.histogramPlot1.YAxis.Color = System.Drawing.Color.White;
