@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -371,6 +372,20 @@ namespace Program.Tests
             Assert.Equal(8, bits);
             Assert.NotEqual(twelve, eight);
             Assert.Equal(twelve, Text("lblExposureTime") + Text("lblLineRate"));
+            Assert.Equal(BitMode.TwelveBit, w.Wrapper.Driver.BitMode);
+        }
+
+        [Fact]
+        public void OneBitsClickInitializesTheChosenModeOnceFromTheRadiosAndTheCameraMenu()
+        {
+            var log = new StringWriter();
+            var listener = new TextWriterTraceListener(log);
+            Trace.Listeners.Add(listener);
+            w.Ui(() => w.Get<RadioButton>("rb8bit").Checked = true);
+            w.Ui(() => w.Get<ToolStripMenuItem>("btn12BitMode").PerformClick());
+            Trace.Listeners.Remove(listener);
+
+            Assert.Equal(new[] { "8bit", "12bit" }, Regex.Matches(log.ToString(), "trigger_init_(\\w+)_HFR").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Equal(BitMode.TwelveBit, w.Wrapper.Driver.BitMode);
         }
 

@@ -285,11 +285,12 @@ namespace _4lsopalkellyviewer.GUI
 
 		private void rbPixelModes_CheckedChanged(object sender, EventArgs e)
 		{
-			// This handler is shared by radio buttons and menu items. Either kind is ignored when
-			// it is being unchecked.
+			// This handler is shared by radio buttons and menu items. A radio is ignored when it is
+			// being unchecked, and a menu item always: its binding checks its radio, which applies
+			// the mode once.
 			if ((sender is RadioButton) && !(sender as RadioButton).Checked)
 				return;
-			else if ((sender is ToolStripMenuItem) && !(sender as ToolStripMenuItem).Checked)
+			else if (sender is ToolStripMenuItem)
 				return;
 
 			if (!dsWrapper.Driver.IsConfigured)
