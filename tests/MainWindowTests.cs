@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -115,10 +116,13 @@ namespace Program.Tests
         [Theory]
         [InlineData("rbAvi", ".avi")]
         [InlineData("rbAwVideo", ".awvideo")]
-        public void RecordingWritesTheFramesUntilStopped(string format, string extension)
+        public void RecordingWritesTheFramesUntilStoppedAlsoAfterACancelledSaveAs(string format, string extension)
         {
-            w.NextFile = Path.Combine(dir, "video" + extension);
             w.Ui(() => w.Get<RadioButton>(format).Checked = true);
+            // Cancel in the Save As dialog first: the next click asks again.
+            w.NextFile = null;
+            w.Call("btnRecord_Click");
+            w.NextFile = Path.Combine(dir, "video" + extension);
 
             w.Call("btnRecord_Click");
             w.Frames(3);
@@ -288,6 +292,8 @@ namespace Program.Tests
             PlotMenu("linePlot0", "saveImageToolStripMenuItem", "saveImagePlotMenuItem_Click");
             w.NextFile = Path.Combine(dir, "line1.csv");
             PlotMenu("linePlot1", "saveImageToolStripMenuItem", "saveImagePlotMenuItem_Click");
+            w.NextFile = Path.Combine(dir, "histogram1.csv");
+            PlotMenu("histogramPlot1", "toolStripMenuItem2", "saveImagePlotMenuItem_Click");
             TestPattern(false);
 
             // Line 0 of the pattern counts up from 0, line 1 from 64.
@@ -297,6 +303,7 @@ namespace Program.Tests
             Assert.Equal(15 + 5152 * 2, pgm.Length);
             Assert.Equal(3, csv.Length);
             Assert.StartsWith("Row_0;64;65;66;", csv[2]);
+            Assert.StartsWith("Row_0;64;65;66;", File.ReadAllLines(Path.Combine(dir, "histogram1.csv"))[2]);
         }
 
         [Fact]
@@ -365,6 +372,20 @@ namespace Program.Tests
             Assert.Equal(8, bits);
             Assert.NotEqual(twelve, eight);
             Assert.Equal(twelve, Text("lblExposureTime") + Text("lblLineRate"));
+            Assert.Equal(BitMode.TwelveBit, w.Wrapper.Driver.BitMode);
+        }
+
+        [Fact]
+        public void OneBitsClickInitializesTheChosenModeOnceFromTheRadiosAndTheCameraMenu()
+        {
+            var log = new StringWriter();
+            var listener = new TextWriterTraceListener(log);
+            Trace.Listeners.Add(listener);
+            w.Ui(() => w.Get<RadioButton>("rb8bit").Checked = true);
+            w.Ui(() => w.Get<ToolStripMenuItem>("btn12BitMode").PerformClick());
+            Trace.Listeners.Remove(listener);
+
+            Assert.Equal(new[] { "8bit", "12bit" }, Regex.Matches(log.ToString(), "trigger_init_(\\w+)_HFR").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Equal(BitMode.TwelveBit, w.Wrapper.Driver.BitMode);
         }
 

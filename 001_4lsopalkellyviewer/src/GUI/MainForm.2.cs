@@ -433,7 +433,7 @@ namespace _4lsopalkellyviewer.GUI
             {
                 ContextMenuStrip parent = (sender as ToolStripItem).Owner as ContextMenuStrip;
                 var plot = parent.SourceControl as Ralveto.Controls.Charting.FastPlot;
-                // The second line's plot saves row 1 and the others row 0, as drawn.
+                // The second line's plots save row 1 and the others row 0, as drawn.
                 var subImg = plot.Tag.Equals("line1") ? new SubImageDecorator(image, 0, 1, image.Width, 1) : new SubImageDecorator(image, 0, 0, image.Width, 1);
 
                 // A .csv name is written as CSV, any other name as PGM.
@@ -550,7 +550,6 @@ namespace _4lsopalkellyviewer.GUI
             // with a new token.
             if (stopVideo == null || stopVideo.IsCancellationRequested)
             {
-                stopVideo = new CancellationTokenSource();
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 // The overwrite prompt is off, so an existing file of the same name is replaced
                 // without asking.
@@ -564,7 +563,7 @@ namespace _4lsopalkellyviewer.GUI
                         saveFileDialog.Filter = "AwVideo files (*.awvideo)|*.awvideo|All files (*.*)|*.*";
                         if (saveFileDialog.ShowDialog() != DialogResult.OK)
                             return;
-                        dsWrapper.CameraController.CaptureAwVideoAsync(saveFileDialog.FileName, stopVideo, 0);
+                        dsWrapper.CameraController.CaptureAwVideoAsync(saveFileDialog.FileName, stopVideo = new CancellationTokenSource(), 0);
                     }
                     else
                     {
@@ -572,7 +571,7 @@ namespace _4lsopalkellyviewer.GUI
                         saveFileDialog.Filter = "Avi files (*.avi)|*.avi|All files (*.*)|*.*";
                         if (saveFileDialog.ShowDialog() != DialogResult.OK)
                             return;
-                        dsWrapper.CameraController.CaptureAviVideoAsync(saveFileDialog.FileName, stopVideo, 0);
+                        dsWrapper.CameraController.CaptureAviVideoAsync(saveFileDialog.FileName, stopVideo = new CancellationTokenSource(), 0);
                     }
                     btnRecord.Text = "Stop recording";
                     // Height and region changes are locked while recording so the frame size stays
