@@ -213,5 +213,53 @@ namespace Program.Tests
             Assert.Equal("idx1", System.Text.Encoding.ASCII.GetString(avi, avi.Length - 8 - 3 * 16, 4));
             Assert.False(camera.IsCapturing);
         }
+
+        [Fact]
+        public async Task DriverReplacedByAPowerCycleNoLongerAnswersRegisterReads()
+        {
+            var wrapper = await Connect(SensorFamily._4LS_5K_RGB);
+            wrapper.PowerOff();
+            await wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X);
+            var configured = new System.Collections.Generic.List<bool>();
+            wrapper.PropertyChanged += (s, e) => configured.Add(wrapper.IsConfigured);
+
+            DriverStack.ReadRegister("regbus_fpga", "exp_time_select");
+
+            Assert.Empty(configured);
+        }
+
+        [Fact]
+        public async Task CaptureStoppedAsSoonAsStartedEnds()
+        {
+            var camera = (await Connect(SensorFamily._4LS_5K_RGB)).CameraController;
+
+            var stopped = Task.Run(() =>
+            {
+                OnUiThread();
+                for (var i = 0; i < 20; i++)
+                {
+                    camera.StartCapture();
+                    camera.StopCapture();
+                }
+            });
+
+            Assert.True(stopped.Wait(30000));
+            Assert.False(camera.IsCapturing);
+        }
+
+        [Fact]
+        public async Task DisposeReturnsOnceTheDriverstackIsClosed()
+        {
+            var wrapper = await Connect(SensorFamily._4LS_5K_RGB, 1000);
+            // A grab of 1000 lines keeps the driverstack busy for some 80 ms.
+            var grab = Task.Run(() => wrapper.Driver.GrabImage());
+            Thread.Sleep(20);
+
+            wrapper.Dispose();
+            var attached = DriverStack.IsAttached;
+            Task.WaitAny(grab);
+
+            Assert.False(attached);
+        }
     }
 }

@@ -92,6 +92,8 @@ namespace _4LSOpalKellyAPI.Camera
         private BindingContext bindingContext;
         private ControlBindingsCollection dataBindings;
 
+        private RegisterNotificationEventHandler registerNotification;
+
         #endregion
 
         #region Private Structures
@@ -115,13 +117,14 @@ namespace _4LSOpalKellyAPI.Camera
 
             this.IsConnected = false;
 
-            // Every register operation reported by the driver stack passes through here. This
-            // keeps the exposure and line-rate cache, and the related bindings, in step with the
-            // hardware.
-            OnRegisterNotification += (object source, RegisterOperationNotification e) =>
+            // Every register operation reported by the driver stack passes through here, until
+            // Dispose unhooks it. This keeps the exposure and line-rate cache, and the related
+            // bindings, in step with the hardware.
+            registerNotification = (object source, RegisterOperationNotification e) =>
             {
                 CacheRegister(e.Register, e.Value);
             };
+            OnRegisterNotification += registerNotification;
         }
 
         #endregion
@@ -379,7 +382,8 @@ namespace _4LSOpalKellyAPI.Camera
                 token = new CancellationTokenSource();
 
                 // The loop runs on a pool thread. isCapturing is cleared only once the loop sees
-                // the cancellation, and StopCapture waits for that.
+                // the cancellation, and StopCapture waits for that; the token is not given to
+                // Task.Run, so a loop cancelled before it starts still runs and clears the flag.
                 Task.Run(() =>
                 {
                     while (!token.IsCancellationRequested)
@@ -387,7 +391,7 @@ namespace _4LSOpalKellyAPI.Camera
                         GrabImage(token);
                     }
                     this.isCapturing = false;
-                }, token.Token).ContinueWith(t =>
+                }).ContinueWith(t =>
                 {
                     if (t.Exception != null)
                     {
@@ -1287,6 +1291,8 @@ namespace _4LSOpalKellyAPI.Camera
             // Set before the event is raised, so calling Dispose again does nothing and Disposed
             // is raised at most once.
             this.disposed = true;
+            // The notification event is static, so a replaced driver would go on answering it.
+            OnRegisterNotification -= registerNotification;
 
             // Notify the world that we've been disposed.
             if (this.Disposed != null) this.Disposed(this, EventArgs.Empty);

@@ -98,15 +98,16 @@ namespace _4LSOpalKellyAPI.Camera
 
                 bindingContext = null;
 
-                // The close runs on a worker thread and is not awaited, so the camera, power meter
-                // and light controller below may be disposed before the DriverStack has finished
-                // closing.
-                _ = Task.Run(() =>
+                // The close runs on a worker thread and is waited for, so the DriverStack has
+                // closed before the camera, power meter and light controller below are disposed
+                // and before the program ends. WaitAny does not throw, so a failed close still
+                // goes unreported.
+                Task.WaitAny(Task.Run(() =>
                 {
                     //Closes Driverstack gracefully
                     DriverStack.ActivateTrigger(@"trigger_close");
                     DriverStack.CloseDriverstack();
-                }).ConfigureAwait(false);
+                }));
                 cameraController?.Controller?.Dispose();
                 cameraController?.Dispose();
                 powerMeter?.Dispose();
@@ -297,6 +298,9 @@ namespace _4LSOpalKellyAPI.Camera
                 }
                 await Task.Run(() =>
                 {
+                    // The driver replaced is disposed, so it stops answering the static register
+                    // notifications and pushing its state below.
+                    Driver?.Dispose();
                     // Driver creation runs off the UI thread. The Controller must implement
                     // Driver4LS, because the Driver property casts to it.
                     this.cameraController.Controller = (ICameraDataProvider)sensorType.CreateInstance();
