@@ -144,6 +144,25 @@ namespace Program.Tests
         });
 
         [Fact]
+        public void ValueShownWithThousandsInDecimalViewIsAcceptedAgain() => WithRegisters(() =>
+        {
+            var row = Row("BLOReg");
+            Field<ToolStripButton>(form, "btnHexDec").PerformClick();
+            Item(row)["Value"] = 5000u;
+
+            grid.CurrentCell = row.Cells["Value"];
+            grid.BeginEdit(true);
+            string shown = grid.EditingControl.Text;
+            grid.EditingControl.Text = "6,000";
+            var captions = Answer(() => grid.EndEdit());
+
+            Assert.Equal("5,000", shown);
+            Assert.Empty(captions);
+            Assert.False(grid.IsCurrentCellInEditMode);
+            Assert.Equal(6000u, Item(row)["Value"]);
+        });
+
+        [Fact]
         public void ValueThatIsNotANumberIsRefusedWithAMessage() => WithRegisters(() =>
         {
             var row = Row("BLOReg");
@@ -182,8 +201,10 @@ namespace Program.Tests
         });
 
         [Fact]
-        public void RegisterFileThatFailsTheSchemaIsRefusedWithAMessage() => WithRegisters(() =>
+        public void RegisterFileThatFailsTheSchemaIsRefusedWithAMessageAndLeavesTheSet() => WithRegisters(() =>
         {
+            int count = driver.Registers.Count;
+            object value = Item(Row("BLOReg"))["Value"];
             string file = Path.Combine(Path.GetTempPath(), $"FormsRegisters_{Guid.NewGuid():N}.xml");
             File.WriteAllText(file, "<DocumentElement><Registers><Accessibility>2</Accessibility><Address>4</Address><Id>0</Id>" +
                 "<IsSensorRegister>true</IsSensorRegister><IsVisible>true</IsVisible><Length>8</Length><Name>BLOReg</Name>" +
@@ -193,6 +214,8 @@ namespace Program.Tests
                 var captions = Answer(() => Call(form, "btnLoad_Click", null, EventArgs.Empty), file, "OK");
 
                 Assert.Equal("Error Loading Registers", captions.Last());
+                Assert.Equal(count, driver.Registers.Count);
+                Assert.Equal(value, Item(Row("BLOReg"))["Value"]);
             }
             finally
             {

@@ -380,14 +380,14 @@ namespace _4lsopalkellyviewer.GUI
 
         private void dgRegisters_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
         {
-            if (dgRegisters.Columns[e.ColumnIndex].DefaultCellStyle.Format == "X2" &&
-                (e.DesiredType == typeof(uint)))
+            if (e.DesiredType == typeof(uint))
             {
                 try
                 {
-                    // Hex input is read in base 16, so "1F" becomes 31; text that Convert rejects
-                    // keeps the row's current Value and sets a row error instead of throwing.
-                    e.Value = Convert.ToUInt32(e.Value.ToString(), e.InheritedCellStyle.Format == "X2" ? 16 : 10);
+                    // Hex input is read in base 16, so "1F" becomes 31, and decimal input as N0
+                    // shows it, so "5,000" becomes 5000; rejected text keeps the row's current
+                    // Value and sets a row error instead of throwing.
+                    e.Value = e.InheritedCellStyle.Format == "X2" ? Convert.ToUInt32(e.Value.ToString(), 16) : uint.Parse(e.Value.ToString(), NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture);
                     e.ParsingApplied = true;
                 }
                 catch (Exception)
@@ -419,8 +419,8 @@ namespace _4lsopalkellyviewer.GUI
                 int maxLen = System.Convert.ToInt32(((DataRowView)((DataGridView)sender).Rows[e.RowIndex].DataBoundItem)["Length"]);
                 // An empty cell is checked as zero, so clearing a cell passes validation.
                 object val = string.IsNullOrEmpty(e.FormattedValue.ToString()) ? 0 : e.FormattedValue;
-                NumberStyles formatStyle = dgRegisters.Columns[e.ColumnIndex].DefaultCellStyle.Format == "X2" ? NumberStyles.HexNumber : NumberStyles.Integer;
-                if (int.TryParse(val.ToString().TrimStart("0x"), formatStyle, CultureInfo.InvariantCulture, out int aux))
+                NumberStyles formatStyle = dgRegisters.Columns[e.ColumnIndex].DefaultCellStyle.Format == "X2" ? NumberStyles.HexNumber : NumberStyles.Integer | NumberStyles.AllowThousands;
+                if (int.TryParse(val.ToString().TrimStart("0x"), formatStyle, CultureInfo.CurrentCulture, out int aux))
                 {
                     // The bit count of a positive value is floor(log2(v)) + 1, so 255 needs 8 bits
                     // and 256 needs 9; a value is refused when this exceeds the register's Length.
@@ -653,10 +653,6 @@ namespace _4lsopalkellyviewer.GUI
 
                     try
                     {
-                        // empty current information
-                        driver.Registers.Table.Clear();
-                        driver.Registers.Clear();
-
                         string schemaname = "_4lsopalkellyviewer.ScriptSchema.RegistersSchema.xsd";
 
                         using (Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(schemaname))
@@ -680,11 +676,11 @@ namespace _4lsopalkellyviewer.GUI
                                 errorMsg.Append($"[Line {exc.Exception.LineNumber}, Position {exc.Exception.LinePosition}] - ");
                                 errorMsg.AppendLine(exc.Message);
                             };
-                            // Reload the registers table
                             XmlReader xReader = XmlReader.Create(openFileDialog.FileName, rs);
-                            // ReadXml reads through the validating reader, so the collected errors
-                            // are complete once it returns.
-                            driver.Registers.Table.ReadXml(xReader);
+                            // ReadXml reads through the validating reader into a copy of the
+                            // table, so the collected errors are complete once it returns and a
+                            // refused file leaves the registers as they were.
+                            driver.Registers.Table.Clone().ReadXml(xReader);
 
                             using (xReader)
                             {
@@ -693,6 +689,12 @@ namespace _4lsopalkellyviewer.GUI
                                     throw new InvalidDataException(errorMsg.ToString());
                                 }
                             }
+
+                            // empty current information
+                            driver.Registers.Table.Clear();
+                            driver.Registers.Clear();
+                            // Reload the registers table
+                            driver.Registers.Table.ReadXml(openFileDialog.FileName);
                         }
                     }
                     catch (Exception ex)
