@@ -103,7 +103,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SavedChartIsAPngImage()
+        public void SavedChartIsAPngImageAndAFolderThatIsMissingIsReported()
         {
             WithStatistics(() =>
             {
@@ -113,8 +113,10 @@ namespace Program.Tests
                     stats.PlotImageStats(Frame());
 
                     var captions = Answer(() => Call(stats, "saveToolStripMenuItem_Click", null, EventArgs.Empty), file, "OK");
+                    var missing = Answer(() => Call(stats, "saveToolStripMenuItem_Click", null, EventArgs.Empty), Path.Combine(file + "_missing", "chart.png"), "OK");
 
                     Assert.Equal(new[] { "Save Chart", "The operation was successfull" }, captions);
+                    Assert.Equal(new[] { "Save Chart", "Save Image Operation Failed" }, missing);
                     Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file).Take(4));
                 }
                 finally

@@ -390,8 +390,9 @@ namespace _4lsopalkellyviewer.GUI
                     try
                     {
                         // OpenFile creates the file before rendering, so a failure later on can
-                        // leave an empty or partial file behind.
-                        using (Stream stream = dlg.OpenFile())
+                        // leave an empty or partial file behind. Under Mono it gives null for a
+                        // path it cannot create, which is thrown so the message below tells it.
+                        using (Stream stream = dlg.OpenFile() ?? throw new IOException("Could not create " + dlg.FileName))
                         {
                             using (Image renderedImg = myChart.RenderToBitmap())
                             {
