@@ -22,7 +22,7 @@ namespace Program.Tests
     /// <summary>
     /// The calibration run as the main window starts it (after its confirmation box), the shipped
     /// scripts and the light calibrator, on the simulated board. Message boxes are answered OK and
-    /// kept in <see cref="boxes"/>.
+    /// their captions kept in <see cref="boxes"/>.
     /// </summary>
     [Collection("DriverStack")]
     public class CalibrationTests : IDisposable
@@ -33,7 +33,6 @@ namespace Program.Tests
         private static readonly string scripts = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "scripts");
         private readonly SynchronizationContext context = SynchronizationContext.Current;
         private readonly List<string> boxes = new List<string>();
-        private readonly System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
 
         static CalibrationTests()
         {
@@ -47,68 +46,41 @@ namespace Program.Tests
             // The window's thread: awaits come back to it through its messages (see KeepingContext).
             WindowsFormsSynchronizationContext.AutoInstall = false;
             SynchronizationContext.SetSynchronizationContext(new ControlContext());
-            answer.Tick += (s, e) =>
-            {
-                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    boxes.Add(Field<string>(box, "msgbox_text"));
-                    box.Close();
-                }
-            };
-            answer.Start();
         }
 
         public void Dispose()
         {
-            answer.Dispose();
             SynchronizationContext.SetSynchronizationContext(context);
         }
 
         private static bool LockedUI => (bool)program.GetProperty("LockedUI", Private).GetValue(null);
 
-        /// <summary>Runs the window's messages until done, for at most a minute.</summary>
-        private static bool Pump(Func<bool> done)
-        {
-            var end = DateTime.Now.AddMinutes(1);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-            return done();
-        }
-
-        private static void Pump(Task task) => Assert.True(Pump(() => task.IsCompleted));
-
         /// <summary>The main window after the device selection: the board initialized and the sensor's script loaded.</summary>
         private static MainForm Open(SensorFamily sensor, string script)
         {
-            SensorFamily.CurrentSensor = sensor;
-            var form = new MainForm();
-            program.GetProperty("mainForm", Private).SetValue(null, form);
-            // A handle for the window's Invoke calls; showing it would open the device selection.
-            Assert.NotEqual(IntPtr.Zero, form.Handle);
+            var form = MainWindowWithBoard(sensor);
             Call(form, "InitializeTestEngine");
             Field<TestEngine>(form, "testEngine").LoadScript(Path.Combine(scripts, script));
-            Pump(Field<DriverStackWrapper>(form, "dsWrapper").InitializeFullSystem(sensor, BoardType.V1_X));
             return form;
         }
 
         /// <summary>btnRun_Click past its confirmation: light source and power meter, then the run; returns the run folder.</summary>
-        private static DirectoryInfo Run(MainForm form, string serial, BitMode mode, Action<ProgressMessageEventArgs> progress = null)
+        private DirectoryInfo Run(MainForm form, string serial, BitMode mode, Action<ProgressMessageEventArgs> progress = null)
         {
             var wrapper = Field<DriverStackWrapper>(form, "dsWrapper");
             wrapper.Driver.SetBitMode(mode);
             Field<TextBox>(form, "txtSerialNumber").Text = serial;
             wrapper.CameraController.StopCapture();
-            Pump(wrapper.InitializeLightController());
-            Pump(wrapper.InitializePowerMeter());
+            WaitFor(wrapper.InitializeLightController());
+            WaitFor(wrapper.InitializePowerMeter());
             if (progress != null)
                 Field<TestEngine>(form, "testEngine").ProgressMessage += (s, e) => form.BeginInvoke(progress, e);
 
-            Call(form, "RunTests");
-
-            Assert.True(Pump(() => !LockedUI));
+            boxes.AddRange(Answer(() =>
+            {
+                Call(form, "RunTests");
+                WaitFor(() => !LockedUI);
+            }));
             return StorageDirectory.Singleton.DirectoryInfo.GetDirectories($"{SensorFamily.CurrentSensor.SystemName}-{serial}__*").Single();
         }
 
@@ -181,7 +153,7 @@ namespace Program.Tests
             var log = File.ReadAllText(run.GetFiles("Test_Log.txt").Single().FullName);
             form.Dispose();
 
-            Assert.Equal(new[] { "Test canceled by the user" }, boxes);
+            Assert.Equal(new[] { "Error" }, boxes);
             Assert.Contains("Exiting test prematurely: Test canceled by the user", log);
             Assert.Equal("Fail", csv["Total Score"][2]);
             Assert.NotEqual("", csv["Value [Offset Adjusment 12Bit - Tap 1]"][2]);
@@ -223,22 +195,26 @@ namespace Program.Tests
             xml.Save(script);
             SensorFamily.CurrentSensor = SensorFamily._4LS_5K_RGB;
             var wrapper = new DriverStackWrapper();
-            Pump(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
+            WaitFor(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
             new TestEngine().LoadScript(script);
             // As a calibration run leaves it: one line pair per frame.
             DriverStack.SetCounter("counter_number_of_frames", 1);
 
             var form = new LightCalibratorForm(wrapper);
-            form.Show();
-            var calibrate = Field<Button>(form, "btnCalibrate");
-            Assert.True(Pump(() => calibrate.Enabled));
-            calibrate.PerformClick();
-            // Closing is refused while it runs, and allowed once it has ended.
-            form.Close();
-            Assert.False(form.IsDisposed);
-            Assert.True(Pump(() => Field<Label>(form, "lblCalibrationDone").Visible));
-            var passed = Field<PictureBox>(form, "pbPass").Visible;
-            form.Close();
+            var passed = false;
+            boxes.AddRange(Answer(() =>
+            {
+                form.Show();
+                var calibrate = Field<Button>(form, "btnCalibrate");
+                WaitFor(() => calibrate.Enabled);
+                calibrate.PerformClick();
+                // Closing is refused while it runs, and allowed once it has ended.
+                form.Close();
+                Assert.False(form.IsDisposed);
+                WaitFor(() => Field<Label>(form, "lblCalibrationDone").Visible);
+                passed = Field<PictureBox>(form, "pbPass").Visible;
+                form.Close();
+            }));
 
             Assert.True(form.IsDisposed);
             Assert.Empty(boxes);

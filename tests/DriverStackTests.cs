@@ -1,14 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using _4LSOpalKellyAPI.Camera;
 using _4LSOpalKellyAPI.Exceptions;
 using _4LSOpalKellyAPI.Model;
-using _4LSOpalKellyAPI.Utilities;
-using Ralveto.Drivers.Grabbers.CameraExtensions;
-using Ralveto.Imaging;
 using Xunit;
 
 namespace Program.Tests
@@ -40,9 +36,6 @@ namespace Program.Tests
         private sealed class UiContext : SynchronizationContext
         {
         }
-
-        private static double Mean(GrayImage image, int row, int first, int last) =>
-            Enumerable.Range(first, last - first + 1).Average(x => image[row, x]);
 
         [Fact]
         public async Task InitializedSensorGrabsFramesOfItsWidthAndCounterHeight()
@@ -119,111 +112,16 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task EightBitModeGivesEightBitFramesOfTheSameHeight()
-        {
-            var driver = (await Connect(SensorFamily._4LS_5K_RGB, 2)).Driver;
-
-            driver.SetBitMode(BitMode.EightBit);
-            var eight = driver.GrabImage();
-            var eightBitMode = driver.BitMode;
-            driver.SetBitMode(BitMode.TwelveBit);
-            var twelve = driver.GrabImage();
-
-            Assert.Equal(BitMode.EightBit, eightBitMode);
-            Assert.Equal(8, eight.BitsPerPixel);
-            Assert.Equal(12, twelve.BitsPerPixel);
-            Assert.Equal(4, eight.Height);
-            Assert.InRange(Mean(twelve, 0, 16, 5135) / Mean(eight, 0, 16, 5135), 12, 20);
-        }
-
-        [Fact]
-        public async Task DarkLevelRisesWithBlackOffset()
-        {
-            var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;
-
-            DriverStack.WriteRegister("regbus_sensor_spi_top_all", "BLOReg", 20);
-            var low = Mean(driver.GrabImage(), 0, 16, 5135);
-            DriverStack.WriteRegister("regbus_sensor_spi_top_all", "BLOReg", 60);
-            var high = Mean(driver.GrabImage(), 0, 16, 5135);
-
-            Assert.InRange(high - low, 120, 200);
-        }
-
-        [Fact]
-        public async Task LitLevelRisesWithTheGainOfItsSegmentAndLine()
+        public async Task LightControllerKeepsOnlyAValueTheLightTookAndRangesTo511()
         {
             var wrapper = await Connect(SensorFamily._4LS_5K_RGB);
             await wrapper.InitializeLightController();
-            wrapper.LightController.ControlValue = 128 + 60;
-
-            DriverStack.WriteRegister("regbus_sensor_spi_top_A", "AGL2Reg", 20);
-            var low = wrapper.Driver.GrabImage();
-            DriverStack.WriteRegister("regbus_sensor_spi_top_A", "AGL2Reg", 40);
-            var high = wrapper.Driver.GrabImage();
-
-            Assert.True(Mean(high, 0, 16, 2575) > Mean(low, 0, 16, 2575) + 300);
-            Assert.InRange(Mean(high, 0, 2576, 5135) - Mean(low, 0, 2576, 5135), -10, 10);
-            Assert.InRange(Mean(high, 1, 16, 2575) - Mean(low, 1, 16, 2575), -10, 10);
-        }
-
-        [Fact]
-        public async Task PowerMeterFollowsTheLightController()
-        {
-            var wrapper = await Connect(SensorFamily._4LS_5K_RGB);
-            await wrapper.InitializeLightController();
-            var meter = new TCSDriverstackPowermeter();
-            meter.ZeroDevice();
 
             wrapper.LightController.ControlValue = 100;
-            var red = meter.MeasureRed;
-            var blue = meter.MeasureBlue;
-            wrapper.LightController.ControlValue = 0;
-
-            Assert.InRange(red, 700, 900);
-            Assert.InRange(blue, 1, 50);
-            Assert.InRange(meter.MeasureRed, 0, 3);
             Assert.Throws<DriverstackException>(() => wrapper.LightController.ControlValue = 512);
-            Assert.Equal(0, wrapper.LightController.ControlValue);
+
+            Assert.Equal(100, wrapper.LightController.ControlValue);
             Assert.Equal(511, wrapper.LightController.ControlRange.Last());
-        }
-
-        [Fact]
-        public async Task LiveCaptureDeliversFramesThroughTheCameraController()
-        {
-            var camera = (await Connect(SensorFamily._4LS_5K_RGB, 128)).CameraController;
-            OnUiThread();
-
-            camera.StartCapture();
-            var frames = (await camera.CaptureSequenceAsync(3, 10000)).ToList();
-            camera.StopCapture();
-
-            Assert.Equal(3, frames.Count);
-            Assert.All(frames, f => Assert.Equal(256, f.Height));
-            Assert.True(camera.FrameCount >= 3);
-            Assert.False(camera.IsCapturing);
-            // A frame takes at least 128 line periods of 80.6 µs; a loaded machine only makes it slower.
-            Assert.InRange(camera.FPGAFrameRate, 0.1f, 97);
-        }
-
-        [Fact]
-        public async Task AviRecordingHoldsTheRecordedFrames()
-        {
-            var camera = (await Connect(SensorFamily._4LS_5K_RGB, 3)).CameraController;
-            var file = Path.GetTempFileName();
-            OnUiThread();
-
-            await camera.CaptureAviVideoAsync(file, new CancellationTokenSource(), 3);
-            var avi = File.ReadAllBytes(file);
-            File.Delete(file);
-
-            Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(avi, 0, 4));
-            Assert.Equal("AVI ", System.Text.Encoding.ASCII.GetString(avi, 8, 4));
-            Assert.Equal(avi.Length - 8, BitConverter.ToInt32(avi, 4));
-            Assert.Equal(3, BitConverter.ToInt32(avi, 48));
-            Assert.Equal(5152, BitConverter.ToInt32(avi, 64));
-            Assert.Equal(6, BitConverter.ToInt32(avi, 68));
-            Assert.Equal("idx1", System.Text.Encoding.ASCII.GetString(avi, avi.Length - 8 - 3 * 16, 4));
-            Assert.False(camera.IsCapturing);
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using _4LSOpalKellyAPI.Camera;
 using _4lsopalkellyviewer.GUI;
+using Xunit;
 
 namespace Program.Tests
 {
@@ -18,8 +19,7 @@ namespace Program.Tests
     internal static class FormsDialogs
     {
         /// <summary>
-        /// Runs the call, answering each modal dialog it opens, in order: a file dialog gets the reply as
-        /// its file name and is accepted, a message box gets the button with the reply's text pressed.
+        /// Runs the call, answering each modal dialog it opens, in order, with <see cref="Reply"/>.
         /// Returns the dialogs' captions.
         /// </summary>
         public static List<string> Answer(Action call, params string[] replies)
@@ -36,28 +36,43 @@ namespace Program.Tests
                         return;
                     }
                     answered.Add(dialog);
-                    string reply = captions.Count < replies.Length ? replies[captions.Count] : "OK";
                     captions.Add(dialog.Text);
-                    ComboBox fileName = dialog.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                    if (fileName != null)
-                    {
-                        fileName.Text = reply;
-                    }
-                    Button button = dialog.Controls.OfType<Button>().FirstOrDefault(b => fileName != null ? b.Text == "Open" || b.Text == "Save" : b.Text == reply);
-                    if (button != null)
-                    {
-                        button.PerformClick();
-                    }
-                    else
-                    {
-                        dialog.Close();
-                    }
+                    Reply(dialog, captions.Count <= replies.Length ? replies[captions.Count - 1] : "OK");
                 };
                 timer.Start();
                 call();
             }
             return captions;
         }
+
+        /// <summary>
+        /// Answers a dialog: a file dialog gets the reply as its file name and is accepted, a message box gets
+        /// the button with the reply's text pressed; any other form, or a file dialog without a reply, is closed.
+        /// Returns whether a file was accepted.
+        /// </summary>
+        public static bool Reply(Form dialog, string reply)
+        {
+            List<Control> controls = All(dialog).ToList();
+            ComboBox fileName = controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+            if (fileName != null && reply != null)
+            {
+                fileName.Text = reply;
+            }
+            Button button = controls.OfType<Button>().FirstOrDefault(b => fileName == null ? b.Text == reply
+                : reply != null && (b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save"));
+            if (button != null)
+            {
+                button.PerformClick();
+            }
+            else
+            {
+                dialog.Close();
+            }
+            return fileName != null && button != null;
+        }
+
+        private static IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
         /// <summary>The viewer's own (internal) settings.</summary>
         public static readonly ApplicationSettingsBase ViewerSettings = (ApplicationSettingsBase)typeof(MainForm).Assembly
@@ -103,25 +118,34 @@ namespace Program.Tests
         public static T Field<T>(object target, string field) =>
             (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 
-        /// <summary>Pumps the UI thread until the condition holds or ten seconds pass.</summary>
-        public static void WaitFor(Func<bool> condition)
+        /// <summary>Runs this thread's messages until the condition holds; a minute later it throws.</summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 60)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
             {
+                if (DateTime.Now > end)
+                {
+                    throw new TimeoutException();
+                }
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
         }
 
-        /// <summary>A main window joined to a sensor initialized on the simulated board, as after Power on.</summary>
+        public static void WaitFor(Task task) => WaitFor(() => task.IsCompleted);
+
+        /// <summary>
+        /// A main window joined to a sensor initialized on the simulated board, as after Power on: a handle for
+        /// its Invoke calls (showing it would open the device selection) and Program's main form.
+        /// </summary>
         public static MainForm MainWindowWithBoard(SensorFamily sensor)
         {
             SensorFamily.CurrentSensor = sensor;
-            var wrapper = new DriverStackWrapper();
-            Task.Run(() => wrapper.InitializeFullSystem(sensor, BoardType.V1_X)).GetAwaiter().GetResult();
             var main = new MainForm();
-            typeof(MainForm).GetField("dsWrapper", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, wrapper);
+            typeof(MainForm).Assembly.GetType("_4lsopalkellyviewer.Program").GetProperty("mainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, main);
+            Assert.NotEqual(IntPtr.Zero, main.Handle);
+            WaitFor(Field<DriverStackWrapper>(main, "dsWrapper").InitializeFullSystem(sensor, BoardType.V1_X));
             return main;
         }
     }

@@ -40,7 +40,7 @@ namespace Program.Tests
                 }
             });
             ui.Start();
-            WaitFor(() => Form != null && Form.IsHandleCreated && Wrapper.Driver?.IsConfigured == true && !Field<bool>("initiating") && !Locked);
+            FormsDialogs.WaitFor(() => Form != null && Form.IsHandleCreated && Wrapper.Driver?.IsConfigured == true && !Field<bool>("initiating") && !Locked);
             Ui(() => Form.ImageHeight = 4);
         }
 
@@ -78,42 +78,19 @@ namespace Program.Tests
         public void Frames(int n = 2)
         {
             var count = Wrapper.CameraController.FrameCount;
-            WaitFor(() => Wrapper.CameraController.FrameCount >= count + n);
+            FormsDialogs.WaitFor(() => Wrapper.CameraController.FrameCount >= count + n);
             Ui(() => { });
-        }
-
-        public static void WaitFor(Func<bool> done, int seconds = 30)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!done())
-            {
-                if (DateTime.Now > end)
-                    throw new TimeoutException();
-                Thread.Sleep(20);
-            }
         }
 
         private void Answer()
         {
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != Form && !(f is LoadingScreen) && !f.InvokeRequired).ToList())
             {
-                var controls = All(form).ToList();
-                var fileName = controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                if (fileName != null && NextFile != null)
-                {
-                    fileName.Text = NextFile;
-                    controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
-                }
-                else
-                {
-                    Captions.Enqueue(form.Text);
-                    form.Close();
-                }
+                var caption = form.Text;
+                if (!FormsDialogs.Reply(form, NextFile))
+                    Captions.Enqueue(caption);
             }
         }
-
-        private static IEnumerable<Control> All(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
         public void Dispose()
         {
@@ -122,8 +99,6 @@ namespace Program.Tests
             ui.Join(30000);
             // Each frame made the statistics window (hidden) on this window's thread; the next window makes its own.
             typeof(StatsForm).GetField("openForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            // Closing the window closes the driverstack on a pool thread; the next user waits.
-            WaitFor(() => !DriverStack.IsAttached);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Program.Tests
         private static byte[] Closed(string path)
         {
             byte[] bytes = null;
-            MainWindowHarness.WaitFor(() =>
+            FormsDialogs.WaitFor(() =>
             {
                 try
                 {
@@ -96,7 +96,7 @@ namespace Program.Tests
             });
 
             w.Call("btnCapture_Click");
-            MainWindowHarness.WaitFor(() => !w.Locked && Directory.GetFiles(dir, "*.csv").Length == 3);
+            FormsDialogs.WaitFor(() => !w.Locked && Directory.GetFiles(dir, "*.csv").Length == 3);
 
             // The test pattern gives three equal frames, still saved as three files.
             for (var i = 0; i < 3; i++)
@@ -434,7 +434,7 @@ namespace Program.Tests
             w.Call("btnReadVoltage_Click");
             w.Call("btnTemperature_Click");
             w.Call("btnReadPowerMeter_Click");
-            MainWindowHarness.WaitFor(() => w.Captions.Count == shown + 3);
+            FormsDialogs.WaitFor(() => w.Captions.Count == shown + 3);
 
             Assert.Equal(new[] { "Monitor information", "Temperature", "Power Meter" }, w.Captions.Skip(shown));
         }
@@ -448,7 +448,7 @@ namespace Program.Tests
                 var trackbar = w.Get<TrackBar>($"tb{colour}LightAdjustment");
                 w.Ui(() => trackbar.Value = 60);
                 w.Call($"tb{colour}LightAdjustment_MouseUp", trackbar, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-                MainWindowHarness.WaitFor(() => !w.Locked && meter(colour.ToLower()) > 300);
+                FormsDialogs.WaitFor(() => !w.Locked && meter(colour.ToLower()) > 300);
 
                 var lit = new[] { "red", "green", "blue" }.Where(c => meter(c) > 300);
                 Assert.Equal(colour == "Clear" ? new[] { "red", "green", "blue" } : new[] { colour.ToLower() }, lit);
@@ -456,7 +456,7 @@ namespace Program.Tests
             var clear = w.Get<TrackBar>("tbClearLightAdjustment");
             w.Ui(() => clear.Value = 0);
             w.Call("tbClearLightAdjustment_MouseUp", clear, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-            MainWindowHarness.WaitFor(() => !w.Locked && meter("clear") < 100);
+            FormsDialogs.WaitFor(() => !w.Locked && meter("clear") < 100);
         }
     }
 
@@ -495,13 +495,13 @@ namespace Program.Tests
                 w.Call("btnPowerDown_Click", w.Get<ToolStripItem>("btnPowerOFF"));
                 var down = w.Wrapper.Driver.IsConfigured;
                 w.Call("btInitialize_Click", w.Get<ToolStripItem>("btnPowerON"));
-                MainWindowHarness.WaitFor(() => w.Wrapper.Driver?.IsConfigured == true && !w.Field<bool>("initiating"));
+                FormsDialogs.WaitFor(() => w.Wrapper.Driver?.IsConfigured == true && !w.Field<bool>("initiating"));
                 w.Call("btnPlay_Click");
                 w.Frames();
                 var driver = w.Wrapper.Driver;
 
                 w.Call("btnClose_Click");
-                MainWindowHarness.WaitFor(() => w.Closed);
+                FormsDialogs.WaitFor(() => w.Closed);
 
                 Assert.False(down);
                 Assert.True(w.Form.IsDisposed);
