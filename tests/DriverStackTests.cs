@@ -40,7 +40,11 @@ namespace Program.Tests
         [Fact]
         public async Task InitializedSensorGrabsFramesOfItsWidthAndCounterHeight()
         {
-            var wrapper = await Connect(SensorFamily._4LS_10K_RGB, 5);
+            // The board is brought up for the sensor given, not the current one.
+            SensorFamily.CurrentSensor = SensorFamily._4LS_15K_RGB;
+            var wrapper = new DriverStackWrapper();
+            await wrapper.InitializeFullSystem(SensorFamily._4LS_10K_RGB, BoardType.V1_X);
+            DriverStack.SetCounter("counter_number_of_frames", 5);
 
             var image = wrapper.Driver.GrabImage();
 
@@ -48,16 +52,6 @@ namespace Program.Tests
             Assert.Equal(10304, image.Width);
             Assert.Equal(10, image.Height);
             Assert.Equal(12, image.BitsPerPixel);
-        }
-
-        [Fact]
-        public async Task FullSystemBringsUpTheBoardOfTheSensorItIsGiven()
-        {
-            SensorFamily.CurrentSensor = SensorFamily._4LS_15K_RGB;
-            var wrapper = new DriverStackWrapper();
-            await wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X);
-
-            Assert.Equal(5152, wrapper.Driver.GrabImage().Width);
         }
 
         [Fact]

@@ -118,16 +118,28 @@ namespace Program.Tests
         });
 
         [Fact]
-        public void HexViewShowsHexValuesAndItsButtonSwitchesToDecimal() => WithRegisters(() =>
+        public void HexViewShowsHexValuesAndItsButtonSwitchesToDecimalWhereShownThousandsAreAccepted() => WithRegisters(() =>
         {
-            var cell = Row("BLOReg").Cells["Value"];
+            var row = Row("BLOReg");
+            var cell = row.Cells["Value"];
             uint value = (uint)cell.Value;
 
             string hex = (string)cell.FormattedValue;
             Field<ToolStripButton>(form, "btnHexDec").PerformClick();
+            string dec = (string)cell.FormattedValue;
+            Item(row)["Value"] = 5000u;
+            grid.CurrentCell = cell;
+            grid.BeginEdit(true);
+            string shown = grid.EditingControl.Text;
+            grid.EditingControl.Text = "6,000";
+            var captions = Answer(() => grid.EndEdit());
 
             Assert.Equal($"0x{value:X2}", hex);
-            Assert.Equal(value.ToString("N0"), cell.FormattedValue);
+            Assert.Equal(value.ToString("N0"), dec);
+            Assert.Equal("5,000", shown);
+            Assert.Empty(captions);
+            Assert.False(grid.IsCurrentCellInEditMode);
+            Assert.Equal(6000u, Item(row)["Value"]);
         });
 
         [Fact]
@@ -141,25 +153,6 @@ namespace Program.Tests
             grid.EndEdit();
 
             Assert.Equal(0x1Fu, Item(row)["Value"]);
-        });
-
-        [Fact]
-        public void ValueShownWithThousandsInDecimalViewIsAcceptedAgain() => WithRegisters(() =>
-        {
-            var row = Row("BLOReg");
-            Field<ToolStripButton>(form, "btnHexDec").PerformClick();
-            Item(row)["Value"] = 5000u;
-
-            grid.CurrentCell = row.Cells["Value"];
-            grid.BeginEdit(true);
-            string shown = grid.EditingControl.Text;
-            grid.EditingControl.Text = "6,000";
-            var captions = Answer(() => grid.EndEdit());
-
-            Assert.Equal("5,000", shown);
-            Assert.Empty(captions);
-            Assert.False(grid.IsCurrentCellInEditMode);
-            Assert.Equal(6000u, Item(row)["Value"]);
         });
 
         [Fact]

@@ -357,36 +357,28 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void EightBitModeGivesEightBitFramesAndItsExposureAndLineRate()
+        public void EightBitModeGivesEightBitFramesAndItsExposureAndLineRateAndEachClickInitializesItsModeOnce()
         {
             Plots();
             var twelve = Text("lblExposureTime") + Text("lblLineRate");
+            var log = new StringWriter();
+            var listener = new TextWriterTraceListener(log);
+            Trace.Listeners.Add(listener);
 
             w.Ui(() => w.Get<RadioButton>("rb8bit").Checked = true);
             w.Frames();
             var eight = Text("lblExposureTime") + Text("lblLineRate");
             var bits = w.Field<GrayImage>("image").BitsPerPixel;
-            w.Ui(() => w.Get<RadioButton>("rb12Bit").Checked = true);
+            // Camera > 12 bit mode is bound to the radios.
+            w.Ui(() => w.Get<ToolStripMenuItem>("btn12BitMode").PerformClick());
             w.Frames();
+            Trace.Listeners.Remove(listener);
 
             Assert.Equal(8, bits);
             Assert.NotEqual(twelve, eight);
             Assert.Equal(twelve, Text("lblExposureTime") + Text("lblLineRate"));
             Assert.Equal(BitMode.TwelveBit, w.Wrapper.Driver.BitMode);
-        }
-
-        [Fact]
-        public void OneBitsClickInitializesTheChosenModeOnceFromTheRadiosAndTheCameraMenu()
-        {
-            var log = new StringWriter();
-            var listener = new TextWriterTraceListener(log);
-            Trace.Listeners.Add(listener);
-            w.Ui(() => w.Get<RadioButton>("rb8bit").Checked = true);
-            w.Ui(() => w.Get<ToolStripMenuItem>("btn12BitMode").PerformClick());
-            Trace.Listeners.Remove(listener);
-
             Assert.Equal(new[] { "8bit", "12bit" }, Regex.Matches(log.ToString(), "trigger_init_(\\w+)_HFR").Cast<Match>().Select(m => m.Groups[1].Value));
-            Assert.Equal(BitMode.TwelveBit, w.Wrapper.Driver.BitMode);
         }
 
         [Fact]

@@ -42,10 +42,11 @@ namespace Program.Tests
             => run.Parent.GetFiles("*", SearchOption.AllDirectories).Select(f => f.FullName).Where(f => f.Contains(run.Name));
 
         [Fact]
-        public void RunPreparesThenTestsAndReportsProgressInOrder()
+        public void RunPreparesThenTestsReportsProgressInOrderAndWritesLogAndReportsInAFolderNamedAfterIt()
         {
             var progress = new List<ProgressMessageEventArgs>();
-            var result = Run(new Station(), "SN-run", progress);
+            var station = new Station();
+            var result = Run(station, "SN-run", progress);
 
             Assert.Equal(new[] { 1500.0, 2500, 1500, 2500 }, result.Lines.Select(l => l.Value));
             Assert.Equal(2000, result.MeanDN);
@@ -55,16 +56,8 @@ namespace Program.Tests
                         "TestStart Station", "RoutineStart MeanTester", "BeginTask MeanTester Grabbing", "RoutineFinish MeanTester Pass", "TestFinish Station Pass" },
                 progress.Select(e => $"{e.Category} {e.Type.Name}{(e.Message != null ? " " + e.Message : "")}"
                     + (e.Category == ProgressType.TestFinish || e.Type == typeof(MeanTester) && e.Category == ProgressType.RoutineFinish ? " " + e.Score : "")));
-        }
-
-        [Fact]
-        public void RunFolderIsNamedAfterSensorSerialAndStartAndHoldsLogAndReports()
-        {
-            var station = new Station();
-            var result = Run(station, "SN-dir");
-
             Assert.Equal(StorageDirectory.Singleton.DirectoryInfo.FullName, station.RunDirectory.Parent.FullName);
-            Assert.Equal(string.Format("FourLS-SN-dir__{0:yyyy-MM-dd}_{0:HH}h{0:mm}m{0:ss}", result.TestDate), station.RunDirectory.Name);
+            Assert.Equal(string.Format("FourLS-SN-run__{0:yyyy-MM-dd}_{0:HH}h{0:mm}m{0:ss}", result.TestDate), station.RunDirectory.Name);
             Assert.Equal(new[] { ".csv", ".stdf", ".txt" }, RunFiles(station.RunDirectory).Select(Path.GetExtension).OrderBy(x => x));
         }
 
@@ -83,30 +76,19 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void MultiCoordinatorRunsEachChannelsTestersInTurnIntoOneResult()
-        {
-            var station = new TwoChannelStation();
-            station.LoadScript("script.xml");
-
-            var result = station.ExecuteTests(camera, new Light(), null, new Traceability { SerialNumber = "SN-multi" }, Family.FourLS, new CancellationTokenSource());
-
-            Assert.Equal(new[] { 1, 2 }, result.Channels);
-            Assert.Equal(8, result.Lines.Count);
-            Assert.Equal(Score.Pass, result.TotalScore);
-            Assert.Contains(result, TestResultList.Singleton);
-        }
-
-        [Fact]
-        public void MultiCoordinatorSwitchesTheCameraToEachChannelAndBack()
+        public void MultiCoordinatorRunsEachChannelsTestersInTurnOnThatChannelIntoOneResult()
         {
             var station = new TwoChannelStation();
             station.LoadScript("script.xml");
             var channels = new ChannelCamera(3);
 
-            var result = station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-channels" }, Family.FourLS, new CancellationTokenSource());
+            var result = station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-multi" }, Family.FourLS, new CancellationTokenSource());
 
+            Assert.Equal(new[] { 1, 2 }, result.Channels);
             Assert.Equal(new[] { 1000.0, 2000.0 }, result.Lines.Select(l => l.Value));
             Assert.Equal(3, channels.Channel);
+            Assert.Equal(Score.Pass, result.TotalScore);
+            Assert.Contains(result, TestResultList.Singleton);
         }
 
         [Fact]
