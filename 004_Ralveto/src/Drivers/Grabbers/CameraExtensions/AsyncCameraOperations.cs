@@ -45,15 +45,15 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
                     association.Add(res, controller);
                 }
 
+                // The timer is armed before StartCapture too: a frame that comes at once may end
+                // and dispose the operation before StartCapture returns.
+                res.StartTimeMonitoring(millisecondsTimeout);
+
                 // The caller's capture state is recorded first so that completion stops capture
                 // only when this operation was the one that started it.
                 if(!wasCapturing) {
                     controller.StartCapture();
                 }
-
-                // The timer is armed after StartCapture so the timeout window counts from when
-                // frames can start arriving.
-                res.StartTimeMonitoring(millisecondsTimeout);
                 return res;
             } catch {
                 // On any failure the handlers are detached, the entry removed and the result
@@ -242,7 +242,8 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
 
             public bool CompletedSynchronously {
                 get {
-                    if(disposed) throw new ObjectDisposedException(typeof(AsyncCameraCapture).Name);
+                    // Read by FromAsync once Begin returns, when a frame that came at once may
+                    // already have ended and disposed the operation.
                     return false;
                 }
             }
