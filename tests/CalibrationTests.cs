@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -26,8 +25,6 @@ namespace Program.Tests
     [Collection("DriverStack")]
     public class CalibrationTests : IDisposable
     {
-        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-        private static readonly Type program = typeof(MainForm).Assembly.GetType("_4lsopalkellyviewer.Program");
         /// <summary>The scripts shipped beside the exe (the test host's base directory is elsewhere).</summary>
         private static readonly string scripts = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "scripts");
         private readonly SynchronizationContext context = SynchronizationContext.Current;
@@ -51,8 +48,6 @@ namespace Program.Tests
         {
             SynchronizationContext.SetSynchronizationContext(context);
         }
-
-        private static bool LockedUI => (bool)program.GetProperty("LockedUI", Private).GetValue(null);
 
         /// <summary>The main window after the device selection: the board initialized and the sensor's script loaded.</summary>
         private static MainForm Open(SensorFamily sensor, string script)
@@ -164,9 +159,7 @@ namespace Program.Tests
         [Fact]
         public void EveryMappedSensorHasAScriptTheSchemaAcceptsAndABrokenOneIsRefused()
         {
-            var settings = typeof(MainForm).Assembly.GetType("_4lsopalkellyviewer.Properties.Settings");
-            var mapping = (System.Collections.Specialized.StringCollection)settings.GetProperty("DeviceScriptMapping")
-                .GetValue(settings.GetProperty("Default", Private | BindingFlags.Public).GetValue(null));
+            var mapping = (System.Collections.Specialized.StringCollection)ViewerSettings["DeviceScriptMapping"];
             var engine = new TestEngine();
             var broken = Path.Combine(Path.GetTempPath(), "broken-script.xml");
             // The 8-bit step turned into a second 12-bit step at 50 %.
@@ -192,14 +185,12 @@ namespace Program.Tests
             foreach (var setpoint in xml.Descendants().Where(x => (string)x.Attribute("BitDepth") == "12").Descendants().Attributes("Setpoint"))
                 setpoint.Value = "10";
             xml.Save(script);
-            SensorFamily.CurrentSensor = SensorFamily._4LS_5K_RGB;
-            var wrapper = new DriverStackWrapper();
-            WaitFor(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
+            var main = MainWindowWithBoard(SensorFamily._4LS_5K_RGB);
             new TestEngine().LoadScript(script);
             // As a calibration run leaves it: one line pair per frame.
             DriverStack.SetCounter("counter_number_of_frames", 1);
 
-            var form = new LightCalibratorForm(wrapper);
+            var form = new LightCalibratorForm(Field<DriverStackWrapper>(main, "dsWrapper"));
             var passed = false;
             boxes.AddRange(Answer(() =>
             {
@@ -214,6 +205,7 @@ namespace Program.Tests
                 passed = Field<PictureBox>(form, "pbPass").Visible;
                 form.Close();
             }));
+            main.Dispose();
 
             Assert.True(form.IsDisposed);
             Assert.Empty(boxes);

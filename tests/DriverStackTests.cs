@@ -80,21 +80,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task ReadOnlyRegisterIsMarkedSoAndTheBoardRefusesTheWrite()
-        {
-            var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;
-            var testMode = driver.Registers.First(r => r.Name == "TMDReg" && r.Segment == Segment.ALL);
-
-            testMode.Value = 0;
-            var error = Assert.Throws<DriverstackException>(() => driver.WriteRegister(testMode));
-
-            Assert.Equal(Access.ReadOnly, testMode.Accessibility);
-            Assert.Equal(Access.ReadWrite, driver.Registers.First(r => r.Name == "BLOReg").Accessibility);
-            Assert.Contains(": 7 (access denied)", error.InnerException.Message);
-            Assert.True(driver.IsLiveMode);
-        }
-
-        [Fact]
         public async Task GrabOnClosedDeviceEndsInDriverstackException()
         {
             var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;

@@ -21,25 +21,11 @@ namespace Program.Tests
 
         private AdminForm admin;
 
-        /// <summary>Runs the test on the window opened from the Admin item, and closes it.</summary>
-        private void WithAdmin(Action test)
+        private void WithAdmin(Action test) => WithWindow(() => new MainForm(), "btnAdmin_Click", () => Application.OpenForms.OfType<AdminForm>().Single(), opened =>
         {
-            KeepingContext(() =>
-            {
-                var main = new MainForm();
-                Call(main, "btnAdmin_Click", main, EventArgs.Empty);
-                admin = Application.OpenForms.OfType<AdminForm>().Single();
-                try
-                {
-                    test();
-                }
-                finally
-                {
-                    Answer(() => admin.Close(), "Yes");
-                    main.Dispose();
-                }
-            });
-        }
+            admin = opened;
+            test();
+        }, opened => Answer(() => opened.Close(), "Yes"));
 
         private bool Shown(string box) => Field<GroupBox>(admin, box).Visible;
 

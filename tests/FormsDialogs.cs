@@ -98,6 +98,26 @@ namespace Program.Tests
             }
         }
 
+        /// <summary>Runs the test on the window that a handler of the main window opens, then closes both.</summary>
+        public static void WithWindow<T>(Func<MainForm> main, string handler, Func<T> window, Action<T> test, Action<T> close)
+        {
+            KeepingContext(() =>
+            {
+                MainForm form = main();
+                Call(form, handler, form, EventArgs.Empty);
+                T opened = window();
+                try
+                {
+                    test(opened);
+                }
+                finally
+                {
+                    close(opened);
+                    form.Dispose();
+                }
+            });
+        }
+
         /// <summary>Posts to a control made on this thread, so the thread's message loop runs the callbacks.</summary>
         internal sealed class ControlContext : SynchronizationContext
         {
@@ -109,6 +129,14 @@ namespace Program.Tests
 
             public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
         }
+
+        private static readonly Type ViewerProgram = typeof(MainForm).Assembly.GetType("_4lsopalkellyviewer.Program");
+
+        /// <summary>Program's flag that the window is locked while a job runs.</summary>
+        public static bool LockedUI => (bool)ViewerProgram.GetProperty("LockedUI", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+        /// <summary>Makes the window Program's main form, which the jobs call back on.</summary>
+        public static void SetMainForm(MainForm form) => ViewerProgram.GetProperty("mainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, form);
 
         /// <summary>Calls a private instance method, e.g. an event handler.</summary>
         public static object Call(object target, string method, params object[] args) =>
@@ -143,7 +171,7 @@ namespace Program.Tests
         {
             SensorFamily.CurrentSensor = sensor;
             var main = new MainForm();
-            typeof(MainForm).Assembly.GetType("_4lsopalkellyviewer.Program").GetProperty("mainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, main);
+            SetMainForm(main);
             Assert.NotEqual(IntPtr.Zero, main.Handle);
             WaitFor(Field<DriverStackWrapper>(main, "dsWrapper").InitializeFullSystem(sensor, BoardType.V1_X));
             return main;

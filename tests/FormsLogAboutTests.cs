@@ -19,28 +19,16 @@ namespace Program.Tests
         [Fact]
         public void LogWindowShowsTheLogFileAndThenEachTraceLineAsItIsWritten()
         {
-            KeepingContext(() =>
+            FileInfo logFile = ExecutionLogFileUtilities.GetLogFile();
+            File.AppendAllText(logFile.FullName, "Application Start" + Environment.NewLine);
+            WithWindow(() => new MainForm(), "logToolStripMenuItem_Click", () => Application.OpenForms.OfType<LogForm>().Single(), log =>
             {
-                FileInfo logFile = ExecutionLogFileUtilities.GetLogFile();
-                File.AppendAllText(logFile.FullName, "Application Start" + Environment.NewLine);
-                using (var main = new MainForm())
-                {
-                    Call(main, "logToolStripMenuItem_Click", main, EventArgs.Empty);
-                    LogForm log = Application.OpenForms.OfType<LogForm>().Single();
-                    try
-                    {
-                        Trace.WriteLine("Read register: regbus_fpga roi_enable <- 0x00");
-                        string text = Field<TextBox>(log, "tbLog").Text;
+                Trace.WriteLine("Read register: regbus_fpga roi_enable <- 0x00");
+                string text = Field<TextBox>(log, "tbLog").Text;
 
-                        Assert.StartsWith("Application Start", text);
-                        Assert.Contains("Read register: regbus_fpga roi_enable <- 0x00", text);
-                    }
-                    finally
-                    {
-                        log.Close();
-                    }
-                }
-            });
+                Assert.StartsWith("Application Start", text);
+                Assert.Contains("Read register: regbus_fpga roi_enable <- 0x00", text);
+            }, log => log.Close());
         }
 
         [Fact]

@@ -23,28 +23,14 @@ namespace Program.Tests
         private DataGridView grid;
         private Driver4LS driver;
 
-        /// <summary>Runs the test on the window opened from the Registers button, and closes it.</summary>
-        private void WithRegisters(Action test)
+        private void WithRegisters(Action test) => WithWindow(() => MainWindowWithBoard(SensorFamily._4LS_5K_RGB), "btnRegisters_Click", () => RegistersForm.GetInstance(null), opened =>
         {
-            KeepingContext(() =>
-            {
-                MainForm main = MainWindowWithBoard(SensorFamily._4LS_5K_RGB);
-                Call(main, "btnRegisters_Click", main, EventArgs.Empty);
-                form = RegistersForm.GetInstance(null);
-                grid = Field<DataGridView>(form, "dgRegisters");
-                driver = Field<Driver4LS>(form, "driver");
-                Application.DoEvents();
-                try
-                {
-                    test();
-                }
-                finally
-                {
-                    form.Close();
-                    main.Dispose();
-                }
-            });
-        }
+            form = opened;
+            grid = Field<DataGridView>(form, "dgRegisters");
+            driver = Field<Driver4LS>(form, "driver");
+            Application.DoEvents();
+            test();
+        }, opened => opened.Close());
 
         private DataGridViewRow Row(string name, Tap tap = Tap.Top) => grid.Rows.Cast<DataGridViewRow>().First(r =>
             (string)Item(r)["Name"] == name && (int)Item(r)["Tap"] == (int)tap && (int)Item(r)["Segment"] == (int)Segment.ALL);

@@ -23,28 +23,18 @@ namespace Program.Tests
         private StatsForm stats;
         private DriverStackWrapper wrapper;
 
-        /// <summary>Runs the test on the window opened from the Statistics button, and closes it.</summary>
-        private void WithStatistics(Action test)
+        private void WithStatistics(Action test) => WithWindow(() =>
         {
-            KeepingContext(() =>
-            {
-                MainForm main = MainWindowWithBoard(SensorFamily._4LS_5K_RGB);
-                wrapper = Field<DriverStackWrapper>(main, "dsWrapper");
-                DriverStack.SetCounter("counter_number_of_frames", 4);
-                wrapper.CameraController.Height = 8;
-                Call(main, "btnStatistics_Click", main, EventArgs.Empty);
-                stats = StatsForm.GetInstance();
-                try
-                {
-                    test();
-                }
-                finally
-                {
-                    stats.Close();
-                    main.Dispose();
-                }
-            });
-        }
+            MainForm main = MainWindowWithBoard(SensorFamily._4LS_5K_RGB);
+            wrapper = Field<DriverStackWrapper>(main, "dsWrapper");
+            DriverStack.SetCounter("counter_number_of_frames", 4);
+            wrapper.CameraController.Height = 8;
+            return main;
+        }, "btnStatistics_Click", StatsForm.GetInstance, opened =>
+        {
+            stats = opened;
+            test();
+        }, opened => opened.Close());
 
         private FourLSVisualDecorator Frame() => new FourLSVisualDecorator(wrapper.Driver.GrabImage(), SensorFamily.CurrentSensor, Tap.Top);
 

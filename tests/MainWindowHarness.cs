@@ -17,7 +17,6 @@ namespace Program.Tests
     /// </summary>
     public sealed class MainWindowHarness : IDisposable
     {
-        private static readonly Type program = typeof(MainForm).Assembly.GetType("_4lsopalkellyviewer.Program");
         private readonly Thread ui;
 
         public MainWindowHarness()
@@ -30,7 +29,7 @@ namespace Program.Tests
                 WindowsFormsSynchronizationContext.AutoInstall = false;
                 Form = new MainForm();
                 SynchronizationContext.SetSynchronizationContext(new FormsDialogs.ControlContext());
-                program.GetProperty("mainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Form);
+                FormsDialogs.SetMainForm(Form);
                 using (var answer = new System.Windows.Forms.Timer { Interval = 50 })
                 {
                     answer.Tick += (s, e) => Answer();
@@ -39,7 +38,7 @@ namespace Program.Tests
                 }
             });
             ui.Start();
-            FormsDialogs.WaitFor(() => Form != null && Form.IsHandleCreated && Wrapper.Driver?.IsConfigured == true && !Field<bool>("initiating") && !Locked);
+            FormsDialogs.WaitFor(() => Form != null && Form.IsHandleCreated && Wrapper.Driver?.IsConfigured == true && !Field<bool>("initiating") && !FormsDialogs.LockedUI);
             Ui(() => Form.ImageHeight = 4);
         }
 
@@ -52,8 +51,6 @@ namespace Program.Tests
         public string NextFile { get; set; }
 
         public DriverStackWrapper Wrapper => Field<DriverStackWrapper>("dsWrapper");
-
-        public bool Locked => (bool)program.GetProperty("LockedUI", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 
         public bool Closed => !ui.IsAlive;
 

@@ -96,7 +96,7 @@ namespace Program.Tests
             });
 
             w.Call("btnCapture_Click");
-            FormsDialogs.WaitFor(() => !w.Locked && Directory.GetFiles(dir, "*.csv").Length == 3);
+            FormsDialogs.WaitFor(() => !FormsDialogs.LockedUI && Directory.GetFiles(dir, "*.csv").Length == 3);
 
             // The test pattern gives three equal frames, still saved as three files.
             for (var i = 0; i < 3; i++)
@@ -440,7 +440,7 @@ namespace Program.Tests
                 var trackbar = w.Get<TrackBar>($"tb{colour}LightAdjustment");
                 w.Ui(() => trackbar.Value = 60);
                 w.Call($"tb{colour}LightAdjustment_MouseUp", trackbar, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-                FormsDialogs.WaitFor(() => !w.Locked && meter(colour.ToLower()) > 300);
+                FormsDialogs.WaitFor(() => !FormsDialogs.LockedUI && meter(colour.ToLower()) > 300);
 
                 var lit = new[] { "red", "green", "blue" }.Where(c => meter(c) > 300);
                 Assert.Equal(colour == "Clear" ? new[] { "red", "green", "blue" } : new[] { colour.ToLower() }, lit);
@@ -448,7 +448,7 @@ namespace Program.Tests
             var clear = w.Get<TrackBar>("tbClearLightAdjustment");
             w.Ui(() => clear.Value = 0);
             w.Call("tbClearLightAdjustment_MouseUp", clear, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-            FormsDialogs.WaitFor(() => !w.Locked && meter("clear") < 100);
+            FormsDialogs.WaitFor(() => !FormsDialogs.LockedUI && meter("clear") < 100);
         }
     }
 

@@ -10,8 +10,6 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Windows Forms on Mono: one test at a time (run under xvfb-run).
-    [Collection("RalvetoWinForms")]
     public class RalvetoControlsTests
     {
         [Fact]

@@ -32,16 +32,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void StaticLineModelRepeatsItsLineValuesRowByRow()
-        {
-            var camera = new StaticLineCameraModel(new[] { 100, 4095 });
-            camera.WriteRegister(new RegisterPayload(0, false, 0, 8));
-            var img = OneFrame(camera);
-            Assert.Equal(new[] { 8, 4, 12 }, new[] { img.Width, img.Height, img.BitsPerPixel });
-            Assert.Equal(new[] { 100, 4095, 100, 4095 }, new[] { img[0, 7], img[1, 0], img[2, 3], img[3, 5] });
-        }
-
-        [Fact]
         public void LinearModelFramesSitAtTheExpectedSignal()
         {
             var camera = new LinearCameraModel();

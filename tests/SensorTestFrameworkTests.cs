@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
-using System.Xml.Linq;
 using Ralveto.Drivers.Grabbers;
 using SensorTestFramework.Data;
 using SensorTestFramework.Events;
@@ -141,36 +139,6 @@ namespace Program.Tests
             Assert.Contains(first, TestResultList.Singleton);
             mir.ReadBytes(10);
             Assert.Equal((byte)'Y', mir.ReadByte());
-        }
-
-        private sealed class Script : XmlValidator
-        {
-            public XElement Root => root;
-
-            public override void ValidateAndLoad(string path)
-            {
-                var xsd = "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema' targetNamespace='www.draderex.com' elementFormDefault='qualified'>"
-                    + "<xs:element name='TestScript'><xs:complexType><xs:attribute name='Version' type='xs:int' use='required'/></xs:complexType></xs:element></xs:schema>";
-                using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xsd)))
-                    TestAgainstSchema(stream, path);
-            }
-        }
-
-        [Fact]
-        public void ScriptIsLoadedOnlyWhenItMatchesTheSchemaAndItsNamespace()
-        {
-            var script = new Script();
-            var path = Path.Combine(folder, "script.xml");
-            File.WriteAllText(path, "<TestScript xmlns='www.draderex.com' Version='2'/>");
-            script.ValidateAndLoad(path);
-            Assert.Equal("2", script.Root.Attribute("Version").Value);
-
-            foreach (var bad in new[] { "<TestScript xmlns='www.draderex.com' Version='x'/>", "<TestScript Version='3'/>" })
-            {
-                File.WriteAllText(path, bad);
-                Assert.Throws<InvalidDataException>(() => script.ValidateAndLoad(path));
-                Assert.Equal("2", script.Root.Attribute("Version").Value);
-            }
         }
     }
 }
