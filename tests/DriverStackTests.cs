@@ -27,16 +27,6 @@ namespace Program.Tests
             return wrapper;
         }
 
-        /// <summary>
-        /// The viewer starts capture from its UI thread, whose synchronization context also keeps
-        /// await continuations off the capture thread.
-        /// </summary>
-        private static void OnUiThread() => SynchronizationContext.SetSynchronizationContext(new UiContext());
-
-        private sealed class UiContext : SynchronizationContext
-        {
-        }
-
         [Fact]
         public async Task InitializedSensorGrabsFramesOfItsWidthAndCounterHeight()
         {
@@ -124,7 +114,8 @@ namespace Program.Tests
 
             var stopped = Task.Run(() =>
             {
-                OnUiThread();
+                // StartCapture reports a fault to the caller's context, as the viewer's UI thread has one.
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
                 for (var i = 0; i < 20; i++)
                 {
                     camera.StartCapture();

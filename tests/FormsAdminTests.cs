@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -17,8 +16,6 @@ namespace Program.Tests
     [Collection("DriverStack")]
     public class FormsAdminTests
     {
-        private static readonly ApplicationSettingsBase Settings = ViewerSettings;
-
         private AdminForm admin;
 
         private void WithAdmin(Action test) => WithWindow(() => new MainForm(), "btnAdmin_Click", () => Application.OpenForms.OfType<AdminForm>().Single(), opened =>
@@ -64,14 +61,14 @@ namespace Program.Tests
 
                     Assert.Equal("Contoso Admin Area", admin.Text);
                     Assert.True(Shown("gbUploadFile") && Shown("gbEnableOptions") && Shown("gbClearSettings") && Shown("gbCustomerSettings"));
-                    Assert.True((bool)Settings["IsActiveAdvancedFunctionality"]);
-                    Assert.True((bool)Settings["Is12K5Enabled"]);
+                    Assert.True((bool)ViewerSettings["IsActiveAdvancedFunctionality"]);
+                    Assert.True((bool)ViewerSettings["Is12K5Enabled"]);
                 }
                 finally
                 {
-                    Settings["IsActiveAdvancedFunctionality"] = false;
-                    Settings["Is12K5Enabled"] = false;
-                    Settings.Save();
+                    ViewerSettings["IsActiveAdvancedFunctionality"] = false;
+                    ViewerSettings["Is12K5Enabled"] = false;
+                    ViewerSettings.Save();
                 }
             });
         }
@@ -82,13 +79,13 @@ namespace Program.Tests
             WithAdmin(() =>
             {
                 Call(admin, "PrepareFormForCustomerAdminInput");
-                Settings["Is12K5Enabled"] = true;
+                ViewerSettings["Is12K5Enabled"] = true;
 
                 var captions = Answer(() => Call(admin, "gbClearSettings_Click", null, EventArgs.Empty), "Yes", "OK");
 
                 Assert.Equal(new[] { "Reset?", "Restart" }, captions);
                 Assert.False(Shown("gbUploadFile") || Shown("gbEnableOptions"));
-                Assert.False((bool)Settings["Is12K5Enabled"]);
+                Assert.False((bool)ViewerSettings["Is12K5Enabled"]);
                 Assert.False(admin.TempIs12K5Enabled);
             });
         }
