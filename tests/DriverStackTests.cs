@@ -108,7 +108,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task CaptureStoppedAsSoonAsStartedEnds()
+        public async Task CaptureStoppedAsSoonAsStartedOrAfterAFaultyFrameEnds()
         {
             var camera = (await Connect(SensorFamily._4LS_5K_RGB)).CameraController;
 
@@ -121,6 +121,11 @@ namespace Program.Tests
                     camera.StartCapture();
                     camera.StopCapture();
                 }
+                // A frame whose handler throws ends the capture loop.
+                camera.ImageTransaction += (s, e) => throw new InvalidOperationException();
+                camera.StartCapture();
+                FormsDialogs.WaitFor(() => camera.FrameCount > 0);
+                camera.StopCapture();
             });
 
             Assert.True(stopped.Wait(30000));

@@ -207,6 +207,9 @@ namespace Program.Tests
             w.Ui(() => w.Form.XMin = 2000);
             w.Frames();
             var cropped = Plot("linePlot0").XAxis.MaxValue;
+            // A first pixel past the width, as the box passes each keystroke on: the frames go on.
+            w.Ui(() => w.Form.XMin = 99999);
+            w.Frames();
             w.Call("btnResetRegionOfInterest_Click");
             w.Frames();
 

@@ -36,9 +36,8 @@ namespace _4lsopalkellyviewer.GUI
         {
             if (linePlot0.InvokeRequired)
             {
-                // Frame events arrive on the capture thread while it holds the driver's lock. It
-                // waits for the UI to draw the frame, so frames cannot pile up, but only briefly,
-                // as a UI call may be waiting on that lock; a frame that comes while the last one
+                // Frame events arrive on the capture thread. It waits for the UI to draw the frame,
+                // so frames cannot pile up, but only briefly; a frame that comes while the last one
                 // is still queued is dropped.
                 if (plotFrame?.IsCompleted != false)
                     plotFrame = linePlot0.BeginInvoke(new Action<object, ImageReceivedEventArgs>(cameraController_ImageTransaction), sender, e);
@@ -62,10 +61,12 @@ namespace _4lsopalkellyviewer.GUI
 
             PGMImage imgPGM = new PGMImage(e.Width, e.Height, (int)e.BitsPerPixel, e.PixelData);
             // Crop to the selected horizontal region at full height; XMin and XLength are in
-            // source-image columns. A region starting past the columns left ends at the last one; a
+            // source-image columns. XMin is read once, as the UI changes it on each keystroke, and
+            // kept inside the frame; a region running past the columns left ends at the last one; a
             // frame grabbed before a height change, or for an odd height (the counter rounds down),
             // has fewer rows than ImageHeight.
-            SubImageDecorator subImage = new SubImageDecorator(imgPGM, XMin, 0, Math.Min(XLength, imgPGM.Width - XMin), Math.Min(ImageHeight, imgPGM.Height));
+            int xMin = Math.Min(XMin, imgPGM.Width - 1);
+            SubImageDecorator subImage = new SubImageDecorator(imgPGM, xMin, 0, Math.Min(XLength, imgPGM.Width - xMin), Math.Min(ImageHeight, imgPGM.Height));
 
             FourLSVisualDecorator myImage = new FourLSVisualDecorator(subImage, SensorFamily.CurrentSensor, dsWrapper.Driver.Tap);
             // Kept for the save-line menu, which cuts rows out of the most recent decorated frame.
@@ -140,7 +141,8 @@ namespace _4lsopalkellyviewer.GUI
             // flyweights are not used by two frames at once.
             lock (imageLocker)
             {
-                SubImageDecorator subImg = new SubImageDecorator(img, XMin, 0, Math.Min(XLength, img.Width - XMin), Math.Min(ImageHeight, img.Height));
+                int xMin = Math.Min(XMin, img.Width - 1);
+                SubImageDecorator subImg = new SubImageDecorator(img, xMin, 0, Math.Min(XLength, img.Width - xMin), Math.Min(ImageHeight, img.Height));
                 GrayImage temp_image = new VisualDecorator(subImg)
                 {
                     InFormat = img.BitsPerPixel == 12 ? InputFormat.TwelveBitsLSB : InputFormat.EightBitsLSB

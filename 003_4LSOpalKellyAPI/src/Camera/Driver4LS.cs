@@ -381,16 +381,23 @@ namespace _4LSOpalKellyAPI.Camera
                 this.isCapturing = true;
                 token = new CancellationTokenSource();
 
-                // The loop runs on a pool thread. isCapturing is cleared only once the loop sees
-                // the cancellation, and StopCapture waits for that; the token is not given to
-                // Task.Run, so a loop cancelled before it starts still runs and clears the flag.
+                // The loop runs on a pool thread. isCapturing is cleared once the loop ends, on the
+                // cancellation or on a fault, and StopCapture waits for that; the token is not
+                // given to Task.Run, so a loop cancelled before it starts still runs and clears the
+                // flag.
                 Task.Run(() =>
                 {
-                    while (!token.IsCancellationRequested)
+                    try
                     {
-                        GrabImage(token);
+                        while (!token.IsCancellationRequested)
+                        {
+                            GrabImage(token);
+                        }
                     }
-                    this.isCapturing = false;
+                    finally
+                    {
+                        this.isCapturing = false;
+                    }
                 }).ContinueWith(t =>
                 {
                     if (t.Exception != null)
@@ -741,7 +748,17 @@ namespace _4LSOpalKellyAPI.Camera
             // Ticks are 100 ns units cast to uint. The value wraps roughly every 429.5 s (2^32 ×
             // 100 ns).
             var elapsedTimeSinceBoot = (uint)(DateTime.Now - this.powerUpTime).Ticks;
-            this.ImageTransaction?.Invoke(this, new ImageReceivedEventArgs(framCtr, width, height, bitsPerPixel, elapsedTimeSinceBoot, img, 0));
+            // The grab holds lockObj; it is let go while the handlers run, as they may wait on the
+            // UI thread, where a setting can be waiting on that lock.
+            Monitor.Exit(lockObj);
+            try
+            {
+                this.ImageTransaction?.Invoke(this, new ImageReceivedEventArgs(framCtr, width, height, bitsPerPixel, elapsedTimeSinceBoot, img, 0));
+            }
+            finally
+            {
+                Monitor.Enter(lockObj);
+            }
         }
 
         #endregion
