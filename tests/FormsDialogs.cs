@@ -146,6 +146,12 @@ namespace Program.Tests
         public static T Field<T>(object target, string field) =>
             (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 
+        /// <summary>
+        /// Whether WaitFor runs this thread's messages. Off while a window runs on a UI thread of its
+        /// own: Mono's DoEvents reads the one X11 queue of all threads, and would race that thread.
+        /// </summary>
+        public static bool Pump { get; set; } = true;
+
         /// <summary>Runs this thread's messages until the condition holds; a minute later it throws.</summary>
         public static void WaitFor(Func<bool> condition, int seconds = 60)
         {
@@ -156,7 +162,8 @@ namespace Program.Tests
                 {
                     throw new TimeoutException();
                 }
-                Application.DoEvents();
+                if (Pump)
+                    Application.DoEvents();
                 Thread.Sleep(10);
             }
         }

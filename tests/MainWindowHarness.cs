@@ -22,6 +22,7 @@ namespace Program.Tests
         public MainWindowHarness()
         {
             SensorFamily.CurrentSensor = SensorFamily._4LS_5K_RGB;
+            FormsDialogs.Pump = false;
             ui = new Thread(() =>
             {
                 // Mono posts every WindowsFormsSynchronizationContext to the one thread that first
@@ -93,6 +94,7 @@ namespace Program.Tests
             if (!Closed)
                 Ui(() => Form.Close());
             ui.Join(30000);
+            FormsDialogs.Pump = true;
             // Each frame made the statistics window (hidden) on this window's thread; the next window makes its own.
             typeof(StatsForm).GetField("openForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }

@@ -40,8 +40,10 @@ namespace _4lsopalkellyviewer.GUI
 
     private void cameraController_ImageProcessed(object sender, ImageProcessedEventArgs e)
     {
-      // DrawImage passes the frame on to the UI thread itself.
-      display.DrawImage(e.Image);
+      // DrawImage passes the frame on to the UI thread itself. A frame raised as the form closed
+      // finds the display's window gone and is dropped.
+      if (display.IsHandleCreated)
+        display.DrawImage(e.Image);
     }
 
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
