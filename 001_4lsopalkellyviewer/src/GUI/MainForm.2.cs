@@ -60,13 +60,7 @@ namespace _4lsopalkellyviewer.GUI
             }
 
             PGMImage imgPGM = new PGMImage(e.Width, e.Height, (int)e.BitsPerPixel, e.PixelData);
-            // Crop to the selected horizontal region at full height; XMin and XLength are in
-            // source-image columns. XMin is read once, as the UI changes it on each keystroke, and
-            // kept inside the frame; a region running past the columns left ends at the last one; a
-            // frame grabbed before a height change, or for an odd height (the counter rounds down),
-            // has fewer rows than ImageHeight.
-            int xMin = Math.Min(XMin, imgPGM.Width - 1);
-            SubImageDecorator subImage = new SubImageDecorator(imgPGM, xMin, 0, Math.Min(XLength, imgPGM.Width - xMin), Math.Min(ImageHeight, imgPGM.Height));
+            SubImageDecorator subImage = RegionOfInterest(imgPGM);
 
             FourLSVisualDecorator myImage = new FourLSVisualDecorator(subImage, SensorFamily.CurrentSensor, dsWrapper.Driver.Tap);
             // Kept for the save-line menu, which cuts rows out of the most recent decorated frame.
@@ -135,14 +129,26 @@ namespace _4lsopalkellyviewer.GUI
 
         #endregion instance event handlers
 
+        /// <summary>
+        /// Crop to the selected horizontal region at full height; XMin and XLength are in
+        /// source-image columns. XMin is read once, as the UI changes it on each keystroke, and
+        /// kept inside the frame; a region running past the columns left ends at the last one; a
+        /// frame grabbed before a height change, or for an odd height (the counter rounds down),
+        /// has fewer rows than ImageHeight.
+        /// </summary>
+        private SubImageDecorator RegionOfInterest(GrayImage img)
+        {
+            int xMin = Math.Min(XMin, img.Width - 1);
+            return new SubImageDecorator(img, xMin, 0, Math.Min(XLength, img.Width - xMin), Math.Min(ImageHeight, img.Height));
+        }
+
         private GrayImage ApplyImageProcessing(GrayImage img)
         {
             // imageLocker serialises the filter chain so the decorator list and the filter
             // flyweights are not used by two frames at once.
             lock (imageLocker)
             {
-                int xMin = Math.Min(XMin, img.Width - 1);
-                SubImageDecorator subImg = new SubImageDecorator(img, xMin, 0, Math.Min(XLength, img.Width - xMin), Math.Min(ImageHeight, img.Height));
+                SubImageDecorator subImg = RegionOfInterest(img);
                 GrayImage temp_image = new VisualDecorator(subImg)
                 {
                     InFormat = img.BitsPerPixel == 12 ? InputFormat.TwelveBitsLSB : InputFormat.EightBitsLSB
