@@ -68,12 +68,43 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ConditionWithoutOrAndsItsValueIntoTheReferral()
+        {
+            // The gain type's four conditions AND 3 into the FPGA register's 1.
+            var db = Loaded(Db.Replace("<ShouldApplyOR>true</ShouldApplyOR><Value>2</Value>", "<ShouldApplyOR>false</ShouldApplyOR><Value>3</Value>")
+                .Replace("<WritePreConditionID>1</WritePreConditionID>", "<WritePreConditionID>1</WritePreConditionID><WritePostConditionID>1</WritePostConditionID><ReadPreConditionID>1</ReadPreConditionID><ReadPostConditionID>1</ReadPostConditionID>"));
+            Assert.Equal(new[] { "16=1", "16=1", "33=9", "32=7", "16=1" }, Sequence(db));
+
+            var device = new Device();
+            int readBack;
+            Assert.True(Db2ProtocolTranslator.Singleton.ExecuteReadTransaction(device, device, db.RegisterFile.Single(r => r.Address == 32), out readBack));
+            Assert.Equal(new[] { "16=1", "read 32", "16=1" }, device.Log);
+        }
+
+        [Fact]
         public void FileThatFailsTheSchemaIsRefusedAndLeavesTheDbEmpty()
         {
             var db = Loaded(Db);
             // A register of a missing type.
             Assert.ThrowsAny<Exception>(() => db.Load(Reader(Db.Replace("<TypeID>2</TypeID><Precedence>2", "<TypeID>9</TypeID><Precedence>2"))));
             Assert.Empty(db.RegisterFile);
+        }
+
+        private class Device : Db2ProtocolTranslator.IReadCommand, Db2ProtocolTranslator.IWriteCommand
+        {
+            public List<string> Log = new List<string>();
+
+            public bool Execute(RegisterPayload register, out int readBack)
+            {
+                Log.Add("read " + register.Address);
+                readBack = 0;
+                return true;
+            }
+
+            public void Execute(IEnumerable<RegisterPayload> regLst)
+            {
+                Log.AddRange(regLst.Select(p => p.Address + "=" + p.Value));
+            }
         }
 
         private static XMLDataProvider Loaded(string xml)

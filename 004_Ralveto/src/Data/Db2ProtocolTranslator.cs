@@ -55,7 +55,7 @@ namespace Ralveto.Data
             Segment = group.Key.WritePreCondition.Referral.Type.Segment ?? 0,
             SensorID = group.Key.WritePreCondition.Referral.Type.SensorID ?? 0,
             Address = (int)group.Key.WritePreCondition.Referral.Address,
-            Value = (int)(group.Key.WritePreCondition.ShouldApplyOR ? group.Key.WritePreCondition.Referral.Value | group.Key.WritePreCondition.Value : group.Key.WritePreCondition.Value)
+            Value = (int)(group.Key.WritePreCondition.ShouldApplyOR ? group.Key.WritePreCondition.Referral.Value | group.Key.WritePreCondition.Value : group.Key.WritePreCondition.Referral.Value & group.Key.WritePreCondition.Value)
           };
         }
         foreach (var reg in group.OrderBy((IDbRegister r) => { return r.Precedence; }) )//Precedence): sequencing the list of registers by deterministic property Precedence, oposed to positional Id)
@@ -77,7 +77,7 @@ namespace Ralveto.Data
             Segment = group.Key.WritePostCondition.Referral.Type.Segment ?? 0,
             SensorID = group.Key.WritePostCondition.Referral.Type.SensorID ?? 0,
             Address = (int)group.Key.WritePostCondition.Referral.Address,
-            Value = (int)(group.Key.WritePostCondition.ShouldApplyOR ? group.Key.WritePostCondition.Referral.Value | group.Key.WritePostCondition.Value : group.Key.WritePostCondition.Value)
+            Value = (int)(group.Key.WritePostCondition.ShouldApplyOR ? group.Key.WritePostCondition.Referral.Value | group.Key.WritePostCondition.Value : group.Key.WritePostCondition.Referral.Value & group.Key.WritePostCondition.Value)
           };
         }
       }
@@ -113,7 +113,7 @@ namespace Ralveto.Data
           SensorID = register.Type.ReadPreCondition.Referral.Type.SensorID ?? 0,
           Segment = register.Type.ReadPreCondition.Referral.Type.Segment ?? 0,
           Address = (int)register.Type.ReadPreCondition.Referral.Address,
-          Value = (int)(register.Type.ReadPreCondition.ShouldApplyOR ? register.Type.ReadPreCondition.Referral.Value | register.Type.ReadPreCondition.Value : register.Type.ReadPreCondition.Value)
+          Value = (int)(register.Type.ReadPreCondition.ShouldApplyOR ? register.Type.ReadPreCondition.Referral.Value | register.Type.ReadPreCondition.Value : register.Type.ReadPreCondition.Referral.Value & register.Type.ReadPreCondition.Value)
         };
         selectCmd.Execute (new []{regPayload});
       }
@@ -131,7 +131,7 @@ namespace Ralveto.Data
           SensorID = register.Type.ReadPostCondition.Referral.Type.SensorID ?? 0,
           Segment = register.Type.ReadPostCondition.Referral.Type.Segment ?? 0,
           Address = (int)register.Type.ReadPostCondition.Referral.Address,
-          Value = (int)(register.Type.ReadPostCondition.ShouldApplyOR ? register.Type.ReadPostCondition.Referral.Value | register.Type.ReadPostCondition.Value : register.Type.ReadPostCondition.Value)
+          Value = (int)(register.Type.ReadPostCondition.ShouldApplyOR ? register.Type.ReadPostCondition.Referral.Value | register.Type.ReadPostCondition.Value : register.Type.ReadPostCondition.Referral.Value & register.Type.ReadPostCondition.Value)
         };
         selectCmd.Execute(new []{regPostCondition});
       }
