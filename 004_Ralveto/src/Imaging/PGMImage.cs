@@ -385,7 +385,7 @@ namespace Ralveto.Imaging
             sb.Append(' ');
             sb.Append(this.height);
             sb.Append('\n');
-            sb.Append((1 << this.BitsPerPixel) - 1);
+            sb.Append(this.maxGreyValue != -1 ? this.maxGreyValue : (1 << this.BitsPerPixel) - 1);
             sb.Append('\n');
             Byte[] tagDataBytes = System.Text.Encoding.Default.GetBytes(sb.ToString());
             stream.Write(tagDataBytes, 0, tagDataBytes.Length);
@@ -400,7 +400,7 @@ namespace Ralveto.Imaging
             using (StringWriter sw = new StringWriter(sb))
             {
                 // prints pgm header (plain text) 
-                sw.Write(String.Format("P2{0:s}{1} {2}{0:s}{3}{0:s}", sw.NewLine, this.width, this.height, this.MaxGreyValue));
+                sw.Write(String.Format("P2{0:s}{1} {2}{0:s}{3}{0:s}", sw.NewLine, this.width, this.height, this.maxGreyValue != -1 ? this.maxGreyValue : (1 << this.BitsPerPixel) - 1));
                 // prints image data (matrix), one image row per line
                 for (int i = 0; i < this.height; i++)
                     for (int j = 0; j < this.width; j++)

@@ -412,15 +412,15 @@ namespace Ralveto.Imaging
         /// <returns>Newly created <see cref="PPMImage"/>.</returns>
         public static explicit operator PPMImage(Bitmap bmp)
         {
-            // Bitmaps are always converted to 8 bits per channel, and GetPixel returns opaque or
-            // translucent alpha that the setter must accept.
+            // Bitmaps are always converted to 8 bits per channel. GetPixel may return translucent
+            // alpha, which a PPM does not store, so each pixel is given to the setter as opaque.
             PPMImage res = new PPMImage(bmp.Width, bmp.Height, defaultBitsPerColorChannel);
 
             for (int i = 0; i < res.height; i++)
                 for (int j = 0; j < res.width; j++)
                 {
                     // Bitmap coordinates are (x, y), so column j comes before row i.
-                    res[i, j] = bmp.GetPixel(j, i).ToArgb();
+                    res[i, j] = bmp.GetPixel(j, i).ToArgb() | unchecked((int)0xff000000);
                 }
             return res;
         }
@@ -566,8 +566,9 @@ namespace Ralveto.Imaging
             sb.Append(height);
             sb.Append('\n');
 
-            // MaxIntensity may scan the whole pixel buffer when no header value was set.
-            sb.Append(this.MaxIntensity);
+            // The maximum read from a header, else the full scale of the samples as the indexer
+            // writes them: 255 at one byte and 65535 at two.
+            sb.Append(maxColorIntensity != -1 ? maxColorIntensity : (BitsPerPixel > 24 ? 0xffff : 0xff));
             sb.Append('\n');
 
             // The header is plain ASCII text, so the system default encoding leaves it unchanged.
@@ -593,13 +594,14 @@ namespace Ralveto.Imaging
             // Line terminator is lost if we do not build the final string here
             using (System.IO.StringWriter sw = new System.IO.StringWriter(sb) { NewLine = "\n" })
             {
-                // Write header
+                // Write header, with the same maximum as Save
+                int maxIntensity = maxColorIntensity != -1 ? maxColorIntensity : (BitsPerPixel > 24 ? 0xffff : 0xff);
                 sw.Write(string.Format("P3{0:s}{1} {2}{0:s}{3}{0:s}",
-                    sw.NewLine, width, height, MaxIntensity));
+                    sw.NewLine, width, height, maxIntensity));
 
-                // The indexer returns 8-bit channels, so 16-bit images are scaled back up by 257,
-                // mapping 255 to 65535.
-                double intensityFactor = (BitsPerPixel > 24 ? 257 : 1);
+                // The indexer returns 8-bit channels, so 16-bit images are scaled back up to the
+                // maximum, for example by 257, mapping 255 to 65535.
+                double intensityFactor = (BitsPerPixel > 24 ? maxIntensity / 255.0 : 1);
                 for (int i = 0; i < height; i++)
                     for (int j = 0; j < width; j++)
                     {
