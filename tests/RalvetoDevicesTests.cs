@@ -90,15 +90,32 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void RawProcessedCaptureEndsAtItsCountWithRawClippedToTheBitDepth()
+        public void RawProcessedCaptureEndsAtItsCountWithClippedRawAndTheProcessedColours()
         {
             var data = new ImageData(12, 1, 2);
             data.SetDataRaw(new ushort[] { 5000, 1600 });
             Assert.Equal(new byte[] { 255, 100 }, data.RawData1Byte);
+            data.SetProcessedData(new byte[] { 1, 2, 3, 4, 5, 6 }, 3);
             var watch = Stopwatch.StartNew();
             var frame = new OneFrameProvider { Data = data }.CaptureSequenceRawProcessed(1, 10000).Single().Single();
             Assert.True(watch.ElapsedMilliseconds < 5000);
             Assert.Equal(new[] { 4095, 1600 }, frame.Raw.GetRawData);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, frame.Processed.RawData);
+            // The time between frames is taken from the frame before.
+            new ImageDataProcessedEventArgs(0, 2, 1, 12, 1000, 0, data, 0, 0);
+            Assert.Equal(600, new ImageDataProcessedEventArgs(1, 2, 1, 12, 1600, 0, data, 0, 0).FramesTime);
+        }
+
+        [Fact]
+        public void ImageDataScalesEveryDepthToEightBits()
+        {
+            var sixteen = new ImageData(16, 1, 50000);
+            sixteen.SetDataRaw(Enumerable.Repeat((ushort)51200, 50000).ToArray());
+            Assert.Equal(200, sixteen.RawData1Byte[0]);
+            Assert.False(sixteen.IsDataRawEmpty);
+            var fourteen = new ImageData(14, 1, 2);
+            fourteen.SetDataRaw(new ushort[] { 6400, 0 });
+            Assert.Equal(new byte[] { 100, 0 }, fourteen.RawData1Byte);
         }
 
         [Fact]

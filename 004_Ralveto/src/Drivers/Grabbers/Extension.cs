@@ -304,8 +304,8 @@ namespace Ralveto.Drivers.Grabbers
         {
             get
             {
-                // Every pixel is unsigned, so the sum is zero only when all pixels are zero.
-                if (this.rawData.Sum(x => x) == 0)
+                // Empty when no pixel is above zero; the search ends at the first one that is.
+                if (!this.rawData.Any(x => x != 0))
                 {
                     return true;
                 }
@@ -468,15 +468,15 @@ namespace Ralveto.Drivers.Grabbers
         /// <param name="numChannelPerPixel">The number channel per pixel.</param>
         public void SetProcessedData(byte[] dataB, int numChannelPerPixel)
         {
-            // Copies numChannelPerPixel bytes per pixel into the start of the ARGB buffer. With 3
-            // channels at 640x480, 921600 bytes land in the 1228800-byte buffer.
+            // Copies numChannelPerPixel bytes per pixel: 3 channels into the RGB buffer, that the
+            // processed event hands on, any other count into the ARGB buffer.
+            byte[] processedData = numChannelPerPixel == 3 ? this.processedDataRGBByte : this.processedDataARGBByte;
             int i = 0, i_or_s = 0;
             while (i < this.width * this.height)
             {
                 for (int j = 0; j < numChannelPerPixel; j++)
                 {
-                    this.processedDataARGBByte[i_or_s + j] = dataB[i_or_s + j];
-                    this.processedDataARGBByte[i_or_s + j] = dataB[i_or_s + j];
+                    processedData[i_or_s + j] = dataB[i_or_s + j];
                 }
 
                 i++;
@@ -491,7 +491,7 @@ namespace Ralveto.Drivers.Grabbers
         /// <returns>Dividing factor.</returns>
         private float CalculateDividingFactorTo8Bits(int numBits)
         {
-            // For 3 to 13 bits the factor is 2^(numBits-8); at 12 bits it is 16, so 1600 becomes
+            // For 3 to 16 bits the factor is 2^(numBits-8); at 12 bits it is 16, so 1600 becomes
             // 100. Depths with no case return 0.
             float divideNumber = 0;
 
@@ -530,8 +530,14 @@ namespace Ralveto.Drivers.Grabbers
                 case 13:
                     divideNumber = 32;
                     break;
+                case 14:
+                    divideNumber = 64;
+                    break;
+                case 15:
+                    divideNumber = 128;
+                    break;
                 case 16:
-                    divideNumber = 255;
+                    divideNumber = 256;
                     break;
                 default:
                     break;

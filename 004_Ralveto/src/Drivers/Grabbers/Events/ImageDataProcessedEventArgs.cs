@@ -9,10 +9,10 @@ namespace Ralveto.Drivers.Grabbers.Events {
         private ImageData imageData;
 
         /// <summary>
-        /// This is an instance field that starts at 0 in every new object, so FramesTime always
-        /// equals the current timeStamp.
+        /// Shared by every instance, so each frame's args read the timestamp of the frame before;
+        /// the process's first frame reports its own timestamp.
         /// </summary>
-        private uint preTimeStamp;       // Last frame timestamp to calulate time between frames
+        private static uint preTimeStamp;       // Last frame timestamp to calulate time between frames
 
         public int BoardId {
             get {
@@ -46,7 +46,7 @@ namespace Ralveto.Drivers.Grabbers.Events {
             this.boardId = boardId;
             // The uint difference is converted to float.
             this.framesTime = timeStamp - preTimeStamp;
-            this.preTimeStamp = timeStamp;
+            preTimeStamp = timeStamp;
         }
     }
 }
