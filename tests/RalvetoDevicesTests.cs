@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -54,6 +56,83 @@ namespace Program.Tests
             Assert.Throws<RegisterOperationException>(() => line.WriteRegister(new RegisterPayload(2, false, 0, 256)));
             line.Dispose();
             Assert.Throws<ObjectDisposedException>(() => line.StartCapture());
+        }
+
+        [Fact]
+        public void CameraModelsStopCapturingWhenDisposedAndSendFramesOfTheSizeTheyReport()
+        {
+            foreach (ICameraDataProvider camera in new ICameraDataProvider[] { new StaticLineCameraModel(), new LinearCameraModel(), new LinearCameraModelLegacy() })
+            {
+                int frames = 0, wrong = 0;
+                camera.ImageTransaction += (s, e) =>
+                {
+                    Interlocked.Increment(ref frames);
+                    if (e.PixelData.Length != e.Width * e.Height * 2)
+                        Interlocked.Increment(ref wrong);
+                };
+                camera.StartCapture();
+                // The width is switched while frames are being made, as a user sets it while playing.
+                var watch = Stopwatch.StartNew();
+                for (int n = 0; watch.ElapsedMilliseconds < (frames < 20 ? 10000 : 300); n++)
+                    camera.WriteRegister(new RegisterPayload(0, false, 0, n % 2 == 0 ? 64 : 128));
+                camera.Dispose();
+                Assert.False(camera.IsCapturing);
+                Assert.True(frames >= 20 && wrong == 0);
+            }
+        }
+
+        [Fact]
+        public void LinearModelGoesOnWhenItsLastListenerLeavesDuringTheLineRateWait()
+        {
+            var camera = new LinearCameraModel();
+            camera.WriteRegister(new RegisterPayload(13, false, 0, 10));
+            using (var got = new ManualResetEventSlim())
+            {
+                EventHandler<ImageReceivedEventArgs> handler = (s, e) => got.Set();
+                camera.ImageTransaction += handler;
+                camera.StartCapture();
+                Assert.True(got.Wait(10000));
+                // The next frame now waits out its 235 ms line-rate delay; the listener leaves meanwhile.
+                Thread.Sleep(50);
+                camera.ImageTransaction -= handler;
+                Thread.Sleep(400);
+                got.Reset();
+                camera.ImageTransaction += handler;
+                Assert.True(got.Wait(10000));
+                camera.StopCapture();
+            }
+        }
+
+        [Fact]
+        public void FrameModelLoopsTheFilesLeftInItsFolderAndStopsWhenDisposed()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "frames-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                new PGMImage(2, 1, 8, new byte[] { 1, 1 }).Save(Path.Combine(folder, "a.pgm"));
+                new PGMImage(2, 1, 8, new byte[] { 2, 2 }).Save(Path.Combine(folder, "b.pgm"));
+                FrameCameraModel camera = null;
+                FormsDialogs.Answer(() => camera = new FrameCameraModel(), "Cancel");
+                camera.FramesFolder = new DirectoryInfo(folder);
+                var frames = new BlockingCollection<ImageReceivedEventArgs>();
+                camera.ImageTransaction += (s, e) => frames.Add(e);
+                camera.RequestFrame();
+                Assert.True(frames.TryTake(out ImageReceivedEventArgs first, 10000));
+                // The next file is gone before the next request: the loop starts over.
+                FormsDialogs.WaitFor(() => !camera.IsCapturing);
+                camera.Files[1].Delete();
+                camera.RequestFrame();
+                Assert.True(frames.TryTake(out ImageReceivedEventArgs next, 10000));
+                Assert.Equal(first.PixelData, next.PixelData);
+                camera.StartCapture();
+                camera.Dispose();
+                Assert.False(camera.IsCapturing);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

@@ -123,8 +123,9 @@ namespace Ralveto.Drivers.Grabbers
         {
             if (this.disposed) return;
 
-            // Only sets the flag. Afterwards StartCapture, StopCapture, Request and the register
-            // methods throw ObjectDisposedException.
+            // Stops a running capture first; afterwards StartCapture, StopCapture, Request and the
+            // register methods throw ObjectDisposedException.
+            this.StopCapture();
             this.disposed = true;
         }
 
@@ -140,13 +141,20 @@ namespace Ralveto.Drivers.Grabbers
             while (this.isCapturing)
             {
                 // The index wraps to 0 after the last file, so frames loop in the order GetFiles
-                // returns them.
-                string fileName = this.Files[this.index].FullName;
+                // returns them. Files removed meanwhile may leave it past the end: it wraps there
+                // too, and with no files left the loop ends.
+                FileInfo[] files = this.Files;
+                if (files.Length == 0) { this.isCapturing = false; break; }
+                if (this.index >= files.Length) this.index = 0;
+                string fileName = files[this.index].FullName;
                 Ralveto.Imaging.PGMImage img = Ralveto.Imaging.PGMImage.FromFile(fileName);
                 this.index++;
                 if (this.index >= this.Files.Length) this.index = 0;
 
-                if (this.isCapturing && this.ImageTransaction != null)
+                // Read once, so a listener leaving on another thread cannot empty it after the
+                // check.
+                EventHandler<ImageReceivedEventArgs> imageTransaction = this.ImageTransaction;
+                if (this.isCapturing && imageTransaction != null)
                 {
                     // tickets lets only one frame be in flight. A frame is dispatched only after
                     // every handler of the previous frame has finished; otherwise the frame just
@@ -178,7 +186,7 @@ namespace Ralveto.Drivers.Grabbers
                                                                                                       Encoding.ASCII.GetBytes(string.Format("File Name: {0}{1}{2}",
                                                                                                       fileName, Environment.NewLine, string.Join(Environment.NewLine, img.Tags.ToArray()))));
 
-                            Delegate[] invocationList = this.ImageTransaction.GetInvocationList();
+                            Delegate[] invocationList = imageTransaction.GetInvocationList();
                             // The counter is raised by the number of handlers before any handler
                             // starts, so a handler that finishes quickly cannot bring it to zero
                             // early.

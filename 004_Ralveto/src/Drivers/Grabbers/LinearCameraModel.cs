@@ -253,7 +253,7 @@ namespace Ralveto.Drivers.Grabbers
         }
 
         /// <summary>
-        /// Empty implementation of the pure virtual method not required.
+        /// Stops a running capture, then marks the instance disposed.
         /// </summary>
         public void Dispose()
         {
@@ -262,8 +262,8 @@ namespace Ralveto.Drivers.Grabbers
                 return;
             }
 
-            // Only marks the instance; a running capture thread is not stopped, so StopCapture
-            // should be called first.
+            // A running capture is stopped first, while StopCapture still accepts the call.
+            this.StopCapture();
             this.disposed = true;
         }
         #endregion
@@ -488,19 +488,22 @@ namespace Ralveto.Drivers.Grabbers
                     imgBuffer[++pos] = (byte)pixValue; 
                 }
 
-                if (this.isCapturing && this.ImageTransaction != null)
+                // Read once, so a listener leaving during the line-rate sleep cannot empty it after
+                // the check.
+                var imageTransaction = this.ImageTransaction;
+                if (this.isCapturing && imageTransaction != null)
                 {
                     // One frame in flight at a time; a frame arriving while listeners are busy is
                     // dropped and its ticket returned.
                     if (Interlocked.Increment(ref tickets) == 1)
                     {
                         // If there are event listeners, call through Async interface.
-                        var args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, Width, Height, this.BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, this.ExtendedFields);
+                        var args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, width, height, this.BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, this.ExtendedFields);
 
                         // Simulates a limitation on the line rate as a function of the line frequency
                         Thread.Sleep((int)this.lineRateDelay);
 
-                        var invocList = this.ImageTransaction.GetInvocationList();
+                        var invocList = imageTransaction.GetInvocationList();
                         // Added before BeginInvoke so an early callback cannot release the ticket
                         // prematurely.
                         Interlocked.Add(ref asyncFiredEvt, invocList.Length);

@@ -232,7 +232,7 @@ namespace Ralveto.Drivers.Grabbers
         }
 
         /// <summary>
-        /// Empty implementation of the pure virtual method not required.
+        /// Stops a running capture, then marks the instance disposed.
         /// </summary>
         public void Dispose()
         {
@@ -241,8 +241,8 @@ namespace Ralveto.Drivers.Grabbers
                 return;
             }
 
-            // Only marks the instance; a running capture thread is not stopped here, so callers
-            // should call StopCapture first.
+            // A running capture is stopped first, while StopCapture still accepts the call.
+            this.StopCapture();
             this.disposed = true;
         }
 
@@ -315,21 +315,24 @@ namespace Ralveto.Drivers.Grabbers
                     imgBuffer[++pos] = (byte)pixValue; 
                 }
 
-                if (this.isCapturing && this.ImageTransaction != null)
+                // Read once, so a listener leaving during the line-rate sleep cannot empty it after
+                // the check.
+                var imageTransaction = this.ImageTransaction;
+                if (this.isCapturing && imageTransaction != null)
                 {
                     // Only one frame may be in flight to listeners; if the previous one is still
                     // being handled this frame is dropped and the ticket given back.
                     if (Interlocked.Increment(ref tickets) == 1)
                     {
                         // If there are event listeners, call through Async interface.
-                        ImageReceivedEventArgs args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, Width, Height, this.BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, new byte[]{});
+                        ImageReceivedEventArgs args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, width, height, this.BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, new byte[]{});
 
                         // Simulates a limitation on the line rate as a function of the line frequency                    
                         Thread.Sleep((int)this.lineRate);
 
                         // Each handler is invoked separately so one slow or throwing listener does
                         // not block the others.
-                        var invocList = this.ImageTransaction.GetInvocationList();
+                        var invocList = imageTransaction.GetInvocationList();
                         // Added before any BeginInvoke so an early callback cannot drive the
                         // counter to zero while others are still being started.
                         Interlocked.Add(ref asyncFiredEvt, invocList.Length);

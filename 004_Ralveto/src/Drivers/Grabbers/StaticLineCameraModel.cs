@@ -133,7 +133,7 @@ namespace Ralveto.Drivers.Grabbers
         }
 
         /// <summary>
-        /// Empty implementation of the pure virtual method not required.
+        /// Stops a running capture, then marks the instance disposed.
         /// </summary>
         public void Dispose()
         {
@@ -142,6 +142,7 @@ namespace Ralveto.Drivers.Grabbers
                 return;
             }
 
+            this.StopCapture();
             this.disposed = true;
         }
 
@@ -180,16 +181,19 @@ namespace Ralveto.Drivers.Grabbers
                     }
 
 
-                if (isCapturing && ImageTransaction != null)
+                // Read once, so a listener leaving on another thread cannot empty it after the
+                // check.
+                var imageTransaction = ImageTransaction;
+                if (isCapturing && imageTransaction != null)
                 {
                     // Only one frame may be in flight to listeners; frames produced meanwhile are
                     // dropped, and with no sleep this loop spins at full speed.
                     if (Interlocked.Increment(ref tickets) == 1)
                     {
                         // If there are event listeners, call through Async interface.
-                        ImageReceivedEventArgs args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, Width, Height, BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, new byte[]{});
+                        ImageReceivedEventArgs args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, width, height, BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, new byte[]{});
 
-                        var invocList = ImageTransaction.GetInvocationList();
+                        var invocList = imageTransaction.GetInvocationList();
                         // Added before any BeginInvoke so an early completion cannot release the
                         // ticket while other handlers are still being started.
                         Interlocked.Add(ref asyncFiredEvt, invocList.Length);
