@@ -128,18 +128,19 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
             try {
                 controller.ImageProcessed += res.OnProcessedImageCapture;
                 res.OperationCompleted += userCallback;
-
-                if(!wasCapturing) {
-                    controller.StartCapture();
-                }
-
-                res.StartTimeMonitoring(millisecondsTimeout);
                 lock(locker) {
 
                     association.Add(res, controller);
                 }
+
+                res.StartTimeMonitoring(millisecondsTimeout);
+
+                if(!wasCapturing) {
+                    controller.StartCapture();
+                }
                 return res;
             } catch {
+                lock(locker) association.Remove(res);
                 controller.ImageProcessed -= res.OnProcessedImageCapture;
                 res.OperationCompleted -= userCallback;
                 res.Dispose();
