@@ -41,10 +41,18 @@ namespace Program.Tests
             Assert.Equal(new[] { 12, 13, 14, 15, 4, 5, 6, 7 }, new FlipVerticalImageDecorator(new OddLineDecorator(Ramp())).GetRawData);
             Assert.Equal(new[] { 0, 2, 4, 6, 8, 10, 12, 14 }, new EvenColumnDecorator(Ramp()).GetRawData);
             Assert.Throws<ArgumentException>(() => new SubImageDecorator(Ramp(), 3, 0, 2, 2));
+
+            var tall = new EnlargeYDecorator(Ramp(), 2);
+            Assert.Equal(new[] { 4, 5 }, new[] { tall[2, 0], tall[3, 1] });
+            // 8 wide, 4 high: the diagonals run from column 2 to 5 over rows 0 to 3.
+            var square = new DiagonalMiddleSquareDecorator(new PGMImage(8, 4, 8), 2);
+            Assert.Equal(new[] { 128, 128, 0 }, new[] { square[1, 3], square[3, 2], square[0, 3] });
+            var sub = new SubImageDecorator(Ramp(), 1, 1, 2, 2);
+            Assert.Equal(new[] { 16, 8 }, new[] { sub.SubImageOutsideEdges.Count, sub.SubImageInsideEdges.Count });
         }
 
         [Fact]
-        public void CircularCutUsesItsRadiusAndFlipsWriteWhereTheyRead()
+        public void CircularCutUsesItsRadiusAndWritesThroughEachViewReadBack()
         {
             var cut = new CircularCutCornersDecorator(Ramp(), 1);
             Assert.Equal(new[] { 0, 10 }, new[] { cut[0, 3], cut[2, 2] });
@@ -55,6 +63,21 @@ namespace Program.Tests
             h[1, 0] = 99;
             v[0, 1] = 98;
             Assert.Equal(new[] { 99, 98, 99, 98 }, new[] { h[1, 0], v[0, 1], img[1, 3], img[3, 1] });
+
+            var add = new PixelValueAddition(Ramp(), 10);
+            add[2, 2] = 50;
+            Assert.Equal(50, add[2, 2]);
+            var vis = new VisualDecorator(new PGMImage(2, 1, 16)) { Brightness = 10, Contrast = 2 };
+            vis[0, 0] = 30;
+            Assert.Equal(30, vis[0, 0]);
+            vis.InFormat = InputFormat.TwelveBitsMSB;
+            vis[0, 1] = 5000;
+            Assert.Equal(5000, vis[0, 1]);
+            // Four 12-bit rows make three colour rows, each reading red, green and blue from rows 1 to 3.
+            var colour = new LinearInterpolator4LS(new PGMImage(1, 4, 12));
+            for (int i = 0; i < 3; i++)
+                colour[i, 0] = unchecked((int)0xFF102030);
+            Assert.Equal(unchecked((int)0xFF102030), colour[1, 0]);
         }
 
         [Fact]
@@ -79,8 +102,11 @@ namespace Program.Tests
             Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 0, 0, 255, 255, 255, 255, 255, 255, 255, 255 }, new BinaryImageDecorator(img, 7).GetRawData);
             Assert.Equal(150, new NormalizeDecorator(img, 0, 150)[3, 3]);
             Assert.Equal(255, new PixelValueAddition(img, 250)[3, 3]);
+            var sharp = new HighPassFilterMatrix(img);
+            Assert.Equal(5, sharp[1, 1]);
 
             img[1, 1] = 200;
+            Assert.Equal(new[] { 255, 0 }, new[] { sharp[1, 1], sharp[1, 2] });
             Assert.Equal(6, new MedianDecorator(img, 3, 3)[1, 1]);
             Assert.Equal(200, new MedianDecorator(img, 3, 3, 250)[1, 1]);
             Assert.Equal(6, img.RemoveOutliers(3, 3, 0.1f)[1, 1]);
@@ -135,12 +161,10 @@ namespace Program.Tests
         {
             var dark = new GrayImage[] { Frame(10, 12, 14, 16), Frame(10, 12, 14, 16) };
             var mid = new GrayImage[] { Frame(100, 120, 140, 160), Frame(100, 120, 140, 160) };
-            var saturated = new GrayImage[] { Frame(250, 250, 250, 250) };
 
             Assert.Equal(6, dark.DSNUpp());
             Assert.Equal(60.0 / 130 * 100, mid.PRNUpp(), 6);
             Assert.Equal((130 - 13) / 10.0, EMVAStatistics.Responsivity(dark, mid, 2, 5), 6);
-            Assert.Equal(250 - 13, EMVAStatistics.DynamicRange(dark, saturated), 6);
 
             Assert.Throws<InvalidOperationException>(() => mid[0].DSNUrms());
             Assert.Throws<InvalidOperationException>(() => dark.PRNUrms());
@@ -148,13 +172,15 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void EmvaGainAndQuantumEfficiencyUseTheMeanTemporalVariance()
+        public void EmvaGainEfficiencyDarkNoiseAndDynamicRangeUseTheTemporalVariance()
         {
             // Temporal variance 2 in the dark (mean 11) and 50 at mid light (mean 105).
             var dark = new GrayImage[] { Frame(10, 10, 10, 10), Frame(12, 12, 12, 12) };
             var mid = new GrayImage[] { Frame(100, 100, 100, 100), Frame(110, 110, 110, 110) };
             Assert.Equal(48.0 / 94, EMVAStatistics.K(dark, mid), 6);
             Assert.Equal(94.0 / 10 / (48.0 / 94), EMVAStatistics.QuantumEfficiency(dark, mid, 2, 5), 6);
+            Assert.Equal(Math.Sqrt(2), dark.DarkNoise(), 6);
+            Assert.Equal((250 - 11) / Math.Sqrt(2), EMVAStatistics.DynamicRange(dark, new GrayImage[] { Frame(250, 250, 250, 250) }), 6);
         }
 
         [Fact]

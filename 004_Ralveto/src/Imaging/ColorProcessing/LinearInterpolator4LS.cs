@@ -116,8 +116,7 @@ namespace Ralveto.Imaging.ColorProcessing
                     case 0:
                         {
                             //Red component
-                            image[i_4, j] &= unchecked((int)0xff00ffff);
-                            image[i_4, j] |= (value & 0xff) << 16;
+                            image[i_4, j] = ((value >> 16) & 0xff) << bits2Discard;
                             //Green component is currently set as zero
                             break;
                         }
@@ -125,8 +124,7 @@ namespace Ralveto.Imaging.ColorProcessing
                         {
                             //Red component currently set as zero
                             //Green component
-                            image[i_4, j] &= unchecked((int)0xffff00ff);
-                            image[i_4, j] |= (value & 0xff) << 8;
+                            image[i_4, j] = ((value >> 8) & 0xff) << bits2Discard;
                             //Blue component currently set as zero
                             break;
                         }
@@ -135,8 +133,7 @@ namespace Ralveto.Imaging.ColorProcessing
                             //Red component currently set as zero
                             //Green component currently set as zero
                             //Blue component
-                            image[i_4, j] &= unchecked((int)0xffffff00);
-                            image[i_4, j] |= (value & 0xff);
+                            image[i_4, j] = (value & 0xff) << bits2Discard;
                             break;
                         }
                 }

@@ -62,7 +62,7 @@ namespace Ralveto.Imaging.Processing
             {
                 // Linear search per pixel read, so the cost grows with the square size;
                 // SingleOrDefault throws on duplicate coordinates.
-                Tuple<int, int, int> point = centerDiagonals.SingleOrDefault(x => x.Item1 == i && x.Item2 == j);
+                Tuple<int, int, int> point = centerDiagonals.SingleOrDefault(x => x.Item1 == j && x.Item2 == i);
                 if (point != null)
                     return point.Item3;
                 else

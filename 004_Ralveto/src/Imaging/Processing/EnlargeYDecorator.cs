@@ -29,9 +29,8 @@ namespace Ralveto.Imaging.Processing
         {
             get
             {
-                // Column 0 always reads from source row 0 whatever the row index.
                 if (j == 0)
-                    return base[0, j];
+                    return base[i / this.yEnlargeSize, j];
 
                 return base[i / this.yEnlargeSize, j];
             }
@@ -39,7 +38,7 @@ namespace Ralveto.Imaging.Processing
             {
                 if (j == 0)
                 {
-                    base[0, j] = value;
+                    base[i / this.yEnlargeSize, j] = value;
                     return;
                 }
                 base[i / this.yEnlargeSize, j] = value;

@@ -43,18 +43,19 @@ namespace Ralveto.Imaging.Processing
                 if (i < 1 || j < 1 || i > Height - 2 || j > Width - 2)
                     return image[i, j];
 
-                int res = 0;
+                float res = 0;
                 int k = 0;
                 for (int y = i - 1; y < i + 2; y++)
                     for (int x = j - 1; x < j + 2; x++)
                     {
-                        // Each product is truncated to int before summing, and the sum is not
-                        // clamped to the bit depth.
-                        res += (int)(matrix[k] * image[y, x]);
+                        res += matrix[k] * image[y, x];
                         k++;
                     }
 
-                return res;
+                // The rounded sum is clamped to the bit depth, as an edge can take it below 0 or
+                // above the largest value.
+                int maxDn = (1 << image.BitsPerPixel) - 1;
+                return res < 0 ? 0 : (res > maxDn ? maxDn : (int)Math.Round(res));
             }
         }
     }

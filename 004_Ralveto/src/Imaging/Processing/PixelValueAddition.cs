@@ -28,8 +28,8 @@ namespace Ralveto.Imaging.Processing
             set
             {
                 // The setter subtracts the addition so that reading the pixel back returns the
-                // stored value, unless clamping altered it.
-                int res = base[i, j] - adition;
+                // written value, unless clamping altered it.
+                int res = value - adition;
                 base[i, j] = res > maxDn ? maxDn : (res < 0 ? 0 : res);
             }
         }

@@ -13,10 +13,9 @@ namespace Ralveto.Imaging.Processing
         private int xOff, yOff;
         private int width, height;
         /// <summary>
-        /// One list is shared by both edge properties, so whichever property is read first fills it
-        /// and the other returns the same points.
+        /// Each edge property fills its own list the first time it is read.
         /// </summary>
-        private List<Point> subImagesEdges = new List<Point>();
+        private List<Point> subImagesEdges = new List<Point>(), subImagesInsideEdges = new List<Point>();
 
         public SubImageDecorator(GrayImage image, int xOff, int yOff, int width, int height) :
             base(image)
@@ -82,24 +81,24 @@ namespace Ralveto.Imaging.Processing
         {
             get
             {
-                if (subImagesEdges.Count == 0)
+                if (subImagesInsideEdges.Count == 0)
                 {
                     // Inner limits.
                     for (int j = xOff; j < width + xOff; j++)
                     {
-                        subImagesEdges.Add(new Point(yOff, j));
-                        subImagesEdges.Add(new Point(height + yOff - 1, j));
+                        subImagesInsideEdges.Add(new Point(yOff, j));
+                        subImagesInsideEdges.Add(new Point(height + yOff - 1, j));
                     }
 
                     for (int i = yOff; i < height + yOff; i++)
                     {
-                        subImagesEdges.Add(new Point(i, xOff));
-                        subImagesEdges.Add(new Point(i, width + xOff - 1));
+                        subImagesInsideEdges.Add(new Point(i, xOff));
+                        subImagesInsideEdges.Add(new Point(i, width + xOff - 1));
                     }
                 }
 
-                subImagesEdges.RemoveAll(x => x.X < 0 || x.Y < 0);
-                return subImagesEdges;
+                subImagesInsideEdges.RemoveAll(x => x.X < 0 || x.Y < 0);
+                return subImagesInsideEdges;
             }
         }
 

@@ -47,10 +47,10 @@ namespace Ralveto.Imaging.Processing
             {
                 int val;
                 int validPtr = value;
-                // The setter reverses the getter in the opposite order, dividing first then
-                // subtracting; a contrast of 0 divides by zero.
-                val = validPtr / scale;
-                val -= offset;
+                // The setter reverses the getter in the opposite order, subtracting first then
+                // dividing; a contrast of 0 divides by zero.
+                val = validPtr - offset;
+                val /= scale;
                 if (((int)this.format & 0x1) == 0)
                     image[i, j] = (val > 0) ? ((val < masks[(int)this.format]) ? val : masks[(int)this.format]) : 0;
                 else
@@ -58,7 +58,7 @@ namespace Ralveto.Imaging.Processing
                     // Largest source value that survives the shift back; for a shift of 4 this is
                     // 4095.
                     int maxData = (65535 >> masks[(int)this.format]);
-                    image[i, j] = (val > 0) ? ((value < maxData) ? val : maxData) : 0;
+                    image[i, j] = (val > 0) ? ((val < maxData) ? val : maxData) << masks[(int)this.format] : 0;
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace Ralveto.Imaging.Statistics
             if (!darkMean.IsDark())
                 throw new InvalidOperationException("Images must be dark for Dark Noise calculation");
 
-            return Math.Sqrt(ImageStatistics.VarianceDN(darkMean));
+            return Math.Sqrt(ImageStatistics.MeanDN(ImageStatistics.VarianceImage(darkImages)));
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace Ralveto.Imaging.Statistics
             if (!satMean.IsSaturated())
                 throw new InvalidOperationException("Please check illumination for the saturated images");
 
-            return ImageStatistics.MeanDN(satMean) - ImageStatistics.MeanDN(darkMean);
+            return (ImageStatistics.MeanDN(satMean) - ImageStatistics.MeanDN(darkMean)) / DarkNoise(darkImages);
         }
 
         #region Private Methods
