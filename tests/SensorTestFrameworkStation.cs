@@ -44,6 +44,13 @@ namespace Program.Tests
         public List<int> Channels { get; set; }
     }
 
+    /// <summary>A result that holds another result and an optional gain.</summary>
+    public class NestedResult : StationResult
+    {
+        [TestColumn(30, "Inner", IsComposite = true)] public StationResult Inner { get; set; } = new StationResult { MeanDN = 1500 };
+        [TestColumn(97, "Gain")] public double? Gain { get; set; }
+    }
+
     public class Traceability : ITraceabilityTestResult
     {
         public string Tester { get; set; } = "Bench";

@@ -129,6 +129,35 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void StdfGivesANestedResultAndEachListItemTestNumbersOfTheirOwn()
+        {
+            var line = new LineValue { Value = 1500 };
+            var result = new NestedResult { SerialNumber = "SN-nested", MeanDN = 2000, TestDate = DateTime.UtcNow, Lines = { line, line } };
+
+            var ptrs = StdfFile.Read(TestReport.SaveStdf(folder, new StationResult(), new StationResult(), new List<ITestResult> { result }, Family.FourLS)).Where(r => r.Item1 == 15 && r.Item2 == 10);
+
+            // The inner result's Mean DN (90) under its column (30), then the result's own, then the items of Line (100).
+            Assert.Equal(new uint[] { 3090, 90, 10010, 10011 }, ptrs.Select(r => r.Item3.ReadUInt32()));
+            // Items of the inner result's Line take the same numbers: refused, not written twice.
+            result.Inner.Lines.Add(line);
+            Assert.Throws<ArgumentException>(() => TestReport.SaveStdf(folder, new StationResult(), new StationResult(), new List<ITestResult> { result }, Family.FourLS));
+        }
+
+        [Fact]
+        public void StdfSummarySumsTheValuesAndTheirSquaresOfTheResultsThatHaveOne()
+        {
+            var results = new List<ITestResult> { new NestedResult { MeanDN = 3, Gain = 2 }, new NestedResult { MeanDN = 4 } };
+
+            var tsrs = StdfFile.Read(TestReport.SaveStdf(folder, new StationResult(), new StationResult(), results, Family.FourLS)).Where(r => r.Item1 == 10 && r.Item2 == 30).Select(r => r.Item3).ToList();
+
+            // TEST_MIN, TEST_MAX, TST_SUMS and TST_SQRS end the record.
+            float[] Stats(uint testNumber) => tsrs.Where(t => { t.BaseStream.Position = 3; return t.ReadUInt32() == testNumber; })
+                .Select(t => { t.BaseStream.Seek(-16, SeekOrigin.End); return new[] { t.ReadSingle(), t.ReadSingle(), t.ReadSingle(), t.ReadSingle() }; }).Single();
+            Assert.Equal(new[] { 3f, 4, 7, 25 }, Stats(90));
+            Assert.Equal(new[] { 2f, 2, 2, 4 }, Stats(97));
+        }
+
+        [Fact]
         public void SerialAlreadyInTheResultListIsReportedAsARetest()
         {
             var first = Run(new Station(), "SN-retest");

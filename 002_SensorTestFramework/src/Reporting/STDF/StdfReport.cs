@@ -245,19 +245,17 @@ namespace SensorTestFramework.Reporting.STDF
 					if (float.TryParse(column.Value?.ToString() ?? "", out var value))
 					{
 						// Statistics cover the column across all results, matched by name and
-						// type. float.Parse throws if a matched numeric value is null.
-						var numericValues = allResults.Select(x => GetProperty(column.Name, column.Type, x)).Where(x => Tools.IsNumericType(x.Type)).Select(x => float.Parse(x.Value.ToString())).ToArray();
+						// type. Results where the column is missing or null are left out.
+						var numericValues = allResults.Select(x => GetProperty(column.Name, column.Type, x)).Where(x => x?.Value != null && Tools.IsNumericType(x.Type)).Select(x => float.Parse(x.Value.ToString())).ToArray();
 						// The failed count is read back from the PTRs already written, matched by
 						// their cleaned-up test text.
 						tsr.FailedCount = (uint)records.OfType<Ptr>().Where(x => x.TestText == RemoveWhiteSpaces(ConvertToASCII(column.Name))).Count(x=>x.TestFlags == (byte)PtrTestFlag.Fail);
 						tsr.TestMin = numericValues.Min();
 						tsr.TestMax = numericValues.Max();
 						tsr.TestSum = numericValues.Sum();
-						var mean = numericValues.Average();
-						// This is the sum of squared deviations from the mean, not the sum of raw
-						// squares. For values 1, 2 and 3 the mean is 2, so the sum is 1 + 0 + 1 =
-						// 2.
-						var sum = numericValues.Sum(x => (float)Math.Pow(x - mean, 2));
+						// The sum of the squared values, as STDF readers expect: for values 1, 2
+						// and 3 it is 1 + 4 + 9 = 14.
+						var sum = numericValues.Sum(x => (float)Math.Pow(x, 2));
 						tsr.TestSumOfSquares = CheckAndReplaceInfinity((float)sum);
 					}
 
@@ -391,16 +389,15 @@ namespace SensorTestFramework.Reporting.STDF
 							foreach (var instanceItem in (IEnumerable)instanceValue)
 							{
 								var instanceProperties = instanceItem.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
-								// IndexOf returns the first equal item, so two equal list items
-								// get the same index. Their test numbers then collide and
-								// UniqueEntryList.Add throws.
-								uint list_var = (uint)((IEnumerable)instanceValue).OfType<object>().ToList().IndexOf(instanceItem);
+								// Items are numbered by their place in the list, so two equal
+								// items get test numbers of their own.
+								uint list_var = (uint)i++;
 								entryList.AddRange(GetProperties(instanceProperties, instanceItem, $" [{name} {list_var}]", ordinal, true, list_var));
 							}
 						}
 						else if (instanceValue is ITestResult)
 						{
-							entryList.AddRange(GetProperties(instanceValue as ITestResult, ordinal));
+							entryList.AddRange(GetProperties(instanceValue as ITestResult, ordinal, $" [{name}]{compositeName}"));
 						}
 						else
 						{
@@ -422,10 +419,10 @@ namespace SensorTestFramework.Reporting.STDF
 			}
 			return entryList;
 		}
-		internal List<Entry> GetProperties(ITestResult result, uint compositeOrdinal = 0)
+		internal List<Entry> GetProperties(ITestResult result, uint compositeOrdinal = 0, string compositeName = "")
 		{
 			var resultType = result.GetType();
-			return GetProperties(resultType.GetProperties(BindingFlags.Public | BindingFlags.Instance), result);
+			return GetProperties(resultType.GetProperties(BindingFlags.Public | BindingFlags.Instance), result, compositeName, compositeOrdinal);
 		}
 		/// <summary>
 		/// Gets the entry that matches the specified property name from the result.
@@ -528,6 +525,16 @@ namespace SensorTestFramework.Reporting.STDF
 				if (this.Any(x => x.Ordinal == item.Ordinal))
 					throw new ArgumentException($"TestNumber {item.Ordinal} is duplicate, " + $"between columns {this.Single(x => x.Ordinal == item.Ordinal).Name} and {item.Name}");
 				base.Add(item);
+			}
+
+			/// <summary>
+			/// Adds the entries one by one through <see cref="Add"/>, so each is checked.
+			/// </summary>
+			/// <param name="items">The entries to add.</param>
+			public new void AddRange(IEnumerable<Entry> items)
+			{
+				foreach (var item in items)
+					Add(item);
 			}
 		}
 
