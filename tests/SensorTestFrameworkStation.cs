@@ -70,10 +70,10 @@ namespace Program.Tests
     public sealed class MeanTester : GenericTester<StationResult>, ITesterCreator<StationResult>
     {
         private readonly Exception fails;
-        public MeanTester(Exception fails = null) { this.fails = fails; }
+        public MeanTester(Exception fails = null, bool async = false) { this.fails = fails; IsAsynchronous = async; }
 
         public GenericTester<StationResult> Create(ICameraDataProvider camera, ILightController lightCtrller, IPowerMeter pwrMeter, DirectoryInfo outDirInfo)
-            => new MeanTester(fails) { Camera = camera };
+            => new MeanTester(fails, IsAsynchronous) { Camera = camera };
 
         public override void Run(StationResult result)
         {
@@ -98,10 +98,11 @@ namespace Program.Tests
     public sealed class Station : TestCoordinator<StationResult, Family>
     {
         public Exception TesterFails;
+        public bool Async;
         public DirectoryInfo RunDirectory;
         public override ITestResult LowerTestLimits => new StationResult { MeanDN = 1000 };
         public override ITestResult HigherTestLimits => new StationResult { MeanDN = 3000 };
-        protected override IEnumerable<ITesterCreator<StationResult>> TestBuilders => new[] { new MeanTester(TesterFails) };
+        protected override IEnumerable<ITesterCreator<StationResult>> TestBuilders => new[] { new MeanTester(TesterFails, Async) };
         protected override IEnumerable<IPreparerCreator<Family>> PreparerBuilders => new[] { new WidthPreparer() };
         public override void LoadScript(string path) => scriptLoaded = true;
 
@@ -111,10 +112,11 @@ namespace Program.Tests
 
     public sealed class TwoChannelStation : MultiTestCoordinator<StationResult, Family, int>
     {
+        public Exception TesterFails;
         public override ITestResult LowerTestLimits => new StationResult { MeanDN = 1000 };
         public override ITestResult HigherTestLimits => new StationResult { MeanDN = 3000 };
         protected override IDictionary<int, IEnumerable<ITesterCreator<StationResult>>> TestBuilders
-            => new Dictionary<int, IEnumerable<ITesterCreator<StationResult>>> { { 1, new[] { new MeanTester() } }, { 2, new[] { new MeanTester() } } };
+            => new Dictionary<int, IEnumerable<ITesterCreator<StationResult>>> { { 1, new[] { new MeanTester(TesterFails, true) } }, { 2, new[] { new MeanTester() } } };
         public override void LoadScript(string path) => scriptLoaded = true;
     }
 

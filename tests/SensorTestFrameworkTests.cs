@@ -74,11 +74,24 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FaultedAsynchronousTestFailsItsRunButNotTheNextOne()
+        {
+            var station = new Station { TesterFails = new InvalidOperationException("No frame"), Async = true };
+            Assert.Throws<AggregateException>(() => Run(station, "SN-async"));
+
+            station.TesterFails = null;
+            Assert.Equal(Score.Pass, Run(station, "SN-async").TotalScore);
+        }
+
+        [Fact]
         public void MultiCoordinatorRunsEachChannelsTestersInTurnOnThatChannelIntoOneResult()
         {
-            var station = new TwoChannelStation();
+            var station = new TwoChannelStation { TesterFails = new InvalidOperationException("No frame") };
             station.LoadScript("script.xml");
             var channels = new ChannelCamera(3);
+            // Channel 1's tester runs asynchronously; its fault fails that run only.
+            Assert.Throws<AggregateException>(() => station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-multi" }, Family.FourLS, new CancellationTokenSource()));
+            station.TesterFails = null;
 
             var result = station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-multi" }, Family.FourLS, new CancellationTokenSource());
 

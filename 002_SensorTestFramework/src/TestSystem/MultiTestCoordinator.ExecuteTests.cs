@@ -84,6 +84,7 @@ namespace SensorTestFramework.TestSystem
                     }
 
                     progressMsgEvt?.Invoke(this, new ProgressMessageEventArgs(id, GetType(), ProgressType.TestStart));
+                    this.tasks.Clear();
                     foreach (KeyValuePair<TChannel, IEnumerable<ITesterCreator<TResult>>> channel in this.TestBuilders)
                     {
                         result.Channel = channel.Key;

@@ -57,7 +57,8 @@ namespace SensorTestFramework.TestSystem
         protected virtual IEnumerable<IPreparerCreator<TSensorFamily>> PreparerBuilders { get; }
 
         /// <summary>
-        /// Same pattern as TestCoordinator: tasks accumulate across runs on this instance.
+        /// Same pattern as TestCoordinator: the asynchronous tests of the current run, emptied
+        /// when a run starts its tests.
         /// </summary>
         private List<Task> tasks = new List<Task>();
         

@@ -63,8 +63,8 @@ namespace SensorTestFramework.TestSystem
         protected virtual IEnumerable<IPreparerCreator<TSensorFamily>> PreparerBuilders { get;}
 
         /// <summary>
-        /// Instance field that is never cleared, so tasks from earlier runs stay in the list and
-        /// are waited on again in later runs.
+        /// The asynchronous tests of the current run; emptied when a run starts its tests, so a
+        /// run waits only on its own.
         /// </summary>
         private List<Task> tasks = new List<Task>();
 
@@ -173,6 +173,7 @@ namespace SensorTestFramework.TestSystem
                     /*
                      * TESTING PHASE
                      */
+                    this.tasks.Clear();
                     foreach (ITesterCreator<TResult> builder in this.TestBuilders)
                     {
                         GenericTester<TResult> test = builder.Create(camera, lightCtrller, pwrMeter, dir);
