@@ -12,6 +12,7 @@ using Ralveto.Drivers.PowerMeter;
 using Ralveto.Imaging.Statistics;
 using SensorTestFramework.Reporting;
 using SensorTestFramework.TestSystem;
+using SensorTestFramework.TestSystem.TestUnits;
 
 namespace Program.Tests
 {
@@ -120,7 +121,7 @@ namespace Program.Tests
         public override void LoadScript(string path) => scriptLoaded = true;
     }
 
-    /// <summary>A camera of several channels: on channel c its frames have one row of 1000 * c DN.</summary>
+    /// <summary>A camera of several channels: on channel c its frames have one row of 1000 * c DN; register 9 sets the channel.</summary>
     public sealed class ChannelCamera : IMultiChannelCamera<int>
     {
         private readonly StaticLineCameraModel model = new StaticLineCameraModel();
@@ -133,9 +134,21 @@ namespace Program.Tests
         public bool IsConnected => true;
         public void StartCapture() => model.StartCapture();
         public void StopCapture() => model.StopCapture();
-        public void WriteRegister(IRegisterPayload payload) => model.WriteRegister(payload);
+        public void WriteRegister(IRegisterPayload payload) { if (payload.Address == 9) Channel = payload.Value; else model.WriteRegister(payload); }
         public int ReadRegister(IRegisterPayload payload) => model.ReadRegister(payload);
         public void Dispose() => model.Dispose();
+    }
+
+    /// <summary>A tap to tune: the first 16 pixels of row 0, set through register 9.</summary>
+    public sealed class TunedTap : ITapRegionDefinition, IRegisterAccess, ITapAdjustResult
+    {
+        public int X => 0; public int Y => 0; public int Width => 16; public int Height => 1; public int StepX => 1; public int StepY => 1;
+        public IRegisterPayload Selector => null;
+        public IRegisterPayload Target { get; } = new RegisterPayload { Address = 9 };
+        public IRegisterPayload Updater => null;
+        public int Value { get; set; }
+        public double Setpoint { get; set; }
+        public Score Score { get; set; }
     }
 
     /// <summary>Reads an STDF V4 file (little-endian) into (REC_TYP, REC_SUB, fields) records.</summary>

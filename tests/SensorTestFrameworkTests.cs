@@ -10,6 +10,7 @@ using SensorTestFramework.Exceptions;
 using SensorTestFramework.Reporting;
 using SensorTestFramework.Storage;
 using SensorTestFramework.TestSystem;
+using SensorTestFramework.TestSystem.TestUnits;
 using Xunit;
 
 namespace Program.Tests
@@ -100,6 +101,19 @@ namespace Program.Tests
             Assert.Equal(3, channels.Channel);
             Assert.Equal(Score.Pass, result.TotalScore);
             Assert.Contains(result, TestResultList.Singleton);
+        }
+
+        [Fact]
+        public void TapTunerLeavesTheRegisterOnTheValueItReports()
+        {
+            var camera = new ChannelCamera(0);
+            var tap = new TunedTap();
+
+            // Register values 1 and 2 give 1000 and 2000 DN: 2 is captured last, 1 is closer to 1400.
+            new TapTuner(camera, tap).Adjust(tap, tap, 1400, 500, 1, 2);
+
+            Assert.Equal(new[] { 1, 1000 }, new[] { tap.Value, (int)tap.Setpoint });
+            Assert.Equal(1, camera.Channel);
         }
 
         [Fact]

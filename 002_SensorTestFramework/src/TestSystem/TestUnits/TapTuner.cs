@@ -140,10 +140,14 @@ namespace SensorTestFramework.TestSystem.TestUnits
                 }
 
                 // Adjacent register values cannot be split further, so the one closer to the
-                // setpoint wins.
+                // setpoint wins and is written back.
                 if (Math.Abs(p1.Item2 - p2.Item2) <= 1)
                 {
-                    return orderPairList.OrderBy(pair => Math.Abs(setpoint - pair.Item1)).First();
+                    var closest = orderPairList.OrderBy(pair => Math.Abs(setpoint - pair.Item1)).First();
+                    accessToken.Target.Value = closest.Item2;
+                    WriteRegister(accessToken);
+
+                    return closest;
                 }
 
                 // Linear interpolation for register x where mean equals setpoint: x = ((s - m2)·x1
