@@ -51,7 +51,7 @@ namespace SensorTestFramework.Storage
                         downloadDir = System.Deployment.Application.ApplicationDeployment.CurrentDeployment.DataDirectory;
 
                         // move files
-                        DirectoryCopy(settingsPath.FullName, downloadDir, true, @"[0-9]\.[0-9]\.[0-9]\.[0-9]", "user.config");
+                        DirectoryCopy(settingsPath.FullName, downloadDir, true, @"[0-9]+\.[0-9]+\.[0-9]+\.[0-9]+", "user.config");
                         baseSettings.Reload();
                     }
                     catch
@@ -100,7 +100,7 @@ namespace SensorTestFramework.Storage
             var productName = Assembly.GetEntryAssembly().GetCustomAttribute<AssemblyTitleAttribute>().Title;
             DirectoryInfo settingsPath = Directory.CreateDirectory(Path.Combine(appDataDir, companyName, productName));
 
-            DirectoryCopy(source, settingsPath.FullName, true, @"[0-9]\.[0-9]\.[0-9]\.[0-9]", "user.config");
+            DirectoryCopy(source, settingsPath.FullName, true, @"[0-9]+\.[0-9]+\.[0-9]+\.[0-9]+", "user.config");
         }
 
         private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, string directoryWildCard = ".*", string filesWildCard = "*.*")
