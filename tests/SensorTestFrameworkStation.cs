@@ -12,6 +12,7 @@ using Ralveto.Drivers.PowerMeter;
 using Ralveto.Imaging.Statistics;
 using SensorTestFramework.Reporting;
 using SensorTestFramework.TestSystem;
+using SensorTestFramework.TestSystem.TestUnits;
 
 namespace Program.Tests
 {
@@ -44,6 +45,13 @@ namespace Program.Tests
         public List<int> Channels { get; set; }
     }
 
+    /// <summary>A result that holds another result and an optional gain.</summary>
+    public class NestedResult : StationResult
+    {
+        [TestColumn(30, "Inner", IsComposite = true)] public StationResult Inner { get; set; } = new StationResult { MeanDN = 1500 };
+        [TestColumn(97, "Gain")] public double? Gain { get; set; }
+    }
+
     public class Traceability : ITraceabilityTestResult
     {
         public string Tester { get; set; } = "Bench";
@@ -63,10 +71,10 @@ namespace Program.Tests
     public sealed class MeanTester : GenericTester<StationResult>, ITesterCreator<StationResult>
     {
         private readonly Exception fails;
-        public MeanTester(Exception fails = null) { this.fails = fails; }
+        public MeanTester(Exception fails = null, bool async = false) { this.fails = fails; IsAsynchronous = async; }
 
         public GenericTester<StationResult> Create(ICameraDataProvider camera, ILightController lightCtrller, IPowerMeter pwrMeter, DirectoryInfo outDirInfo)
-            => new MeanTester(fails) { Camera = camera };
+            => new MeanTester(fails, IsAsynchronous) { Camera = camera };
 
         public override void Run(StationResult result)
         {
@@ -91,10 +99,11 @@ namespace Program.Tests
     public sealed class Station : TestCoordinator<StationResult, Family>
     {
         public Exception TesterFails;
+        public bool Async;
         public DirectoryInfo RunDirectory;
         public override ITestResult LowerTestLimits => new StationResult { MeanDN = 1000 };
         public override ITestResult HigherTestLimits => new StationResult { MeanDN = 3000 };
-        protected override IEnumerable<ITesterCreator<StationResult>> TestBuilders => new[] { new MeanTester(TesterFails) };
+        protected override IEnumerable<ITesterCreator<StationResult>> TestBuilders => new[] { new MeanTester(TesterFails, Async) };
         protected override IEnumerable<IPreparerCreator<Family>> PreparerBuilders => new[] { new WidthPreparer() };
         public override void LoadScript(string path) => scriptLoaded = true;
 
@@ -104,14 +113,15 @@ namespace Program.Tests
 
     public sealed class TwoChannelStation : MultiTestCoordinator<StationResult, Family, int>
     {
+        public Exception TesterFails;
         public override ITestResult LowerTestLimits => new StationResult { MeanDN = 1000 };
         public override ITestResult HigherTestLimits => new StationResult { MeanDN = 3000 };
         protected override IDictionary<int, IEnumerable<ITesterCreator<StationResult>>> TestBuilders
-            => new Dictionary<int, IEnumerable<ITesterCreator<StationResult>>> { { 1, new[] { new MeanTester() } }, { 2, new[] { new MeanTester() } } };
+            => new Dictionary<int, IEnumerable<ITesterCreator<StationResult>>> { { 1, new[] { new MeanTester(TesterFails, true) } }, { 2, new[] { new MeanTester() } } };
         public override void LoadScript(string path) => scriptLoaded = true;
     }
 
-    /// <summary>A camera of several channels: on channel c its frames have one row of 1000 * c DN.</summary>
+    /// <summary>A camera of several channels: on channel c its frames have one row of 1000 * c DN; register 9 sets the channel.</summary>
     public sealed class ChannelCamera : IMultiChannelCamera<int>
     {
         private readonly StaticLineCameraModel model = new StaticLineCameraModel();
@@ -124,9 +134,21 @@ namespace Program.Tests
         public bool IsConnected => true;
         public void StartCapture() => model.StartCapture();
         public void StopCapture() => model.StopCapture();
-        public void WriteRegister(IRegisterPayload payload) => model.WriteRegister(payload);
+        public void WriteRegister(IRegisterPayload payload) { if (payload.Address == 9) Channel = payload.Value; else model.WriteRegister(payload); }
         public int ReadRegister(IRegisterPayload payload) => model.ReadRegister(payload);
         public void Dispose() => model.Dispose();
+    }
+
+    /// <summary>A tap to tune: the first 16 pixels of row 0, set through register 9.</summary>
+    public sealed class TunedTap : ITapRegionDefinition, IRegisterAccess, ITapAdjustResult
+    {
+        public int X => 0; public int Y => 0; public int Width => 16; public int Height => 1; public int StepX => 1; public int StepY => 1;
+        public IRegisterPayload Selector => null;
+        public IRegisterPayload Target { get; } = new RegisterPayload { Address = 9 };
+        public IRegisterPayload Updater => null;
+        public int Value { get; set; }
+        public double Setpoint { get; set; }
+        public Score Score { get; set; }
     }
 
     /// <summary>Reads an STDF V4 file (little-endian) into (REC_TYP, REC_SUB, fields) records.</summary>

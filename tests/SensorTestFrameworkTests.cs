@@ -10,6 +10,7 @@ using SensorTestFramework.Exceptions;
 using SensorTestFramework.Reporting;
 using SensorTestFramework.Storage;
 using SensorTestFramework.TestSystem;
+using SensorTestFramework.TestSystem.TestUnits;
 using Xunit;
 
 namespace Program.Tests
@@ -74,11 +75,24 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FaultedAsynchronousTestFailsItsRunButNotTheNextOne()
+        {
+            var station = new Station { TesterFails = new InvalidOperationException("No frame"), Async = true };
+            Assert.Throws<AggregateException>(() => Run(station, "SN-async"));
+
+            station.TesterFails = null;
+            Assert.Equal(Score.Pass, Run(station, "SN-async").TotalScore);
+        }
+
+        [Fact]
         public void MultiCoordinatorRunsEachChannelsTestersInTurnOnThatChannelIntoOneResult()
         {
-            var station = new TwoChannelStation();
+            var station = new TwoChannelStation { TesterFails = new InvalidOperationException("No frame") };
             station.LoadScript("script.xml");
             var channels = new ChannelCamera(3);
+            // Channel 1's tester runs asynchronously; its fault fails that run only.
+            Assert.Throws<AggregateException>(() => station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-multi" }, Family.FourLS, new CancellationTokenSource()));
+            station.TesterFails = null;
 
             var result = station.ExecuteTests(channels, new Light(), null, new Traceability { SerialNumber = "SN-multi" }, Family.FourLS, new CancellationTokenSource());
 
@@ -87,6 +101,19 @@ namespace Program.Tests
             Assert.Equal(3, channels.Channel);
             Assert.Equal(Score.Pass, result.TotalScore);
             Assert.Contains(result, TestResultList.Singleton);
+        }
+
+        [Fact]
+        public void TapTunerLeavesTheRegisterOnTheValueItReports()
+        {
+            var camera = new ChannelCamera(0);
+            var tap = new TunedTap();
+
+            // Register values 1 and 2 give 1000 and 2000 DN: 2 is captured last, 1 is closer to 1400.
+            new TapTuner(camera, tap).Adjust(tap, tap, 1400, 500, 1, 2);
+
+            Assert.Equal(new[] { 1, 1000 }, new[] { tap.Value, (int)tap.Setpoint });
+            Assert.Equal(1, camera.Channel);
         }
 
         [Fact]
@@ -126,6 +153,35 @@ namespace Program.Tests
             var prr = records[11].Item3;
             Assert.Equal(new byte[] { 1, 1, 8 }, prr.ReadBytes(3));
             Assert.Equal(new ushort[] { 1, 2, 90 }, new[] { prr.ReadUInt16(), prr.ReadUInt16(), prr.ReadUInt16() });
+        }
+
+        [Fact]
+        public void StdfGivesANestedResultAndEachListItemTestNumbersOfTheirOwn()
+        {
+            var line = new LineValue { Value = 1500 };
+            var result = new NestedResult { SerialNumber = "SN-nested", MeanDN = 2000, TestDate = DateTime.UtcNow, Lines = { line, line } };
+
+            var ptrs = StdfFile.Read(TestReport.SaveStdf(folder, new StationResult(), new StationResult(), new List<ITestResult> { result }, Family.FourLS)).Where(r => r.Item1 == 15 && r.Item2 == 10);
+
+            // The inner result's Mean DN (90) under its column (30), then the result's own, then the items of Line (100).
+            Assert.Equal(new uint[] { 3090, 90, 10010, 10011 }, ptrs.Select(r => r.Item3.ReadUInt32()));
+            // Items of the inner result's Line take the same numbers: refused, not written twice.
+            result.Inner.Lines.Add(line);
+            Assert.Throws<ArgumentException>(() => TestReport.SaveStdf(folder, new StationResult(), new StationResult(), new List<ITestResult> { result }, Family.FourLS));
+        }
+
+        [Fact]
+        public void StdfSummarySumsTheValuesAndTheirSquaresOfTheResultsThatHaveOne()
+        {
+            var results = new List<ITestResult> { new NestedResult { MeanDN = 3, Gain = 2 }, new NestedResult { MeanDN = 4 } };
+
+            var tsrs = StdfFile.Read(TestReport.SaveStdf(folder, new StationResult(), new StationResult(), results, Family.FourLS)).Where(r => r.Item1 == 10 && r.Item2 == 30).Select(r => r.Item3).ToList();
+
+            // TEST_MIN, TEST_MAX, TST_SUMS and TST_SQRS end the record.
+            float[] Stats(uint testNumber) => tsrs.Where(t => { t.BaseStream.Position = 3; return t.ReadUInt32() == testNumber; })
+                .Select(t => { t.BaseStream.Seek(-16, SeekOrigin.End); return new[] { t.ReadSingle(), t.ReadSingle(), t.ReadSingle(), t.ReadSingle() }; }).Single();
+            Assert.Equal(new[] { 3f, 4, 7, 25 }, Stats(90));
+            Assert.Equal(new[] { 2f, 2, 2, 4 }, Stats(97));
         }
 
         [Fact]
