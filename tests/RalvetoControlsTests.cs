@@ -7,6 +7,7 @@ using Ralveto.Controls;
 using Ralveto.Controls.Charting;
 using Ralveto.Imaging;
 using Xunit;
+using static Program.Tests.FormsDialogs;
 
 namespace Program.Tests
 {
@@ -59,6 +60,28 @@ namespace Program.Tests
                 Assert.Throws<ArgumentException>(() => plot.DrawCurve(five.Select(s => Tuple.Create(s, Color.Red, "x")), 0, 1, 0, 1));
                 // The refused series were not kept: the plot still paints its one curve.
                 Assert.Contains(Pixels(plot.RenderToBitmap(300, 200)), c => c.ToArgb() == Color.Lime.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void FastPlotRepaintsTheMouseReadoutAsTheMouseMovesAndLeaves()
+        {
+            using (var form = new Form { ClientSize = new Size(300, 200) })
+            {
+                var plot = new FastPlot { Dock = DockStyle.Fill, ShowMouseXYPosition = true };
+                form.Controls.Add(plot);
+                form.Show();
+                plot.DrawCurve(Enumerable.Range(0, 50).Select(x => new PointF(x, x % 10)));
+                plot.Update();
+                int painted = 0;
+                plot.ChartPainted += (s, e) => painted++;
+
+                Call(plot, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 150, 100, 0));
+                plot.Update();
+                Assert.Equal(1, painted);
+                Call(plot, "OnMouseLeave", EventArgs.Empty);
+                plot.Update();
+                Assert.Equal(2, painted);
             }
         }
 

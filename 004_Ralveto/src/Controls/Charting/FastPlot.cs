@@ -558,6 +558,12 @@ namespace Ralveto.Controls.Charting
                     // The pixel position is saved together with the values so the readout is drawn
                     // next to where those values were found.
                     lastMouseCoordinates = new Tuple<int, int>(e.Location.X, e.Location.Y);
+                    // The readout is drawn only by a paint, so the control is repainted to show it
+                    // at the new position.
+                    if (showMouseXYPosition)
+                    {
+                        Invalidate();
+                    }
                 }
             }
         }
@@ -566,6 +572,11 @@ namespace Ralveto.Controls.Charting
         {
             isMouseHover = false;
             base.OnMouseLeave(e);
+            // Repainted so the readout does not stay behind after the mouse has left.
+            if (showMouseXYPosition)
+            {
+                Invalidate();
+            }
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
