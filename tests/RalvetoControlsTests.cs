@@ -40,6 +40,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void DisplayAdapterDragStartsFromAScrollMadeInCode()
+        {
+            using (var form = new Form { ClientSize = new Size(100, 100) })
+            {
+                var view = new DisplayAdapter { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                form.Show();
+                view.DrawImage(new PGMImage(400, 400, 8));
+                view.ScrollToCoordinates(150, 150);
+                Point scrolled = view.AutoScrollPosition;
+
+                Call(view, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 50, 50, 0));
+                Call(view, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 45, 45, 0));
+
+                Assert.Equal(new Point(scrolled.X - 5, scrolled.Y - 5), view.AutoScrollPosition);
+            }
+        }
+
+        [Fact]
         public void FastPlotDrawsASeriesAndRefusesBadLimits()
         {
             using (var form = new Form { ClientSize = new Size(300, 200) })

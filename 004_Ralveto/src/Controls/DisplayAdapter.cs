@@ -349,6 +349,10 @@ namespace Ralveto.Controls
 
 			clickPosition.X = e.X;
 			clickPosition.Y = e.Y;
+			// The drag starts from the current scroll position, which code may have changed since
+			// the last drag or scroll bar move.
+			lastPosition.X = AutoScrollPosition.X;
+			lastPosition.Y = AutoScrollPosition.Y;
 
 			base.OnMouseDown(e);
 		}
@@ -455,7 +459,10 @@ namespace Ralveto.Controls
 			// scrolled amount.
 			gUnit.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
 			
-			gUnit.DrawImage(image.ConvertToBitmap(), imageSize);
+			using (Bitmap bitmap = image.ConvertToBitmap())
+			{
+				gUnit.DrawImage(bitmap, imageSize);
+			}
 		}
 
 		private void PaintCanvasAtMaxZoom(Graphics gUnit)
