@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -101,6 +102,27 @@ namespace Program.Tests
                 Call(plot, "OnMouseLeave", EventArgs.Empty);
                 plot.Update();
                 Assert.Equal(2, painted);
+            }
+        }
+
+        [Fact]
+        public void TraceListenerWritesAtTheEndAndDropsWritesQueuedBeforeItCloses()
+        {
+            using (var form = new Form())
+            {
+                var box = new RichTextBox { Dock = DockStyle.Fill };
+                form.Controls.Add(box);
+                form.Show();
+                var listener = new TextBoxTraceListener { TextBox = box };
+                listener.WriteLine("one");
+                box.Select(0, 0); // the user clicks at the start
+                listener.WriteLine("two");
+                Assert.Equal("one\ntwo\n", box.Text);
+
+                listener.Close();
+                // What a write queued from a worker thread before Close runs on the UI thread after it.
+                Call(listener, "WriteToTextbox", TraceEventType.Information, "three\n");
+                Assert.Equal("one\ntwo\n", box.Text);
             }
         }
 

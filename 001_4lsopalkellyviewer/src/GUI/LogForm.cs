@@ -56,8 +56,6 @@ namespace _4lsopalkellyviewer.GUI
 
     private void InitializeComponent()
     {
-      // A plain text box: the listener's RichTextBox path writes each message over the selected
-      // previous one.
       this.tbLog = new TextBox();
       this.SuspendLayout();
       // 

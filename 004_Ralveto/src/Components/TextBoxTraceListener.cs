@@ -152,8 +152,8 @@ namespace Ralveto.Components
         //Writes all message to the Output/TextBox with the selected color(but -not transfer to the next line)
         void WriteToTextbox(TraceEventType eventType, string msg)
         {
-            //if message void just returns
-            if (String.IsNullOrEmpty(msg)) return;
+            //if message void, or the listener was closed after the write was queued, just returns
+            if (String.IsNullOrEmpty(msg) || TextBox == null) return;
 
             //needed for multiThreads
             if (TextBox.InvokeRequired)
@@ -174,6 +174,9 @@ namespace Ralveto.Components
 
                         //length of the old text
                         int prevText_length = richTextBox.Text.Length;
+                        // The caret is put at the end, so the message is appended there and not
+                        // written over the user's selection or the previous message.
+                        richTextBox.Select(prevText_length, 0);
 
                         //define colures
                         if (isDebugEvent)
