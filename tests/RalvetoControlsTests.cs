@@ -127,6 +127,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ToastCountsItsFullTimeForANewMessageAndStopsWhenClosed()
+        {
+            ToastNotification.Show("Run", "toast first", 2);
+            Form toast = Application.OpenForms.Cast<Form>().Single(f => f.Controls.OfType<TextBox>().Any(t => t.Text == "toast first"));
+            Pump(1300);
+            ToastNotification.Show("Run", "toast second", 2);
+            Pump(1300);
+            Assert.False(toast.IsDisposed);
+
+            toast.Controls.OfType<Panel>().Single().Controls.OfType<Button>().Single().PerformClick();
+            Pump(2000);
+            Assert.True(toast.IsDisposed);
+            Assert.Equal(1, toast.Opacity);
+        }
+
+        [Fact]
         public void SuccessToastAfterAnErrorToastShowsAsSuccess()
         {
             ToastNotification.ShowError("Run", "toast test failed", 3600);
@@ -136,6 +152,12 @@ namespace Program.Tests
             Assert.Equal("toast test passed", toast.Controls.OfType<TextBox>().Single().Text);
             Assert.Equal("Success", toast.GetType().GetProperty("Notification").GetValue(toast).ToString());
             toast.Dispose();
+        }
+
+        private static void Pump(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            WaitFor(() => DateTime.Now > end);
         }
 
         private static Color[] Pixels(Bitmap bmp)

@@ -186,10 +186,14 @@ namespace Ralveto.Components
                 set { lblTitle.Text = value; }
             }
 
+            /// <summary>
+            /// Setting it restarts the count, so a toast reused for a new message stays the full
+            /// time.
+            /// </summary>
             public int ShowSeconds
             {
                 get { return showSeconds; }
-                set { showSeconds = value; }
+                set { showSeconds = value; secondsPassed = 0; }
             }
 
             public NotificationType Notification { get; set; }
@@ -265,6 +269,17 @@ namespace Ralveto.Components
             {
                 Close();
                 Dispose();
+            }
+
+            /// <summary>
+            /// The timer is released with the form, so it stops counting once the toast is closed
+            /// or replaced.
+            /// </summary>
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing)
+                    timer?.Dispose();
+                base.Dispose(disposing);
             }
 
             void StopFading()
