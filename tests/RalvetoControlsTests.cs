@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
@@ -140,6 +141,20 @@ namespace Program.Tests
             Pump(2000);
             Assert.True(toast.IsDisposed);
             Assert.Equal(1, toast.Opacity);
+        }
+
+        [Fact]
+        public void StepsPanelDisposesTheControlsItRebuilds()
+        {
+            using (var panel = new StepsAndProgressPanel { Size = new Size(300, 80) })
+            {
+                panel.Tests = new List<string> { "Dark", "Gain" };
+                panel.Draw();
+                var old = panel.Controls.Cast<Control>().ToList();
+                panel.Draw();
+
+                Assert.All(old, c => Assert.True(c.IsDisposed));
+            }
         }
 
         [Fact]

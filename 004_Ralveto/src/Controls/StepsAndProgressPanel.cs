@@ -189,8 +189,10 @@ namespace Ralveto.Controls
             }
 
             //Draw border
-            var pen = new Pen(new SolidBrush(Color.FromArgb(150, 0, 0, 0)));
-            e.Graphics.DrawRectangle(pen, 0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1);
+            using (var pen = new Pen(Color.FromArgb(150, 0, 0, 0)))
+            {
+                e.Graphics.DrawRectangle(pen, 0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1);
+            }
         }
 
         private void RestoreIconsAndLabelsState()
@@ -224,6 +226,14 @@ namespace Ralveto.Controls
 
         private void DrawIconsAndLabels()
         {
+            // The old header, icons and labels are disposed, with the fonts the step labels own.
+            foreach (Control control in this.Controls.Cast<Control>().ToList())
+            {
+                control.Dispose();
+                if (control is System.Windows.Forms.Label && control != headerLabel)
+                    control.Font.Dispose();
+            }
+
             // The header must be created before icons and labels. In vertical mode they are placed
             // from the header's location and height.
             this.Controls.Clear();
@@ -288,19 +298,22 @@ namespace Ralveto.Controls
                 return;
             }
 
-            Pen pen = new Pen(Color.LightSlateGray);
-            pen.DashStyle = DashStyle.Dot;
+            using (Pen pen = new Pen(Color.LightSlateGray))
+            using (Graphics graphics = this.CreateGraphics())
+            {
+                pen.DashStyle = DashStyle.Dot;
 
-            if (DisplayOrientation.Equals(Orientation.Horizontal))
-            {
-                // The line runs through the icon centres at y = 30 + 18 / 2 = 39.
-                this.CreateGraphics().DrawLine(pen, new Point(initialOffset, lineY + iconSize / 2), new Point(this.Width + initialOffset - lastElementPadding, lineY + iconSize / 2));
-            }
-            else if (DisplayOrientation.Equals(Orientation.Vertical))
-            {
-                // In vertical mode the line runs at x = 15 + 9 = 24. It starts 10 px below the
-                // header, or at initialOffset if that is lower.
-                this.CreateGraphics().DrawLine(pen, new Point(lineX + iconSize / 2, Math.Max(initialOffset, headerLabel.Location.Y + headerLabel.Height + 10)), new Point(lineX + iconSize / 2, this.Height + (Math.Max(initialOffset, headerLabel.Location.Y + headerLabel.Height + 10)) - 50));
+                if (DisplayOrientation.Equals(Orientation.Horizontal))
+                {
+                    // The line runs through the icon centres at y = 30 + 18 / 2 = 39.
+                    graphics.DrawLine(pen, new Point(initialOffset, lineY + iconSize / 2), new Point(this.Width + initialOffset - lastElementPadding, lineY + iconSize / 2));
+                }
+                else if (DisplayOrientation.Equals(Orientation.Vertical))
+                {
+                    // In vertical mode the line runs at x = 15 + 9 = 24. It starts 10 px below the
+                    // header, or at initialOffset if that is lower.
+                    graphics.DrawLine(pen, new Point(lineX + iconSize / 2, Math.Max(initialOffset, headerLabel.Location.Y + headerLabel.Height + 10)), new Point(lineX + iconSize / 2, this.Height + (Math.Max(initialOffset, headerLabel.Location.Y + headerLabel.Height + 10)) - 50));
+                }
             }
         }
 
