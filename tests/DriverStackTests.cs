@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using _4LSOpalKellyAPI.Camera;
@@ -70,9 +71,11 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task GrabOnClosedDeviceEndsInDriverstackException()
+        public async Task UnknownRegionAndGrabOnClosedDeviceEndInDriverstackException()
         {
             var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;
+
+            Assert.Throws<DriverstackException>(() => DriverStack.GetWindow("region_unknown"));
 
             DriverStack.ActivateTrigger("trigger_close");
             var error = Assert.Throws<DriverstackException>(() => driver.GrabImage());
@@ -145,6 +148,30 @@ namespace Program.Tests
             Task.WaitAny(grab);
 
             Assert.False(attached);
+        }
+
+        [Fact]
+        public async Task DriverstackClosesOnceTheCallInProgressHasEnded()
+        {
+            await Connect(SensorFamily._4LS_5K_RGB, 8);
+            // 8 lines at this line rate keep a grab in the driverstack for some 0.7 s.
+            DriverStack.WriteRegister("regbus_fpga", "sensor_line_rate", 40000);
+            DriverStack.GetGrabber();
+            var grab = Task.Run(() => DriverStack.Grab());
+            var lockObj = typeof(DriverStack).GetField("lockObj", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            FormsDialogs.WaitFor(() =>
+            {
+                if (!Monitor.TryEnter(lockObj))
+                {
+                    return true;
+                }
+                Monitor.Exit(lockObj);
+                return false;
+            });
+
+            DriverStack.CloseDriverstack();
+
+            Assert.True(grab.Wait(300));
         }
     }
 }

@@ -20,8 +20,7 @@ namespace _4LSOpalKellyAPI.Camera
         #region Members
         /// <summary>
         /// One lock serialises every native call that takes it, including the retry loops, so a
-        /// slow retry blocks all other callers until it returns or throws. CloseDriverstack and
-        /// ClearEvents do not take it.
+        /// slow retry blocks all other callers until it returns or throws.
         /// </summary>
         private static object lockObj = new object();
         public delegate void RegisterNotificationEventHandler(Object source, RegisterOperationNotification e);
@@ -735,11 +734,10 @@ namespace _4LSOpalKellyAPI.Camera
                     try
                     {
                         IntPtr _region;
-                        // Neither native result here is passed to CheckStatus, so only an
-                        // exception thrown by the calls triggers a retry. A failing status returns
-                        // whatever the out values hold.
-                        system_get_region(system, region, out _region);
-                        region_get_window(_region, out var left, out var top, out var width, out var height);
+                        // A failing status is retried like a thrown exception, so an unknown
+                        // region or a failed read never returns its out values as the window.
+                        CheckStatus(system_get_region(system, region, out _region));
+                        CheckStatus(region_get_window(_region, out var left, out var top, out var width, out var height));
 
                         Trace.TraceInformation($"Read region window: left: {left}px top: {top}px width: {width}px height: {height}px");
 
@@ -1077,12 +1075,15 @@ namespace _4LSOpalKellyAPI.Camera
         /// </summary>
         public static void CloseDriverstack()
         {
-            // Runs outside the lock, so it can run while another thread is inside a locked call
-            // that uses the handle. The status is not checked.
-            system_delete(system);
-            // Reset after delete so that IsAttached reports detached; the grabber handle is not
-            // reset.
-            system = IntPtr.Zero;
+            // Takes the lock, so the system is not deleted while another thread is inside a
+            // locked call that uses the handle. The status is not checked.
+            lock (lockObj)
+            {
+                system_delete(system);
+                // Reset after delete so that IsAttached reports detached; the grabber handle is
+                // not reset.
+                system = IntPtr.Zero;
+            }
         }
         /// <summary>
         /// Clears events from the driverstack system.
@@ -1091,15 +1092,17 @@ namespace _4LSOpalKellyAPI.Camera
         /// </summary>
         public static void ClearEvents()
         {  
-            try
-            { 
-                // Runs outside the lock, unlike the other calls that use the system handle.
-                DriverStack.CheckStatus(system_clear_events(system));
-            }
-            catch (Exception e)
+            lock (lockObj)
             {
-                Trace.TraceError("Error clearing DriverStack events!");
-                throw new Exceptions.DriverstackException("Error clearing DriverStack events!", e);
+                try
+                { 
+                    DriverStack.CheckStatus(system_clear_events(system));
+                }
+                catch (Exception e)
+                {
+                    Trace.TraceError("Error clearing DriverStack events!");
+                    throw new Exceptions.DriverstackException("Error clearing DriverStack events!", e);
+                }
             }
         }
     }
