@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -94,6 +95,21 @@ namespace Program.Tests
 
             Assert.Equal(100, wrapper.LightController.ControlValue);
             Assert.Equal(511, wrapper.LightController.ControlRange.Last());
+        }
+
+        [Fact]
+        public async Task EmptyFramesReleaseTheDriversImage()
+        {
+            var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;
+            var handles = (IDictionary)typeof(DriverStackBase).GetField("handles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            driver.GrabImage();
+            var count = handles.Count;
+            DriverStack.SetCounter("counter_number_of_frames", 0);
+
+            driver.GrabImage();
+            driver.GrabImage(new CancellationTokenSource());
+
+            Assert.Equal(count, handles.Count);
         }
 
         [Fact]

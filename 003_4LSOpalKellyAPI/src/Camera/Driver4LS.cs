@@ -1127,6 +1127,7 @@ namespace _4LSOpalKellyAPI.Camera
             // way through a grab.
             lock (lockObj)
             {
+                IntPtr img = IntPtr.Zero;
                 try
                 {
                     // Cancellation is checked between each hardware step, so StopCapture takes
@@ -1148,7 +1149,7 @@ namespace _4LSOpalKellyAPI.Camera
                     }
 
                     // Allocate image buffer
-                    IntPtr img = DriverStack.Grab();
+                    img = DriverStack.Grab();
 
                     if (token.IsCancellationRequested)
                     {
@@ -1190,6 +1191,7 @@ namespace _4LSOpalKellyAPI.Camera
 
                     // After coping to results and metadata array, free driver's image
                     DriverStack.DisposeImage(img);
+                    img = IntPtr.Zero;
 
                     if (token.IsCancellationRequested)
                     {
@@ -1209,6 +1211,15 @@ namespace _4LSOpalKellyAPI.Camera
                 {
                     throw;
                 }
+                finally
+                {
+                    // A grab left by a cancellation, a zero size or a fault still frees the
+                    // driver's image.
+                    if (img != IntPtr.Zero)
+                    {
+                        DriverStack.DisposeImage(img);
+                    }
+                }
             }
         }
 
@@ -1222,6 +1233,7 @@ namespace _4LSOpalKellyAPI.Camera
                 var numOfretries = 1;
                 while (true)
                 {
+                    IntPtr img = IntPtr.Zero;
                     try
                     {
                         // Opens if it's already open, it has no effect
@@ -1231,7 +1243,7 @@ namespace _4LSOpalKellyAPI.Camera
                         DriverStack.ActivateTrigger("trigger_snap");
 
                         // Allocate image buffer
-                        IntPtr img = DriverStack.Grab();
+                        img = DriverStack.Grab();
 
                         uint width = 0, height = 0;
                         uint depth = 0;
@@ -1274,6 +1286,7 @@ namespace _4LSOpalKellyAPI.Camera
 
                         // After coping to results and metadata array, free driver's image
                         DriverStack.DisposeImage(img);
+                        img = IntPtr.Zero;
 
                         this.RaiseImageTransaction((int)width, (int)height, (byte)depth, pgmImage.RawData);
                         
@@ -1288,6 +1301,15 @@ namespace _4LSOpalKellyAPI.Camera
                             continue;
                         }
                         throw;
+                    }
+                    finally
+                    {
+                        // A zero-size frame or a fault frees the driver's image before it returns
+                        // or retries.
+                        if (img != IntPtr.Zero)
+                        {
+                            DriverStack.DisposeImage(img);
+                        }
                     }
                 }
             }
