@@ -95,7 +95,32 @@ namespace Program.Tests
 
             Assert.Equal(100, wrapper.LightController.ControlValue);
             Assert.Equal(511, wrapper.LightController.ControlRange.Last());
+
+            // A second start releases the first light controller.
+            var first = wrapper.LightController;
+            await wrapper.InitializeLightController();
+            Assert.False(first.IsConnected);
+
+            // A wrapper with no camera driver loaded has no capture to stop.
+            var noDriver = new DriverStackWrapper();
+            await noDriver.InitializeLightController();
+            Assert.True(noDriver.LightController.IsConnected);
         }
+
+        [Fact]
+        public void PowerMeterStartsAfterTheSystemIsReinitializedWithALight() => FormsDialogs.KeepingContext(() =>
+        {
+            SensorFamily.CurrentSensor = SensorFamily._4LS_5K_RGB;
+            var wrapper = new DriverStackWrapper();
+            FormsDialogs.WaitFor(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
+            FormsDialogs.WaitFor(wrapper.InitializeLightController());
+            FormsDialogs.WaitFor(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
+
+            var captions = FormsDialogs.Answer(() => FormsDialogs.WaitFor(wrapper.InitializePowerMeter()));
+
+            Assert.Empty(captions);
+            Assert.NotNull(wrapper.PowerMeter);
+        });
 
         [Fact]
         public async Task EmptyFramesReleaseTheDriversImage()

@@ -246,6 +246,10 @@ namespace _4LSOpalKellyAPI.Camera
                         DriverStack.CloseDriverstack();
                         lightController?.Dispose();
                         powerMeter?.Dispose();
+                        // The references are cleared, as in PowerOff, so the released ones are
+                        // neither used nor disposed again.
+                        lightController = null;
+                        powerMeter = null;
                     }
                     //force garbage collector
                     GC.Collect();
@@ -333,9 +337,8 @@ namespace _4LSOpalKellyAPI.Camera
         public async Task InitializePowerMeter()
         {
             OnProgressMessage?.Invoke(this, ProgressStatus.INITIALIZE_POWERMETER);
-            // This throws if the camera controller was never configured, because Driver is null at
-            // that point.
-            var wasCapturing = Driver.IsCapturing;
+            // Driver is null until a camera driver has loaded; then there is no capture to stop.
+            var wasCapturing = Driver?.IsCapturing == true;
             if(wasCapturing)
                 Driver.StopCapture();
             try
@@ -375,15 +378,18 @@ namespace _4LSOpalKellyAPI.Camera
         public async Task InitializeLightController()
         {
             OnProgressMessage?.Invoke(this, ProgressStatus.INITIALIZE_LIGHTSOURCE);
-            var wasCapturing = Driver.IsCapturing;
+            var wasCapturing = Driver?.IsCapturing == true;
             if (wasCapturing)
                 Driver.StopCapture();
             try
             {
                 await Task.Run(() =>
                 {
-                    // The previous light controller is replaced without being disposed.
+                    // The previous light controller is released once the new one has come up,
+                    // so a failed start keeps it.
+                    var previous = lightController;
                     lightController = new LS8DriverstackLightController();
+                    previous?.Dispose();
                 });
             }
             catch (Exception ex)
