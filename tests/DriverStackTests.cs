@@ -138,6 +138,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public async Task VisibilityEditedInTheTableAfterAValueReachesTheRegister()
+        {
+            var registers = (await Connect(SensorFamily._4LS_5K_RGB)).Driver.Registers;
+            var row = registers.Table.Rows[0];
+
+            row["Value"] = (uint)row["Value"] + 1;
+            row["IsVisible"] = !(bool)row["IsVisible"];
+
+            Assert.Equal(row["IsVisible"], registers.GetRegister(row).IsVisible);
+        }
+
+        [Fact]
         public async Task DriverReplacedByAPowerCycleNoLongerAnswersRegisterReads()
         {
             var wrapper = await Connect(SensorFamily._4LS_5K_RGB);

@@ -66,7 +66,9 @@ namespace _4LSOpalKellyAPI.Model
                         Convert.ToInt32(e.Row["Id"]), 
                         Convert.ToUInt32(e.Row["Value", DataRowVersion.Current])));
                 }
-                else if ((bool)e.Row["IsVisible", DataRowVersion.Current] != (bool)e.Row["IsVisible", DataRowVersion.Original])
+                // Checked on its own, as a value edited before and not yet accepted still
+                // differs from its Original.
+                if ((bool)e.Row["IsVisible", DataRowVersion.Current] != (bool)e.Row["IsVisible", DataRowVersion.Original])
                 {
                     // The property name passed here is "Value" even for a visibility change;
                     // listeners tell the two apart by event.

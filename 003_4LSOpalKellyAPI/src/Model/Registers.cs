@@ -156,8 +156,8 @@ namespace _4LSOpalKellyAPI.Model
         /// <param name="e"></param>
         private void Table_RegistersCleared(object sender, System.EventArgs e)
         {
-            // Calls the Clear below, which clears the table again; that raises TableCleared again
-            // but leaves an already empty list.
+            // Calls the Clear below, which clears the table again; a table without rows raises no
+            // TableCleared, so this ends there.
             Clear();
         }
 
