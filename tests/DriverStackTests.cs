@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using _4LSOpalKellyAPI.Camera;
@@ -70,9 +72,11 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task GrabOnClosedDeviceEndsInDriverstackException()
+        public async Task UnknownRegionAndGrabOnClosedDeviceEndInDriverstackException()
         {
             var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;
+
+            Assert.Throws<DriverstackException>(() => DriverStack.GetWindow("region_unknown"));
 
             DriverStack.ActivateTrigger("trigger_close");
             var error = Assert.Throws<DriverstackException>(() => driver.GrabImage());
@@ -91,6 +95,58 @@ namespace Program.Tests
 
             Assert.Equal(100, wrapper.LightController.ControlValue);
             Assert.Equal(511, wrapper.LightController.ControlRange.Last());
+
+            // A second start releases the first light controller.
+            var first = wrapper.LightController;
+            await wrapper.InitializeLightController();
+            Assert.False(first.IsConnected);
+
+            // A wrapper with no camera driver loaded has no capture to stop.
+            var noDriver = new DriverStackWrapper();
+            await noDriver.InitializeLightController();
+            Assert.True(noDriver.LightController.IsConnected);
+        }
+
+        [Fact]
+        public void PowerMeterStartsAfterTheSystemIsReinitializedWithALight() => FormsDialogs.KeepingContext(() =>
+        {
+            SensorFamily.CurrentSensor = SensorFamily._4LS_5K_RGB;
+            var wrapper = new DriverStackWrapper();
+            FormsDialogs.WaitFor(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
+            FormsDialogs.WaitFor(wrapper.InitializeLightController());
+            FormsDialogs.WaitFor(wrapper.InitializeFullSystem(SensorFamily._4LS_5K_RGB, BoardType.V1_X));
+
+            var captions = FormsDialogs.Answer(() => FormsDialogs.WaitFor(wrapper.InitializePowerMeter()));
+
+            Assert.Empty(captions);
+            Assert.NotNull(wrapper.PowerMeter);
+        });
+
+        [Fact]
+        public async Task EmptyFramesReleaseTheDriversImage()
+        {
+            var driver = (await Connect(SensorFamily._4LS_5K_RGB)).Driver;
+            var handles = (IDictionary)typeof(DriverStackBase).GetField("handles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            driver.GrabImage();
+            var count = handles.Count;
+            DriverStack.SetCounter("counter_number_of_frames", 0);
+
+            driver.GrabImage();
+            driver.GrabImage(new CancellationTokenSource());
+
+            Assert.Equal(count, handles.Count);
+        }
+
+        [Fact]
+        public async Task VisibilityEditedInTheTableAfterAValueReachesTheRegister()
+        {
+            var registers = (await Connect(SensorFamily._4LS_5K_RGB)).Driver.Registers;
+            var row = registers.Table.Rows[0];
+
+            row["Value"] = (uint)row["Value"] + 1;
+            row["IsVisible"] = !(bool)row["IsVisible"];
+
+            Assert.Equal(row["IsVisible"], registers.GetRegister(row).IsVisible);
         }
 
         [Fact]
@@ -145,6 +201,30 @@ namespace Program.Tests
             Task.WaitAny(grab);
 
             Assert.False(attached);
+        }
+
+        [Fact]
+        public async Task DriverstackClosesOnceTheCallInProgressHasEnded()
+        {
+            await Connect(SensorFamily._4LS_5K_RGB, 8);
+            // 8 lines at this line rate keep a grab in the driverstack for some 0.7 s.
+            DriverStack.WriteRegister("regbus_fpga", "sensor_line_rate", 40000);
+            DriverStack.GetGrabber();
+            var grab = Task.Run(() => DriverStack.Grab());
+            var lockObj = typeof(DriverStack).GetField("lockObj", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            FormsDialogs.WaitFor(() =>
+            {
+                if (!Monitor.TryEnter(lockObj))
+                {
+                    return true;
+                }
+                Monitor.Exit(lockObj);
+                return false;
+            });
+
+            DriverStack.CloseDriverstack();
+
+            Assert.True(grab.Wait(300));
         }
     }
 }
