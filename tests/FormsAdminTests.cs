@@ -91,18 +91,19 @@ namespace Program.Tests
         }
 
         [Theory]
-        [InlineData(true, "Success")]
-        [InlineData(false, "Error")]
-        public void UploadReplacesOnlyAScriptOfTheSameName(bool scriptExists, string outcome)
+        [InlineData(true, false, "Success")]
+        [InlineData(false, false, "Error")]
+        [InlineData(true, true, "Success")]
+        public void UploadReplacesOnlyAScriptOfTheSameName(bool scriptExists, bool scriptItself, string outcome)
         {
             WithAdmin(() =>
             {
                 string scripts = AppDomain.CurrentDomain.BaseDirectory + "scripts";
                 string name = $"FormsUpload_{Guid.NewGuid():N}.xml";
-                string source = Path.Combine(Path.GetTempPath(), name);
+                string source = Path.Combine(scriptItself ? scripts : Path.GetTempPath(), name);
                 Directory.CreateDirectory(scripts);
                 File.WriteAllText(source, "<new/>");
-                if (scriptExists)
+                if (scriptExists && !scriptItself)
                 {
                     File.WriteAllText(Path.Combine(scripts, name), "<old/>");
                 }

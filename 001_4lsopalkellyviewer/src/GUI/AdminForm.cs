@@ -114,8 +114,10 @@ namespace _4lsopalkellyviewer.GUI
               MessageBox.Show("There is no config file named " + choofdlog.SafeFileName + " to replace!" + "\nPlease select a different file.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
               return;
             }
-            File.Delete(Path.Combine(targetDirectory, choofdlog.SafeFileName));
-            File.Copy(choofdlog.FileName, Path.Combine(targetDirectory, choofdlog.SafeFileName));
+            // The new file is copied beside the old one first and then takes its place, so a failed
+            // copy, or the config file itself chosen, leaves the config file in place.
+            File.Copy(choofdlog.FileName, Path.Combine(targetDirectory, choofdlog.SafeFileName) + ".new", true);
+            File.Replace(Path.Combine(targetDirectory, choofdlog.SafeFileName) + ".new", Path.Combine(targetDirectory, choofdlog.SafeFileName), null);
             MessageBox.Show("File replaced successfully!" + "\nPlease restart the app for the changes to take effect.", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
           }
           catch (Exception exception)
