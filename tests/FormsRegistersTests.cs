@@ -89,8 +89,12 @@ namespace Program.Tests
         });
 
         [Fact]
-        public void WriteAllSendsTheGridAndReadAllFillsItFromTheBoard() => WithRegisters(() =>
+        public void WriteAllSendsTheGridAndReadAllFillsItFromTheBoardAndARegisterTheBoardLacksEndsEachWithAMessage() => WithRegisters(() =>
         {
+            string file = Path.Combine(Path.GetTempPath(), $"FormsRegisters_{Guid.NewGuid():N}.xml");
+            File.WriteAllText(file, "<DocumentElement><Registers><Accessibility>2</Accessibility><Address>0</Address><Id>0</Id>" +
+                "<IsSensorRegister>false</IsSensorRegister><IsVisible>true</IsVisible><Length>16</Length><Name>v2_spare_reg</Name>" +
+                "<Position>0</Position><Value>7</Value></Registers></DocumentElement>");
 
             Item(Row("BLOReg"))["Value"] = 0x33u;
             Call(form, "btnWriteAll_Click", null, EventArgs.Empty);
@@ -98,9 +102,26 @@ namespace Program.Tests
             Item(Row("BLOReg"))["Value"] = 0u;
             Call(form, "btnReadAll_Click", null, EventArgs.Empty);
             WaitFor(() => !Field<bool>(form, "busyOperation"));
+            object read = Item(Row("BLOReg"))["Value"];
+            uint board = driver.ReadRegister(Board("BLOReg"));
+            // A set saved from a board with a register this one lacks, written and read while the camera plays.
+            Answer(() => Call(form, "btnLoad_Click", null, EventArgs.Empty), file);
+            driver.StartCapture();
+            var captions = Answer(() =>
+            {
+                Call(form, "btnWriteAll_Click", null, EventArgs.Empty);
+                WaitFor(() => !Field<bool>(form, "busyOperation"));
+                Call(form, "btnReadAll_Click", null, EventArgs.Empty);
+                WaitFor(() => !Field<bool>(form, "busyOperation"));
+            }, "OK", "OK");
+            bool capturing = driver.IsCapturing;
+            driver.StopCapture();
+            File.Delete(file);
 
-            Assert.Equal(0x33u, driver.ReadRegister(Board("BLOReg")));
-            Assert.Equal(0x33u, Item(Row("BLOReg"))["Value"]);
+            Assert.Equal(0x33u, board);
+            Assert.Equal(0x33u, read);
+            Assert.Equal(2, captions.Count);
+            Assert.True(capturing);
         });
 
         [Fact]

@@ -154,19 +154,26 @@ namespace _4lsopalkellyviewer.GUI
             {
                 driver.StopCapture();
             }
-            driver.WriteRegister(new Register(
-                 (int)reg["Id"],
-                 (string)reg["Name"],
-                 (uint)reg["Address"],
-                 (bool)reg["IsSensorRegister"],
-                 (!(bool)reg["IsSensorRegister"]) ? (Tap?)null : (Tap?)(int)reg["Tap"],
-                 (!(bool)reg["IsSensorRegister"]) ? (Segment?)null : (Segment?)(int)reg["Segment"],
-                 (uint)reg["Value"],
-                 (uint)reg["Length"],
-                 (Access)((int)reg["Accessibility"])));
-            if (wasCapturing)
+            try
             {
-                driver.StartCapture();
+                driver.WriteRegister(new Register(
+                     (int)reg["Id"],
+                     (string)reg["Name"],
+                     (uint)reg["Address"],
+                     (bool)reg["IsSensorRegister"],
+                     (!(bool)reg["IsSensorRegister"]) ? (Tap?)null : (Tap?)(int)reg["Tap"],
+                     (!(bool)reg["IsSensorRegister"]) ? (Segment?)null : (Segment?)(int)reg["Segment"],
+                     (uint)reg["Value"],
+                     (uint)reg["Length"],
+                     (Access)((int)reg["Accessibility"])));
+            }
+            finally
+            {
+                // Also after a failed write.
+                if (wasCapturing)
+                {
+                    driver.StartCapture();
+                }
             }
         }
 
@@ -178,20 +185,27 @@ namespace _4lsopalkellyviewer.GUI
                 driver.StopCapture();
             }
 
-            var res = driver.ReadRegister(new Register(
-                 (int)reg["Id"],
-                 (string)reg["Name"],
-                 (uint)reg["Address"],
-                 (bool)reg["IsSensorRegister"],
-                 (!(bool)reg["IsSensorRegister"]) ? (Tap?)null : (Tap?)(reg["Tap"] as int?),
-                 (!(bool)reg["IsSensorRegister"]) ? (Segment?)null : (Segment?)(reg["Segment"] as int?),
-                 (uint)reg["Value"],
-                 (uint)reg["Length"],
-                 (Access)((int)reg["Accessibility"])));
-
-            if (wasCapturing)
+            uint res;
+            try
             {
-                driver.StartCapture();
+                res = driver.ReadRegister(new Register(
+                     (int)reg["Id"],
+                     (string)reg["Name"],
+                     (uint)reg["Address"],
+                     (bool)reg["IsSensorRegister"],
+                     (!(bool)reg["IsSensorRegister"]) ? (Tap?)null : (Tap?)(reg["Tap"] as int?),
+                     (!(bool)reg["IsSensorRegister"]) ? (Segment?)null : (Segment?)(reg["Segment"] as int?),
+                     (uint)reg["Value"],
+                     (uint)reg["Length"],
+                     (Access)((int)reg["Accessibility"])));
+            }
+            finally
+            {
+                // Also after a failed read.
+                if (wasCapturing)
+                {
+                    driver.StartCapture();
+                }
             }
 
             return res;
@@ -238,12 +252,20 @@ namespace _4lsopalkellyviewer.GUI
                     }
                 }).ContinueWith(task =>
                 {
+                    // This runs on the form's thread, which owns the grid.
                     dgRegisters.ResumeLayout();
                     dgRegisters.Invalidate();
                     dgRegisters.DataBindingComplete += dgRegisters_DataBindingComplete;
                     ProgressChanged -= Statusbar_ProgressChanged;
                     busyOperation = false;
-                });
+                    // A read that failed inside the task is reported as the catch below reports it.
+                    if (task.IsFaulted)
+                    {
+                        Statusbar_ProgressChanged(0, "");
+
+                        MessageBox.Show(task.Exception.InnerException.Message + Environment.NewLine + "Read operation will stop.", task.Exception.InnerException.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
             {
@@ -281,25 +303,41 @@ namespace _4lsopalkellyviewer.GUI
                     Task.Factory.StartNew(() =>
                     {
                         SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-                        foreach (DataGridViewRow row in writableRows)
+                        try
                         {
-                            DataRowView reg = (DataRowView)row.DataBoundItem;
-                            ProgressChanged?.Invoke(progress += progressIncrement, $"Writing: {reg["Name"]}{((bool)reg["IsSensorRegister"] ? ", Seg: " + (Segment)reg["Segment"] : "")}...");
-                            WriteRegister(reg);
-                            if (cancelToken.IsCancellationRequested)
+                            foreach (DataGridViewRow row in writableRows)
                             {
-                                ProgressChanged?.Invoke(100, $"Canceled!");
-                                break;
+                                DataRowView reg = (DataRowView)row.DataBoundItem;
+                                ProgressChanged?.Invoke(progress += progressIncrement, $"Writing: {reg["Name"]}{((bool)reg["IsSensorRegister"] ? ", Seg: " + (Segment)reg["Segment"] : "")}...");
+                                WriteRegister(reg);
+                                if (cancelToken.IsCancellationRequested)
+                                {
+                                    ProgressChanged?.Invoke(100, $"Canceled!");
+                                    break;
+                                }
                             }
                         }
-                        // Capture is restarted after a canceled loop too, because the break only
-                        // leaves the foreach.
-                        if (wascapturing)
+                        finally
                         {
-                            driver.StartCapture();
+                            // Capture is restarted after a canceled or failed loop too.
+                            if (wascapturing)
+                            {
+                                driver.StartCapture();
+                            }
                         }
                     }).ContinueWith(task =>
                     {
+                        // A write that failed inside the task is reported on the form's thread as
+                        // the catch below reports it, before the window takes a new batch.
+                        if (task.IsFaulted)
+                        {
+                            Invoke((MethodInvoker)delegate
+                            {
+                                Statusbar_ProgressChanged(0, "");
+
+                                MessageBox.Show(task.Exception.InnerException.Message + Environment.NewLine + "Write operation will stop.", task.Exception.InnerException.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            });
+                        }
                         ProgressChanged -= Statusbar_ProgressChanged;
                         busyOperation = false;
                     });
