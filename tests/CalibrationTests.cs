@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using _4LSOpalKellyAPI.Camera;
@@ -154,6 +155,27 @@ namespace Program.Tests
             Assert.All(csv.Where(c => c.Key.StartsWith("Value [Gain")), c => Assert.Equal("", c.Value[2]));
             Assert.True(Toast("completed with score - Fail"));
             Assert.Empty(Application.OpenForms.OfType<LoadingScreen>());
+        }
+
+        [Fact]
+        public void MessageTheEngineRaisesFromItsThreadReturnsTheAnswer()
+        {
+            using (var form = new MainForm())
+            {
+                Assert.NotEqual(IntPtr.Zero, form.Handle);
+                var message = new MessageEventArgs("Go on with the next line?") { Title = "Light", Buttons = MessageBoxButtons.YesNo };
+                var reply = DialogResult.None;
+
+                // The engine's thread reads the reply as soon as the handler returns.
+                boxes.AddRange(Answer(() => WaitFor(Task.Run(() =>
+                {
+                    Call(form, "testEngine_UserMessage", null, message);
+                    reply = message.Result;
+                })), "Yes"));
+
+                Assert.Equal(new[] { "Light" }, boxes);
+                Assert.Equal(DialogResult.Yes, reply);
+            }
         }
 
         [Fact]

@@ -227,9 +227,9 @@ namespace _4lsopalkellyviewer.GUI
         {
             if (myDisplay.InvokeRequired)
             {
-                // The reply is written to e.Result by MessageBox, but BeginInvoke returns first,
-                // so the sender's thread can read Result before the user has answered.
-                myDisplay.BeginInvoke(new Action<object, MessageEventArgs>(testEngine_UserMessage), sender, e);
+                // Invoke waits for the message box, so the sender's thread reads the reply in
+                // e.Result only once the user has answered.
+                myDisplay.Invoke(new Action<object, MessageEventArgs>(testEngine_UserMessage), sender, e);
                 return;
             }
 
