@@ -24,10 +24,13 @@ namespace Program.Tests
             WithWindow(() => new MainForm(), "logToolStripMenuItem_Click", () => Application.OpenForms.OfType<LogForm>().Single(), log =>
             {
                 Trace.WriteLine("Read register: regbus_fpga roi_enable <- 0x00");
+                // A format argument may be null.
+                Trace.TraceInformation("Light source: {0}", (object)null);
                 string text = Field<TextBox>(log, "tbLog").Text;
 
                 Assert.StartsWith("Application Start", text);
                 Assert.Contains("Read register: regbus_fpga roi_enable <- 0x00", text);
+                Assert.Contains("Light source: " + Environment.NewLine, text);
             }, log => log.Close());
         }
 
