@@ -676,33 +676,39 @@ namespace _4lsopalkellyviewer.GUI
 
 			// While initiating is set, the radio-button handlers skip their driver calls. This
 			// lets ResetUIOptions update the UI without sending settings back to the device. It is
-			// cleared only at the end of this method.
+			// cleared at the end of this method, also when a step throws.
 			initiating = true;
-			//Reconfigure the full system with the new configuration
-			await dsWrapper.InitializeFullSystem(SensorFamily.CurrentSensor, SelectedBoard);
+			try
+			{
+				//Reconfigure the full system with the new configuration
+				await dsWrapper.InitializeFullSystem(SensorFamily.CurrentSensor, SelectedBoard);
 
-			if(dsWrapper.CameraController != null)
-            {
-				// replace previous events
-				dsWrapper.CameraController.ImageProcessed -= cameraController_ImageProcessed;
-				dsWrapper.CameraController.ImageTransaction -= cameraController_ImageTransaction;
+				if(dsWrapper.CameraController != null)
+				{
+					// replace previous events
+					dsWrapper.CameraController.ImageProcessed -= cameraController_ImageProcessed;
+					dsWrapper.CameraController.ImageTransaction -= cameraController_ImageTransaction;
 
-				dsWrapper.CameraController.ImageProcessed += cameraController_ImageProcessed;
-				dsWrapper.CameraController.ImageTransaction += cameraController_ImageTransaction;
+					dsWrapper.CameraController.ImageProcessed += cameraController_ImageProcessed;
+					dsWrapper.CameraController.ImageTransaction += cameraController_ImageTransaction;
 
-				this.UpdateImageProcessing(SensorFamily.CurrentSensor.Color, dsWrapper.Driver.Tap);
+					this.UpdateImageProcessing(SensorFamily.CurrentSensor.Color, dsWrapper.Driver.Tap);
 
 
-				Notify(nameof(ImageHeight));
-				// Resets the region of interest to the full width of the newly configured sensor.
-				btnResetRegionOfInterest_Click(this, new EventArgs());
+					Notify(nameof(ImageHeight));
+					// Resets the region of interest to the full width of the newly configured sensor.
+					btnResetRegionOfInterest_Click(this, new EventArgs());
+				}
+
+				if (dsWrapper.Driver != null)
+				{
+					ResetUIOptions();
+				}
 			}
-
-			if (dsWrapper.Driver != null)
-            {
-				ResetUIOptions();
-            }
-			initiating = false;
+			finally
+			{
+				initiating = false;
+			}
 		}
 
 		private async void btnRun_Click(object sender, EventArgs e)
