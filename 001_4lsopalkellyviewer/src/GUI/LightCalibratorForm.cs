@@ -86,6 +86,8 @@ namespace _4lsopalkellyviewer.GUI
         {
           MessageBox.Show( "Error initiating PowerMeter. " + Environment.NewLine + "Functionality is unavailable.", "Initialization Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
           this.Close();
+          // The hardware stays unset and the controls disabled.
+          return;
         }
       }
 
@@ -100,6 +102,7 @@ namespace _4lsopalkellyviewer.GUI
         {
           MessageBox.Show( "Error Light source" + Environment.NewLine + "Functionality is unavailable.", "Initialization Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
           this.Close();
+          return;
         }
       }
 
