@@ -517,11 +517,18 @@ namespace _4lsopalkellyviewer.Test
                         Register = string.Empty
                     };
 
-                    // The same instance goes into both offset lists, so setting Score or Value on
-                    // the 12-bit entry at index i also changes the 8-bit entry at index i. Both
-                    // lists must be replaced, not edited in place, if they need to differ.
+                    // The 8-bit list gets its own instance, so a value or score written into one
+                    // offset entry leaves the other bit depth's entry as it was.
                     OffsetAdjustment12BitResults.Add(testResult);
-                    OffsetAdjustment8BitResults.Add(testResult);
+                    OffsetAdjustment8BitResults.Add(
+                        new TapAdjustmentResult()
+                        {
+                            Description = string.Empty,
+                            Score = score,
+                            Setpoint = 0,
+                            Value = 0,
+                            Register = string.Empty
+                        });
                 }
             }
 
