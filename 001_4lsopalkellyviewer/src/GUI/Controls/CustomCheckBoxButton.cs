@@ -149,9 +149,8 @@ namespace _4lsopalkellyviewer.GUI.Controls
                 // The image is inset by 17.5% of the control size on each side; at 64x64 that is
                 // 11 px, leaving a 42x42 area inside a 62x62 rect.
                 rect.Inflate((int)(Width * -0.175), (int)(Height * -0.175));
-                // Only Image being set is checked; when checked, ImageChecked is drawn even if it
-                // is null.
-                e.Graphics.DrawImage(((CheckBox)sender).Checked == true ? imgChecked : img, rect);
+                // When checked, ImageChecked is drawn, or Image while no ImageChecked is set.
+                e.Graphics.DrawImage(((CheckBox)sender).Checked == true ? imgChecked ?? img : img, rect);
             }
         }
 

@@ -14,9 +14,8 @@ namespace _4lsopalkellyviewer.GUI.Controls
 
         private void Panel_Paint(object sender, PaintEventArgs e)
         {
-            // The border follows the clip rectangle, so a partial repaint draws border lines
-            // around the updated region, not only the panel edge.
-            ControlPaint.DrawBorder(e.Graphics, e.ClipRectangle, Color.Black, ButtonBorderStyle.Solid);
+            // The border follows the panel's edge; a partial repaint is clipped to it.
+            ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Black, ButtonBorderStyle.Solid);
         }
 
         protected override void OnResize(EventArgs eventargs)
