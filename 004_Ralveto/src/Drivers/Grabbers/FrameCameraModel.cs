@@ -203,6 +203,11 @@ namespace Ralveto.Drivers.Grabbers
                                    catch { }
                                }, dlg);
                             }
+
+                            // The last requested frame ends this thread, so a request made once
+                            // the flag is cleared is not dropped by this loop running on.
+                            if (requests == 0)
+                                break;
                         }
                         else
                         {
