@@ -149,7 +149,7 @@ namespace Ralveto.Drivers.Grabbers
                 string fileName = files[this.index].FullName;
                 Ralveto.Imaging.PGMImage img = Ralveto.Imaging.PGMImage.FromFile(fileName);
                 this.index++;
-                if (this.index >= this.Files.Length) this.index = 0;
+                if (this.index >= files.Length) this.index = 0;
 
                 // Read once, so a listener leaving on another thread cannot empty it after the
                 // check.
