@@ -79,7 +79,7 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
             lock(locker) {
                 // Rejects results created by another controller or by other code, so one
                 // controller cannot end an operation that belongs to another.
-                if(!(asyncResult is AsyncCameraCapture) || association[asyncResult] != (ICameraDataProvider)controller) {
+                if(!(asyncResult is AsyncCameraCapture) || association[asyncResult] != controller) {
                     throw new ArgumentException("This IAsyncResult object was not created by calling BeginCaptureSequence on this class.");
                 }
             }
@@ -153,7 +153,7 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
             if(!association.ContainsKey(asyncResult)) throw new InvalidOperationException("The async operation for this IAsyncResult object has already ended.");
 
             lock(locker) {
-                if(!(asyncResult is AsyncCameraCapture) || association[asyncResult] != (ICameraDataProvider)controller) {
+                if(!(asyncResult is AsyncCameraCapture) || association[asyncResult] != controller) {
                     throw new ArgumentException("This IAsyncResult object was not created by calling BeginCaptureSequence on this class.");
                 }
             }

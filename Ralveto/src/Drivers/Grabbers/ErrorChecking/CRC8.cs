@@ -29,7 +29,7 @@ namespace Ralveto.Drivers.Grabbers.ErrorChecking
             {
                 // MSB-first: the index itself is the starting register, with no shift needed for
                 // an 8-bit CRC.
-                var crc = (int)i;
+                var crc = i;
                 for (var j = 0; j < 8; ++j)
                     if ((crc & 0x80) != 0)
                         crc = (crc << 1) ^ genpoly;
