@@ -68,7 +68,7 @@ namespace Ralveto.Drivers.Grabbers
                 e.BitsPerPixel,
                 e.TimeStamp,
                 e.PixelData,
-                (e as ExtendedImageReceivedEventArgs)?.ExtendedInfo ?? null));
+                (e as ExtendedImageReceivedEventArgs)?.ExtendedInfo));
         }
 
         #endregion
