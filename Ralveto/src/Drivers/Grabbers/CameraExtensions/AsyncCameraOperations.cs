@@ -325,7 +325,7 @@ namespace Ralveto.Drivers.Grabbers.CameraExtensions {
             internal void StartTimeMonitoring(int timeout) {
                 // This is a single-shot timer. A period of -1 means it fires at most once, and a
                 // timeout of -1 means it never fires.
-                timer.Change(timeout, -1);
+                timer.Change(timeout, Timeout.Infinite);
             }
 
             public void Dispose() {
