@@ -348,12 +348,12 @@ namespace Ralveto.Drivers.Grabbers
             // long. The 2-byte buffer is big-endian. At 10 bits with a factor of 4, the sample 800
             // becomes bytes 0x03, 0x20 and the 8-bit value 200. The clamp step writes (1 <<
             // numBits) - 1 into all three buffers for samples above it.
-            int i = 0, i_or_2 = 0;
+            int i = 0, byteIndex = 0;
 
             while (i < this.width * this.height)
             {
-                this.rawData2Byte[i_or_2] = Convert.ToByte((data[i] & 0xFF00) >> 8);
-                this.rawData2Byte[i_or_2 + 1] = Convert.ToByte(data[i] & 0xFF);
+                this.rawData2Byte[byteIndex] = Convert.ToByte((data[i] & 0xFF00) >> 8);
+                this.rawData2Byte[byteIndex + 1] = Convert.ToByte(data[i] & 0xFF);
 
                 this.rawData1Byte[i] = Convert.ToByte(Math.Min(data[i] / this.dividingFactor, 255));
                 this.rawData[i] = data[i];
@@ -361,12 +361,12 @@ namespace Ralveto.Drivers.Grabbers
                 {
                     this.rawData[i] = Convert.ToUInt16((1 << this.numBits) - 1);
                     this.rawData1Byte[i] = 255;
-                    this.rawData2Byte[i_or_2] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
-                    this.rawData2Byte[i_or_2 + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
+                    this.rawData2Byte[byteIndex] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
+                    this.rawData2Byte[byteIndex + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
                 }
 
                 i++;
-                i_or_2 += 2;
+                byteIndex += 2;
             }
         }
 
@@ -380,51 +380,51 @@ namespace Ralveto.Drivers.Grabbers
             {
                 if (numBytesPerPixel == 1)
                 {
-                    int i = 0, i_or_2 = 0;
+                    int i = 0, byteIndex = 0;
 
                     while (i < this.width * this.height)
                     {
                         // The 8-bit sample is widened by a left shift; at 10 bits, 200 becomes
                         // 800.
                         this.rawData[i] = Convert.ToUInt16((data[i] << (this.numBits - 8)));
-                        this.rawData2Byte[i_or_2] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
-                        this.rawData2Byte[i_or_2 + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
+                        this.rawData2Byte[byteIndex] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
+                        this.rawData2Byte[byteIndex + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
                         this.rawData1Byte[i] = data[i];
                         if (this.rawData[i] > ((1 << this.numBits) - 1))
                         {
                             this.rawData[i] = Convert.ToUInt16((1 << this.numBits) - 1);
                             this.rawData1Byte[i] = 255;
-                            this.rawData2Byte[i_or_2] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
-                            this.rawData2Byte[i_or_2 + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
+                            this.rawData2Byte[byteIndex] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
+                            this.rawData2Byte[byteIndex + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
                         }
 
                         i++;
-                        i_or_2 += 2;
+                        byteIndex += 2;
                     }
                 }
                 else if (numBytesPerPixel == 2)
                 {
-                    int i = 0, i_or_2 = 0;
+                    int i = 0, byteIndex = 0;
 
                     // Each pixel is read as two bytes, high byte first, and masked to numBits. At
                     // 10 bits, 0x03, 0x20 gives 800, and its 8-bit value is 800 >> 2 = 200.
                     while (i < this.width * this.height)
                     {
                         // data size and type in our case are 2 bytes (16 bit) and ushort respectively
-                        this.rawData[i] = Convert.ToUInt16((data[i_or_2] << 8 | data[i_or_2 + 1]) & (1 << this.numBits) - 1);
-                        this.rawData2Byte[i_or_2] = data[i_or_2];
-                        this.rawData2Byte[i_or_2 + 1] = data[i_or_2 + 1];
+                        this.rawData[i] = Convert.ToUInt16((data[byteIndex] << 8 | data[byteIndex + 1]) & (1 << this.numBits) - 1);
+                        this.rawData2Byte[byteIndex] = data[byteIndex];
+                        this.rawData2Byte[byteIndex + 1] = data[byteIndex + 1];
                         this.rawData1Byte[i] = Convert.ToByte(this.rawData[i] >> (this.numBits - 8));
                         if (this.rawData[i] > ((1 << this.numBits) - 1))
                         {
                             this.rawData[i] = Convert.ToUInt16((1 << this.numBits) - 1);
                             this.rawData1Byte[i] = 255;
-                            this.rawData2Byte[i_or_2] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
-                            this.rawData2Byte[i_or_2 + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
+                            this.rawData2Byte[byteIndex] = Convert.ToByte((this.rawData[i] & 0xFF00) >> 8);
+                            this.rawData2Byte[byteIndex + 1] = Convert.ToByte(this.rawData[i] & 0xFF);
                         }
 
                         i++;
-                        i_or_2 += 2;
+                        byteIndex += 2;
                     }
                 }
                 else
@@ -448,16 +448,16 @@ namespace Ralveto.Drivers.Grabbers
         public void SetProcessedData(byte[] dataB)
         {
             // Copies 4 bytes per pixel, so dataB needs width*height*4 bytes.
-            int i = 0, i_or_2 = 0;
+            int i = 0, byteIndex = 0;
             while (i < this.width * this.height)
             {
-                this.processedDataARGBByte[i_or_2] = dataB[i_or_2];
-                this.processedDataARGBByte[i_or_2 + 1] = dataB[i_or_2 + 1];
-                this.processedDataARGBByte[i_or_2 + 2] = dataB[i_or_2 + 2];
-                this.processedDataARGBByte[i_or_2 + 3] = dataB[i_or_2 + 3];
+                this.processedDataARGBByte[byteIndex] = dataB[byteIndex];
+                this.processedDataARGBByte[byteIndex + 1] = dataB[byteIndex + 1];
+                this.processedDataARGBByte[byteIndex + 2] = dataB[byteIndex + 2];
+                this.processedDataARGBByte[byteIndex + 3] = dataB[byteIndex + 3];
 
                 i++;
-                i_or_2 += 4;
+                byteIndex += 4;
             }
         }
 
@@ -471,16 +471,16 @@ namespace Ralveto.Drivers.Grabbers
             // Copies numChannelPerPixel bytes per pixel: 3 channels into the RGB buffer, that the
             // processed event hands on, any other count into the ARGB buffer.
             byte[] processedData = numChannelPerPixel == 3 ? this.processedDataRGBByte : this.processedDataARGBByte;
-            int i = 0, i_or_s = 0;
+            int i = 0, byteIndex = 0;
             while (i < this.width * this.height)
             {
                 for (int j = 0; j < numChannelPerPixel; j++)
                 {
-                    processedData[i_or_s + j] = dataB[i_or_s + j];
+                    processedData[byteIndex + j] = dataB[byteIndex + j];
                 }
 
                 i++;
-                i_or_s += numChannelPerPixel;
+                byteIndex += numChannelPerPixel;
             }
         }
 
