@@ -76,7 +76,7 @@ namespace Ralveto.Drivers.Grabbers
         /// <param name="e">
         /// The E.
         /// </param>
-        static void myHandler(object o, ImageDataProcessedEventArgs e)
+        static void OnImageProcessed(object o, ImageDataProcessedEventArgs e)
         {
             // Grows the outer list until images[SensorID] exists. A first frame from sensor 3 also
             // creates empty lists for sensors 0 to 2.
@@ -142,7 +142,7 @@ namespace Ralveto.Drivers.Grabbers
             try
             {
                 // Attached before StartCapture so that the first frames are not missed.
-                myProvider.ImageProcessed += myHandler;
+                myProvider.ImageProcessed += OnImageProcessed;
                 if (!isWorking)
                 {
                     myProvider.StartCapture();
@@ -169,7 +169,7 @@ namespace Ralveto.Drivers.Grabbers
 
                 // Runs on every exit path, so frames arriving after the method returns no longer
                 // touch the static lists.
-                myProvider.ImageProcessed -= myHandler;
+                myProvider.ImageProcessed -= OnImageProcessed;
             }
 
             return images;
