@@ -22,13 +22,13 @@ namespace Ralveto.Data
         private bool _disposed = false;
         private DataSet dataSrc = new DataSet();
 
-        private string connStr = "Ralveto.src.Data.Schemas.RegistersDBSchema.xsd";
+        private string schemaResourceName = "Ralveto.src.Data.Schemas.RegistersDBSchema.xsd";
 
         public XMLDataProvider()
         {
             // The schema is read before any data, so later ReadXml calls fill the typed tables,
             // keys and relations instead of inferring a schema from the file.
-            using (Stream schemaStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(connStr))
+            using (Stream schemaStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(schemaResourceName))
             {
                 dataSrc.ReadXmlSchema(schemaStream);
             }
