@@ -102,7 +102,7 @@ namespace Ralveto.Data
             // is true. The null key lets the schema fill TypeID. The Type row must be added first
             // so the register's TypeID points at an existing parent.
             var type = dataSrc.Tables["Type"].Rows.Add(new object[] { null, "", false, true, 0, 0, null, null, null, null });    //type id, description, sensorRegister, isFicticious, sensorID, segment, operationw_pre, operationw_pos, operationr_pre, operationr_post
-            return new RegisterDataRowBridge(dataSrc.Tables["Register"].Rows.Add(new object[] { null, 0x00, 0, (bool?)false, type.Field<int>("TypeID"), null}));//reg id, Address, value, isreadonly, typeID, operationid
+            return new RegisterDataRowBridge(dataSrc.Tables["Register"].Rows.Add(new object[] { null, 0x00, 0, false, type.Field<int>("TypeID"), null}));//reg id, Address, value, isreadonly, typeID, operationid
         }
 
         public void DeleteRow(int rowIndex)
