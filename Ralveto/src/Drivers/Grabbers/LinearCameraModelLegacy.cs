@@ -200,13 +200,13 @@ namespace Ralveto.Drivers.Grabbers
             {
                 // Inverse of the setter; integer truncation in the setter means a written byte may
                 // read back one lower.
-                return Convert.ToByte(((this.lineRate * 255) / 1000) / 6); // Assume maximum line rate at 40us (lineRate = 6000)
+                return Convert.ToByte(((this.lineRateDelay * 255) / 1000) / 6); // Assume maximum line rate at 40us (lineRate = 6000)
             }
             set
             {
                 // Maps the byte 0..255 onto a sleep of 0..6000 ms in integer arithmetic before
                 // widening to double, e.g. 255 gives 6000 and 128 gives 3011.
-                this.lineRate = value * 6 * 1000 / 255; // Assume maximum line rate at 40us (lineRate = 6000)
+                this.lineRateDelay = value * 6 * 1000 / 255; // Assume maximum line rate at 40us (lineRate = 6000)
             }
         }
 
@@ -250,7 +250,7 @@ namespace Ralveto.Drivers.Grabbers
         private bool disposed;
         private static double[] gaussVec;
         private Thread capture;
-        private double lineRate;
+        private double lineRateDelay;
 
         /// <summary>
         /// Generates an image and calls the <see cref="ImageTransaction"/> event.
@@ -328,7 +328,7 @@ namespace Ralveto.Drivers.Grabbers
                         ImageReceivedEventArgs args = new ExtendedImageReceivedEventArgs(triggerCnt++, imageCnt++, 0, width, height, this.BitsPerPixel, (uint)((DateTime.Now - infoTS).TotalMilliseconds * 1000), imgBuffer, new byte[]{});
 
                         // Simulates a limitation on the line rate as a function of the line frequency                    
-                        Thread.Sleep((int)this.lineRate);
+                        Thread.Sleep((int)this.lineRateDelay);
 
                         // Each handler is invoked separately so one slow or throwing listener does
                         // not block the others.
