@@ -7,9 +7,9 @@ namespace Ralveto.Data {
     /// </summary>
     public static class SensorExposureTime {
         public static double NanEyeM_ExposureTime_Viewer(double fps, int rowsInDelay, int rowsInReset) {
-            // This is seconds per frame despite the name; the final multiplication by 1000 turns
+            // Seconds per frame; the final multiplication by 1000 turns
             // it into milliseconds.
-            double msecBetweenFrames = 1.0 / fps;
+            double secBetweenFrames = 1.0 / fps;
 
             int controlAndDataOutputLine = 12; // 12 Pixels
             int demuxHeight = 2 * 328; // 2 * 328 Pixels
@@ -28,7 +28,7 @@ namespace Ralveto.Data {
             int defaultRowsHeight = sensorArrayHeight + pixelDelayLine;
 
             // RowTime - A time spent by sensor to process an entire row of imager plus outputDemux.
-            double rowTime = msecBetweenFrames / (defaultRowsHeight * controlAndDataOutputLine);
+            double rowTime = secBetweenFrames / (defaultRowsHeight * controlAndDataOutputLine);
 
             // Vexp == Overall exposure time (Inter Frame Time) - RowsDummyResetTime - ZeroReferenceTime
             double exposureTime = ((pixelDelayLine + sensorArrayHeight) - rowsForDummyReset - zeroReferenceHeight) * rowTime;
@@ -41,7 +41,7 @@ namespace Ralveto.Data {
         public static double NanEyeXS_ExposureTime_Viewer(double fps, int rowsInDelay, int rowsInReset) {
 
             int controlAndDataOutputLine = 12; // 12 Pixels
-            double msecBetweenFrames = 1.0 / fps; // fps
+            double secBetweenFrames = 1.0 / fps; // fps
 
             int demuxHeight = 417;
 
@@ -58,7 +58,7 @@ namespace Ralveto.Data {
             int defaultRowsHeight = sensorArrayHeight + pixelDelayLine;
           
             // RowTime - A time spent by sensor to process an entire row of imager plus outputDemux.
-            double rowTime = msecBetweenFrames / (defaultRowsHeight * (double)controlAndDataOutputLine);
+            double rowTime = secBetweenFrames / (defaultRowsHeight * (double)controlAndDataOutputLine);
 
             // Vexp == Overall exposure time (Inter Frame Time) - RowsDummyResetTime - ZeroReferenceTime
             double exposureTime = ((pixelDelayLine + sensorArrayHeight) - rowsForDummyReset - zeroReferenceHeight) * rowTime;
@@ -73,9 +73,9 @@ namespace Ralveto.Data {
         public static double NanEye2D_ExposureTime_Viewer(double fps, int rowsInReset) {
 
             int sensorArrayHeight = 250; // 250 Pixels
-            double msecBetweenFrames = 1.0 / fps; // fps
+            double secBetweenFrames = 1.0 / fps; // fps
 
-            return Math.Max(sensorArrayHeight - rowsInReset, 2) * msecBetweenFrames / sensorArrayHeight * 1000;
+            return Math.Max(sensorArrayHeight - rowsInReset, 2) * secBetweenFrames / sensorArrayHeight * 1000;
         }
     }
 }
