@@ -55,7 +55,7 @@ namespace SensorTestFramework.Reporting.STDF
 		private const byte TEST_FLAG_FAIL = 8;
 		private const byte TEST_FLAG_NOTRATED = 16;
 
-		private int i;
+		private int listIndex;
 
 		/// <summary>
 		/// Creates a collection of STDF StdfRecords.
@@ -385,14 +385,14 @@ namespace SensorTestFramework.Reporting.STDF
 					{
 						if (instanceValue is IEnumerable)
 						{
-							i = 0;
+							listIndex = 0;
 							foreach (var instanceItem in (IEnumerable)instanceValue)
 							{
 								var instanceProperties = instanceItem.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
 								// Items are numbered by their place in the list, so two equal
 								// items get test numbers of their own.
-								uint list_var = (uint)i++;
-								entryList.AddRange(GetProperties(instanceProperties, instanceItem, $" [{name} {list_var}]", ordinal, true, list_var));
+								uint itemIndex = (uint)listIndex++;
+								entryList.AddRange(GetProperties(instanceProperties, instanceItem, $" [{name} {itemIndex}]", ordinal, true, itemIndex));
 							}
 						}
 						else if (instanceValue is ITestResult)
