@@ -230,7 +230,7 @@ namespace SensorTestFramework.Reporting.STDF
 					};
 
 					// A score counts as failed when its value is Fail
-					if ((column.Type == typeof(Score) && Enum.TryParse((string)column.Value.ToString(), out Score score)))
+					if ((column.Type == typeof(Score) && Enum.TryParse(column.Value.ToString(), out Score score)))
 					{
 						// The failed count for a Score column is taken from the first result's
 						// value only, so it is 0 or 1.
@@ -256,7 +256,7 @@ namespace SensorTestFramework.Reporting.STDF
 						// The sum of the squared values, as STDF readers expect: for values 1, 2
 						// and 3 it is 1 + 4 + 9 = 14.
 						var sum = numericValues.Sum(x => (float)Math.Pow(x, 2));
-						tsr.TestSumOfSquares = CheckAndReplaceInfinity((float)sum);
+						tsr.TestSumOfSquares = CheckAndReplaceInfinity(sum);
 					}
 
 					records.Add(tsr);

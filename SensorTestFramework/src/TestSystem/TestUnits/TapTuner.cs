@@ -73,7 +73,7 @@ namespace SensorTestFramework.TestSystem.TestUnits
             for (var y = roi.Y; y < roi.Y + roi.Height; y += roi.StepY)
                 for (var x = roi.X; x < roi.X + roi.Width; x += roi.StepX)
                 {
-                    sum += (uint)((RawImage)img)[y, x];
+                    sum += (uint)img[y, x];
                     counter++;
                 }
 
