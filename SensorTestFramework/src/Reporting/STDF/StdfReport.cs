@@ -437,7 +437,6 @@ namespace SensorTestFramework.Reporting.STDF
 			var testColumnAttribute = property.GetCustomAttributes<TestColumnAttribute>(true).FirstOrDefault();
 			if (testColumnAttribute == null) throw new ArgumentNullException(nameof(propertyName));
 			var attributeName = testColumnAttribute.Name;
-			var attributeType = property.PropertyType;
 			// Single throws if no entry, or more than one entry, has this column name and type.
 			return GetProperties(result).Single(x => x.Name == attributeName && x.Type == result.GetType().GetProperty(propertyName).PropertyType);
 		}
