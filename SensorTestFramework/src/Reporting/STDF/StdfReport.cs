@@ -55,7 +55,7 @@ namespace SensorTestFramework.Reporting.STDF
 		private const byte TEST_FLAG_FAIL = 8;
 		private const byte TEST_FLAG_NOTRATED = 16;
 
-		private int i;
+		private int listIndex;
 
 		/// <summary>
 		/// Creates a collection of STDF StdfRecords.
@@ -230,7 +230,7 @@ namespace SensorTestFramework.Reporting.STDF
 					};
 
 					// A score counts as failed when its value is Fail
-					if ((column.Type == typeof(Score) && Enum.TryParse((string)column.Value.ToString(), out Score score)))
+					if ((column.Type == typeof(Score) && Enum.TryParse(column.Value.ToString(), out Score score)))
 					{
 						// The failed count for a Score column is taken from the first result's
 						// value only, so it is 0 or 1.
@@ -256,7 +256,7 @@ namespace SensorTestFramework.Reporting.STDF
 						// The sum of the squared values, as STDF readers expect: for values 1, 2
 						// and 3 it is 1 + 4 + 9 = 14.
 						var sum = numericValues.Sum(x => (float)Math.Pow(x, 2));
-						tsr.TestSumOfSquares = CheckAndReplaceInfinity((float)sum);
+						tsr.TestSumOfSquares = CheckAndReplaceInfinity(sum);
 					}
 
 					records.Add(tsr);
@@ -385,14 +385,14 @@ namespace SensorTestFramework.Reporting.STDF
 					{
 						if (instanceValue is IEnumerable)
 						{
-							i = 0;
+							listIndex = 0;
 							foreach (var instanceItem in (IEnumerable)instanceValue)
 							{
 								var instanceProperties = instanceItem.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
 								// Items are numbered by their place in the list, so two equal
 								// items get test numbers of their own.
-								uint list_var = (uint)i++;
-								entryList.AddRange(GetProperties(instanceProperties, instanceItem, $" [{name} {list_var}]", ordinal, true, list_var));
+								uint itemIndex = (uint)listIndex++;
+								entryList.AddRange(GetProperties(instanceProperties, instanceItem, $" [{name} {itemIndex}]", ordinal, true, itemIndex));
 							}
 						}
 						else if (instanceValue is ITestResult)
@@ -437,7 +437,6 @@ namespace SensorTestFramework.Reporting.STDF
 			var testColumnAttribute = property.GetCustomAttributes<TestColumnAttribute>(true).FirstOrDefault();
 			if (testColumnAttribute == null) throw new ArgumentNullException(nameof(propertyName));
 			var attributeName = testColumnAttribute.Name;
-			var attributeType = property.PropertyType;
 			// Single throws if no entry, or more than one entry, has this column name and type.
 			return GetProperties(result).Single(x => x.Name == attributeName && x.Type == result.GetType().GetProperty(propertyName).PropertyType);
 		}
