@@ -373,7 +373,7 @@ namespace _4lsopalkellyviewer.GUI
         private void InitializeLogFile()
         {
             twTraceListener = new CleanTextWriterTraceListener(ExecutionLogFileUtilities.GetLogFile().FullName);
-            twTraceListener.Filter = (TraceFilter)new TraceMessageFilter();
+            twTraceListener.Filter = new TraceMessageFilter();
             Trace.Listeners.Add(twTraceListener);
             // AutoFlush writes every trace line to disk at once, so the log is still complete if
             // the application ends abruptly.
