@@ -190,7 +190,7 @@ namespace _4lsopalkellyviewer.GUI
 
 
         /// <summary>
-        /// Display imageToApplyDecorators readout window on the coordinates informed (x,y)
+        /// Display image readout window on the coordinates informed (x,y)
         /// </summary>
         public void ScrollImageToCoordinates(Point p)
         {
