@@ -428,11 +428,11 @@ namespace _4lsopalkellyviewer.GUI
 				tbClearLightAdjustment.Value = 0;
 				// The slider value is copied on the UI thread, because the TrackBar must not be
 				// read from the Task.Run worker.
-				var twlValue = ((TrackBar)sender).Value;
+				var controlValue = ((TrackBar)sender).Value;
 
 				await Task.Run(() =>
 				{
-					this.dsWrapper.LightController.ControlValue = twlValue;
+					this.dsWrapper.LightController.ControlValue = controlValue;
 				});
 			}
 			catch (Exception ex)
@@ -476,11 +476,11 @@ namespace _4lsopalkellyviewer.GUI
 				// The light controller takes a single control value for every colour. Green is
 				// shifted 128 above the slider value, while red uses the raw value. With a slider
 				// at 50, green sends 178.
-				var twlValue = ((TrackBar)sender).Value+ 128;
+				var controlValue = ((TrackBar)sender).Value+ 128;
 
 				await Task.Run(() =>
 				{
-					this.dsWrapper.LightController.ControlValue = twlValue;
+					this.dsWrapper.LightController.ControlValue = controlValue;
 				});
 			}
 			catch (Exception ex)
@@ -520,11 +520,11 @@ namespace _4lsopalkellyviewer.GUI
 				tbRedLightAdjustment.Value = 0;
 				tbClearLightAdjustment.Value = 0;
 				// Blue is shifted 256 above the slider value, so a slider at 50 sends 306.
-				var twlValue = ((TrackBar)sender).Value + 256;
+				var controlValue = ((TrackBar)sender).Value + 256;
 
 				await Task.Run(() =>
 				{
-					this.dsWrapper.LightController.ControlValue = twlValue;
+					this.dsWrapper.LightController.ControlValue = controlValue;
 				});
 			}
 			catch (Exception ex)
@@ -565,11 +565,11 @@ namespace _4lsopalkellyviewer.GUI
 				tbBlueLightAdjustment.Value = 0;
 				// Clear is shifted 384 above the slider value, so a slider at 50 sends 434. The
 				// bands only stay apart while each slider's maximum is below 128.
-				var twlValue = ((TrackBar)sender).Value + 384;
+				var controlValue = ((TrackBar)sender).Value + 384;
 
 				await Task.Run(() =>
 				{
-					this.dsWrapper.LightController.ControlValue = twlValue;
+					this.dsWrapper.LightController.ControlValue = controlValue;
 				});
 			}
 			catch (Exception ex)
