@@ -12,10 +12,10 @@ namespace _4lsopalkellyviewer.GUI.Controls
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            using (SolidBrush onebrush = new SolidBrush(Color.FromArgb(50, 0, 0, 0)))
+            using (SolidBrush overlayBrush = new SolidBrush(Color.FromArgb(50, 0, 0, 0)))
             using (Pen pen = new Pen(new SolidBrush(Color.FromArgb(150, 0, 0, 0))))
             {
-                e.Graphics.FillRectangle(onebrush, ClientRectangle);
+                e.Graphics.FillRectangle(overlayBrush, ClientRectangle);
                 // Width and height are reduced by 1 because DrawRectangle's outline extends one
                 // pixel past the given size.
                 e.Graphics.DrawRectangle(pen, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
