@@ -81,7 +81,7 @@ namespace Program.Tests
                 Call(admin, "PrepareFormForCustomerAdminInput");
                 ViewerSettings["Is12K5Enabled"] = true;
 
-                var captions = Answer(() => Call(admin, "gbClearSettings_Click", null, EventArgs.Empty), "Yes", "OK");
+                var captions = Answer(() => Call(admin, "btnClearSettings_Click", null, EventArgs.Empty), "Yes", "OK");
 
                 Assert.Equal(new[] { "Reset?", "Restart" }, captions);
                 Assert.False(Shown("gbUploadFile") || Shown("gbEnableOptions"));

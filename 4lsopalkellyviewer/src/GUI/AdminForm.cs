@@ -128,7 +128,7 @@ namespace _4lsopalkellyviewer.GUI
       }
     }
 
-    private void gbClearSettings_Click(object sender, EventArgs e)
+    private void btnClearSettings_Click(object sender, EventArgs e)
     {
       if (MessageBox.Show(this, "Are you sure you want to reset all settings?", "Reset?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
       {
@@ -434,7 +434,7 @@ namespace _4lsopalkellyviewer.GUI
       btnClearSettings.TabIndex = 4;
       btnClearSettings.Text = "Clear all settings";
       btnClearSettings.UseVisualStyleBackColor = false;
-      btnClearSettings.Click += gbClearSettings_Click;
+      btnClearSettings.Click += btnClearSettings_Click;
       // 
       // gbCustomerSettings
       // 
