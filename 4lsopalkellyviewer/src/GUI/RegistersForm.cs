@@ -287,7 +287,7 @@ namespace _4lsopalkellyviewer.GUI
             float totalWritableRows = writableRows.Count();
             float progressIncrement = 100f / totalWritableRows;
             float progress = 0;
-            Task.Run((Action)(() =>
+            Task.Run(() =>
             {
                 try
                 {
@@ -348,7 +348,7 @@ namespace _4lsopalkellyviewer.GUI
 
                     MessageBox.Show(ex.Message + Environment.NewLine + "Write operation will stop.", ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
-            }));
+            });
         }
 
         private void dgRegisters_CellContentClick(object sender, DataGridViewCellEventArgs e)
