@@ -105,14 +105,14 @@ namespace Ralveto.Controls.Charting
 					// Round the decade toward zero to a multiple of 3, so the label is scaled into
 					// an engineering range. For example, 12500 gives decade 4, then 3, and 12.5k.
 					// Zero is treated as 10^0 so Log10 never sees 0.
-					int divisionIndex = (int)Math.Floor(Math.Log10(absValue == 0 ? 1 : absValue));
-					divisionIndex /= 3;
-					divisionIndex *= 3;
-					val = (float)Math.Round(val / Math.Pow(10, divisionIndex), 3);
+					int decade = (int)Math.Floor(Math.Log10(absValue == 0 ? 1 : absValue));
+					decade /= 3;
+					decade *= 3;
+					val = (float)Math.Round(val / Math.Pow(10, decade), 3);
 					
 					AxisGridPaintEventArgs e = new AxisGridPaintEventArgs
 					{
-						Label = string.Format("{0:##0.00#}{1}", val, divisionIndex <= -3 ? negPwrPrefixes[(-1 * divisionIndex / 3) - 1] : val == 0 ? "" : divisionIndex >= 3 ? posPwrPrefixes[(divisionIndex / 3) - 1] : ""),
+						Label = string.Format("{0:##0.00#}{1}", val, decade <= -3 ? negPwrPrefixes[(-1 * decade / 3) - 1] : val == 0 ? "" : decade >= 3 ? posPwrPrefixes[(decade / 3) - 1] : ""),
 						Position = new PointF {X = origin.X + (t * xDirCosine), Y = origin.Y + (t * yDirCosine) },
 						Graphics = gUnit,
 						Pen = p,
