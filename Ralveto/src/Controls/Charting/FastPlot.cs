@@ -445,9 +445,9 @@ namespace Ralveto.Controls.Charting
                         IEnumerable<PointF> points = this.series.First().Select(pnt => new PointF(xFactor * pnt.X + xOffset, yFactor * pnt.Y + yOffset));
 
                         using (GraphicsPath path = new GraphicsPath())
-                        using (Brush solidBrush = new LinearGradientBrush(this.chartArea, Color.FromArgb(100, 0, 255, 0), Color.Transparent, LinearGradientMode.Vertical))
+                        using (Brush gradientBrush = new LinearGradientBrush(this.chartArea, Color.FromArgb(100, 0, 255, 0), Color.Transparent, LinearGradientMode.Vertical))
                         {
-                            (solidBrush as LinearGradientBrush).InterpolationColors = new ColorBlend()
+                            (gradientBrush as LinearGradientBrush).InterpolationColors = new ColorBlend()
                             {
                                 Colors = new Color[] { Color.FromArgb(80, 255, 0, 0), Color.FromArgb(60, 255, 255, 0), Color.FromArgb(50, 0, 255, 0), Color.Transparent },
                                 Positions = new float[] { 0f, 0.15f, 0.4f, 1f }
@@ -478,7 +478,7 @@ namespace Ralveto.Controls.Charting
                                 path.AddLine(new PointF(xFactor * this.xAxis.MaxValue + xOffset, yOffset), new PointF(xFactor * this.xAxis.MinValue + xOffset, yOffset));
                                 path.CloseFigure();
 
-                                gUnit.FillPath(solidBrush, path);
+                                gUnit.FillPath(gradientBrush, path);
                             }
                         }
                     }
