@@ -67,12 +67,12 @@ namespace Ralveto.Controls
             rect.Inflate(-10, -10);
 
             //create pens to draw basic rectangles with complementary borders simulating 3d effect
-            using (Pen pen1 = new Pen(ThemePalette.Singleton.DarkBorderColor))
-            using (Pen pen2 = new Pen(ThemePalette.Singleton.LightBorderColor))
+            using (Pen darkPen = new Pen(ThemePalette.Singleton.DarkBorderColor))
+            using (Pen lightPen = new Pen(ThemePalette.Singleton.LightBorderColor))
             {
-                e.Graphics.DrawRectangle(pen1, rect);
+                e.Graphics.DrawRectangle(darkPen, rect);
                 rect.Inflate(-1, -1);
-                e.Graphics.DrawRectangle(pen2, rect);
+                e.Graphics.DrawRectangle(lightPen, rect);
 
                 //calculate the text size so it is always centered
                 float heightText = e.Graphics.MeasureString(msg, this.Font).Height;
