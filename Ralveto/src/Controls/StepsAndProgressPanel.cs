@@ -144,9 +144,9 @@ namespace Ralveto.Controls
 
         public void Reset()
         {
-            foreach (var group in pictures)
+            foreach (var picture in pictures)
             {
-                group.Image = Properties.Resources.step_pending;
+                picture.Image = Properties.Resources.step_pending;
             }
 
             SetTestControl();
