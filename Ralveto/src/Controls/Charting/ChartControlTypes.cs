@@ -213,14 +213,14 @@ namespace Ralveto.Controls.Charting
 		{
 			if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is Axis)
 			{
-				Axis gObj = (Axis)value;
+				Axis axis = (Axis)value;
 
 				System.Reflection.ConstructorInfo cInfo = typeof(Axis).GetConstructor(new Type[] { typeof(float), typeof(float) });
 
 				if (cInfo == null)
 					MessageBox.Show("Crappy constructor for Ralveto_Imaging_Tool.GUI.Components.Charting.Axis");
 
-				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(cInfo, new object[] { gObj.XDirCosine, gObj.YDirCosine }, false);
+				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(cInfo, new object[] { axis.XDirCosine, axis.YDirCosine }, false);
 			}
 			else if (destinationType == typeof(string))
 			{
