@@ -105,14 +105,14 @@ namespace Ralveto.Controls.Charting
 					// Round the decade toward zero to a multiple of 3, so the label is scaled into
 					// an engineering range. For example, 12500 gives decade 4, then 3, and 12.5k.
 					// Zero is treated as 10^0 so Log10 never sees 0.
-					int divisionIndex = (int)Math.Floor(Math.Log10(absValue == 0 ? 1 : absValue));
-					divisionIndex /= 3;
-					divisionIndex *= 3;
-					val = (float)Math.Round(val / Math.Pow(10, divisionIndex), 3);
+					int decade = (int)Math.Floor(Math.Log10(absValue == 0 ? 1 : absValue));
+					decade /= 3;
+					decade *= 3;
+					val = (float)Math.Round(val / Math.Pow(10, decade), 3);
 					
 					AxisGridPaintEventArgs e = new AxisGridPaintEventArgs
 					{
-						Label = string.Format("{0:##0.00#}{1}", val, divisionIndex <= -3 ? negPwrPrefixes[(-1 * divisionIndex / 3) - 1] : val == 0 ? "" : divisionIndex >= 3 ? posPwrPrefixes[(divisionIndex / 3) - 1] : ""),
+						Label = string.Format("{0:##0.00#}{1}", val, decade <= -3 ? negPwrPrefixes[(-1 * decade / 3) - 1] : val == 0 ? "" : decade >= 3 ? posPwrPrefixes[(decade / 3) - 1] : ""),
 						Position = new PointF {X = origin.X + (t * xDirCosine), Y = origin.Y + (t * yDirCosine) },
 						Graphics = gUnit,
 						Pen = p,
@@ -213,14 +213,14 @@ namespace Ralveto.Controls.Charting
 		{
 			if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is Axis)
 			{
-				Axis gObj = (Axis)value;
+				Axis axis = (Axis)value;
 
 				System.Reflection.ConstructorInfo cInfo = typeof(Axis).GetConstructor(new Type[] { typeof(float), typeof(float) });
 
 				if (cInfo == null)
 					MessageBox.Show("Crappy constructor for Ralveto_Imaging_Tool.GUI.Components.Charting.Axis");
 
-				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(cInfo, new object[] { gObj.XDirCosine, gObj.YDirCosine }, false);
+				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(cInfo, new object[] { axis.XDirCosine, axis.YDirCosine }, false);
 			}
 			else if (destinationType == typeof(string))
 			{
