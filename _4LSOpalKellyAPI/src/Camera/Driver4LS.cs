@@ -433,18 +433,18 @@ namespace _4LSOpalKellyAPI.Camera
             var originalVDDD = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
 
             DriverStack.ActivateTrigger("trigger_load_settings_power_min");
-            var vdda1 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
-            var vddd1 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
+            var minVDDA = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
+            var minVDDD = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
 
             DriverStack.ActivateTrigger("trigger_load_settings_power_max");
-            var vdda2 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
-            var vddd2 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
+            var maxVDDA = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
+            var maxVDDD = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
 
             // Loads the power-on settings back once the min and max values have been sampled.
             DriverStack.ActivateTrigger("trigger_load_settings_power_on");
 
-            Cache.SettingVoltageSensorVDDA = (vdda1, originalVDDA, vdda2);
-            Cache.SettingVoltageSensorVDDD = (vddd1, originalVDDD, vddd2);
+            Cache.SettingVoltageSensorVDDA = (minVDDA, originalVDDA, maxVDDA);
+            Cache.SettingVoltageSensorVDDD = (minVDDD, originalVDDD, maxVDDD);
         }
 
         private void RefreshModes()
