@@ -600,7 +600,7 @@ namespace _4LSOpalKellyAPI.Camera
                 // FPGA registers.
                 int i = 0;
 
-                var tempList1 = GetAllRegistersForRegbus(busSensor)
+                var registerList = GetAllRegistersForRegbus(busSensor)
                         .Select(reg => new Register(i++,
                                                     reg.Name,
                                                     reg.Address,
@@ -614,7 +614,7 @@ namespace _4LSOpalKellyAPI.Camera
                     .ToList();
 
                 // FPGA registers use the constructor without address, tap and segment.
-                var tempList2 = GetAllRegistersForRegbus(busFPGA)
+                var fpgaRegisters = GetAllRegistersForRegbus(busFPGA)
                         .Select(reg => new Register(i++,
                                                     reg.Name,
                                                     reg.Value,
@@ -623,15 +623,15 @@ namespace _4LSOpalKellyAPI.Camera
                             { IsVisible = reg.IsVisible })
                     .ToList();
 
-                tempList1.AddRange(tempList2);
+                registerList.AddRange(fpgaRegisters);
 
-                foreach (var reg in tempList1)
+                foreach (var reg in registerList)
                 {
                     // Replaces the register-map defaults with the values read from the hardware.
                     reg.Value = ReadRegister(reg);
                 }
 
-                this.registers = new Registers(tempList1);
+                this.registers = new Registers(registerList);
             }
         }
 
