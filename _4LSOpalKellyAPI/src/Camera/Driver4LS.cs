@@ -1164,9 +1164,9 @@ namespace _4LSOpalKellyAPI.Camera
 
                     // Copy the received data (exposure status) onto a managed short array
                     IntPtr ptrImgData;
-                    uint pixelSize = 0;
+                    uint stride = 0;
                     DriverStackBase.TYPE depType;
-                    DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out pixelSize, out depType);
+                    DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out stride, out depType);
 
                     if (token.IsCancellationRequested)
                     {
@@ -1253,9 +1253,9 @@ namespace _4LSOpalKellyAPI.Camera
 
                         // Copy the received data (exposure status) onto a managed short array
                         IntPtr ptrImgData;
-                        uint pixelSize = 0;
+                        uint stride = 0;
                         DriverStackBase.TYPE depType;
-                        DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out pixelSize, out depType);
+                        DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out stride, out depType);
 
                         if (width == 0 || height == 0)
                         {
