@@ -1230,7 +1230,7 @@ namespace _4LSOpalKellyAPI.Camera
                 // The counter starts at 1 and goes up on each failure, and retries continue while
                 // it is at most numOfRetries (2). That gives two attempts in total before the
                 // exception is rethrown.
-                var numOfretries = 1;
+                var retries = 1;
                 while (true)
                 {
                     IntPtr img = IntPtr.Zero;
@@ -1295,8 +1295,8 @@ namespace _4LSOpalKellyAPI.Camera
                     catch (Exception)
                     {
                         Trace.WriteLine("retrying GrabImage");
-                        numOfretries++;
-                        if (numOfretries <= this.numOfRetries)
+                        retries++;
+                        if (retries <= this.numOfRetries)
                         {
                             continue;
                         }
