@@ -1272,13 +1272,13 @@ namespace _4LSOpalKellyAPI.Camera
                         var retval = new short[height, width];
 
                         // If bitSize is higher than 8 we need to copy two bytes per pixel.
-                        for (var c = 0; c < height; c++)
+                        for (var row = 0; row < height; row++)
                         {
-                            for (var r = 0; r < width; r++)
+                            for (var column = 0; column < width; column++)
                             {
-                                // The flat buffer is row-major: row c starts at c * width. For
-                                // example, width 1024, c = 2 and r = 5 gives index 2053.
-                                retval[c, r] = shortArray[c * width + r]; 
+                                // The flat buffer is row-major: a row starts at row * width. For
+                                // example, width 1024, row = 2 and column = 5 gives index 2053.
+                                retval[row, column] = shortArray[row * width + column]; 
                             }
                         }
 
