@@ -1101,11 +1101,9 @@ namespace _4LSOpalKellyAPI.Camera
             {
                 // The sensor register bus name is built the same way as in WriteRegister, so reads
                 // and writes reach the same per-tap, per-segment bus.
-                var value = (reg.IsSensorRegister) ?
+                return (reg.IsSensorRegister) ?
                     DriverStack.ReadRegister((reg.IsSensorRegister ? busSensor : busFPGA) + "_" + reg.Tap.GetDescription().ToLower() + "_" + (reg.Segment != Segment.ALL ? reg.Segment.ToString() : reg.Segment.ToString().ToLower()), reg.Name) :
                     DriverStack.ReadRegister(busFPGA, reg.Name);
-
-                return value;
             }
         }
 
