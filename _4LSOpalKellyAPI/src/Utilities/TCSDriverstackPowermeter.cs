@@ -56,8 +56,7 @@ namespace _4LSOpalKellyAPI.Utilities
         private double clearZero;
         private double ReadMonitor(string monitorName)
         {
-            var value = DriverStack.ReadMonitor(monitorName);
-            return value;
+            return DriverStack.ReadMonitor(monitorName);
         }
 
         /// <summary>
