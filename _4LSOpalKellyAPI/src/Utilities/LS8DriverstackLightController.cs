@@ -83,9 +83,7 @@ namespace _4LSOpalKellyAPI.Utilities
             get
             {
                 // 0 through 511, the values SetValue accepts.
-                var range = Enumerable.Range(0, 512).Select(c => (float)c);
-
-                return range;
+                return Enumerable.Range(0, 512).Select(c => (float)c);
             }
         }
 
