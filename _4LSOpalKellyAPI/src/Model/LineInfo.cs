@@ -1,4 +1,4 @@
-using sensor = _4LSOpalKellyAPI.Camera.DriverStackBase;
+using _4LSOpalKellyAPI.Camera;
 using System.Collections.Generic;
 
 namespace _4LSOpalKellyAPI.Model
@@ -8,7 +8,7 @@ namespace _4LSOpalKellyAPI.Model
     /// </summary>
     public struct LineInfo
     {
-        internal LineInfo(LineDescription desc, int index, sensor.COLOR lightColor, IEnumerable<SegmentInfo> segments, int size)
+        internal LineInfo(LineDescription desc, int index, DriverStackBase.COLOR lightColor, IEnumerable<SegmentInfo> segments, int size)
             : this()
         {
             Description = desc;
@@ -26,8 +26,8 @@ namespace _4LSOpalKellyAPI.Model
         }
 
 
-        private sensor.COLOR lightColor;
-        public sensor.COLOR LightColor
+        private DriverStackBase.COLOR lightColor;
+        public DriverStackBase.COLOR LightColor
         {
             get { return lightColor; }
             private set { lightColor = value; }
