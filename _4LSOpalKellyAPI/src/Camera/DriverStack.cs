@@ -106,7 +106,7 @@ namespace _4LSOpalKellyAPI.Camera
         {
             // Zero is the only success code; any other value, whatever its meaning, becomes a
             // DriverstackException.
-            if (status != (uint)0)
+            if (status != 0)
             {
                 string message;
                 // If status_text itself throws, a fixed placeholder is used, so the exception
