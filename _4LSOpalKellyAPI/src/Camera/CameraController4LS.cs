@@ -19,7 +19,7 @@ namespace _4LSOpalKellyAPI.Camera
             {
                 // Timestamps are read as 100 ns ticks. Equal consecutive timestamps give a zero
                 // interval, and float division then yields Infinity.
-                return 1f / (float)(TimeSpan.FromTicks((long)curTimestampt).TotalSeconds - TimeSpan.FromTicks((long)prevTimestampt).TotalSeconds);
+                return 1f / (float)(TimeSpan.FromTicks(curTimestampt).TotalSeconds - TimeSpan.FromTicks(prevTimestampt).TotalSeconds);
             }
         }
 
