@@ -433,18 +433,18 @@ namespace _4LSOpalKellyAPI.Camera
             var originalVDDD = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
 
             DriverStack.ActivateTrigger("trigger_load_settings_power_min");
-            var vdda1 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
-            var vddd1 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
+            var minVDDA = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
+            var minVDDD = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
 
             DriverStack.ActivateTrigger("trigger_load_settings_power_max");
-            var vdda2 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
-            var vddd2 = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
+            var maxVDDA = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vdda");
+            var maxVDDD = DriverStack.ReadSettingSetpoint("setting_voltage_sensor_vddd");
 
             // Loads the power-on settings back once the min and max values have been sampled.
             DriverStack.ActivateTrigger("trigger_load_settings_power_on");
 
-            Cache.SettingVoltageSensorVDDA = (vdda1, originalVDDA, vdda2);
-            Cache.SettingVoltageSensorVDDD = (vddd1, originalVDDD, vddd2);
+            Cache.SettingVoltageSensorVDDA = (minVDDA, originalVDDA, maxVDDA);
+            Cache.SettingVoltageSensorVDDD = (minVDDD, originalVDDD, maxVDDD);
         }
 
         private void RefreshModes()
@@ -600,7 +600,7 @@ namespace _4LSOpalKellyAPI.Camera
                 // FPGA registers.
                 int i = 0;
 
-                var tempList1 = GetAllRegistersForRegbus(busSensor)
+                var registerList = GetAllRegistersForRegbus(busSensor)
                         .Select(reg => new Register(i++,
                                                     reg.Name,
                                                     reg.Address,
@@ -614,7 +614,7 @@ namespace _4LSOpalKellyAPI.Camera
                     .ToList();
 
                 // FPGA registers use the constructor without address, tap and segment.
-                var tempList2 = GetAllRegistersForRegbus(busFPGA)
+                var fpgaRegisters = GetAllRegistersForRegbus(busFPGA)
                         .Select(reg => new Register(i++,
                                                     reg.Name,
                                                     reg.Value,
@@ -623,15 +623,15 @@ namespace _4LSOpalKellyAPI.Camera
                             { IsVisible = reg.IsVisible })
                     .ToList();
 
-                tempList1.AddRange(tempList2);
+                registerList.AddRange(fpgaRegisters);
 
-                foreach (var reg in tempList1)
+                foreach (var reg in registerList)
                 {
                     // Replaces the register-map defaults with the values read from the hardware.
                     reg.Value = ReadRegister(reg);
                 }
 
-                this.registers = new Registers(tempList1);
+                this.registers = new Registers(registerList);
             }
         }
 
@@ -1101,11 +1101,9 @@ namespace _4LSOpalKellyAPI.Camera
             {
                 // The sensor register bus name is built the same way as in WriteRegister, so reads
                 // and writes reach the same per-tap, per-segment bus.
-                var value = (reg.IsSensorRegister) ?
+                return (reg.IsSensorRegister) ?
                     DriverStack.ReadRegister((reg.IsSensorRegister ? busSensor : busFPGA) + "_" + reg.Tap.GetDescription().ToLower() + "_" + (reg.Segment != Segment.ALL ? reg.Segment.ToString() : reg.Segment.ToString().ToLower()), reg.Name) :
                     DriverStack.ReadRegister(busFPGA, reg.Name);
-
-                return value;
             }
         }
 
@@ -1164,9 +1162,9 @@ namespace _4LSOpalKellyAPI.Camera
 
                     // Copy the received data (exposure status) onto a managed short array
                     IntPtr ptrImgData;
-                    uint pixelSize = 0;
+                    uint stride = 0;
                     DriverStackBase.TYPE depType;
-                    DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out pixelSize, out depType);
+                    DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out stride, out depType);
 
                     if (token.IsCancellationRequested)
                     {
@@ -1230,7 +1228,7 @@ namespace _4LSOpalKellyAPI.Camera
                 // The counter starts at 1 and goes up on each failure, and retries continue while
                 // it is at most numOfRetries (2). That gives two attempts in total before the
                 // exception is rethrown.
-                var numOfretries = 1;
+                var retries = 1;
                 while (true)
                 {
                     IntPtr img = IntPtr.Zero;
@@ -1253,9 +1251,9 @@ namespace _4LSOpalKellyAPI.Camera
 
                         // Copy the received data (exposure status) onto a managed short array
                         IntPtr ptrImgData;
-                        uint pixelSize = 0;
+                        uint stride = 0;
                         DriverStackBase.TYPE depType;
-                        DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out pixelSize, out depType);
+                        DriverStack.GetImageArraySize(img, out ptrImgData, out width, out height, out stride, out depType);
 
                         if (width == 0 || height == 0)
                         {
@@ -1272,13 +1270,13 @@ namespace _4LSOpalKellyAPI.Camera
                         var retval = new short[height, width];
 
                         // If bitSize is higher than 8 we need to copy two bytes per pixel.
-                        for (var c = 0; c < height; c++)
+                        for (var row = 0; row < height; row++)
                         {
-                            for (var r = 0; r < width; r++)
+                            for (var column = 0; column < width; column++)
                             {
-                                // The flat buffer is row-major: row c starts at c * width. For
-                                // example, width 1024, c = 2 and r = 5 gives index 2053.
-                                retval[c, r] = shortArray[c * width + r]; 
+                                // The flat buffer is row-major: a row starts at row * width. For
+                                // example, width 1024, row = 2 and column = 5 gives index 2053.
+                                retval[row, column] = shortArray[row * width + column]; 
                             }
                         }
 
@@ -1295,8 +1293,8 @@ namespace _4LSOpalKellyAPI.Camera
                     catch (Exception)
                     {
                         Trace.WriteLine("retrying GrabImage");
-                        numOfretries++;
-                        if (numOfretries <= this.numOfRetries)
+                        retries++;
+                        if (retries <= this.numOfRetries)
                         {
                             continue;
                         }
