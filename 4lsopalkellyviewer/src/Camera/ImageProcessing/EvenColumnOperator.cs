@@ -11,9 +11,9 @@ namespace _4lsopalkellyviewer.Camera.ImageProcessing
         GrayImage lastImage = new PGMImage(10, 10, 16);
         public RawImage ProcessImage(GrayImage newImage)
         {
-            EvenColumnDecorator oddFilterColumn = new EvenColumnDecorator(newImage);
+            EvenColumnDecorator evenFilterColumn = new EvenColumnDecorator(newImage);
             lastImage = newImage;
-            return oddFilterColumn;
+            return evenFilterColumn;
         }
     }
 }

@@ -11,9 +11,9 @@ namespace _4lsopalkellyviewer.Camera.ImageProcessing
         GrayImage lastImage = new PGMImage(10, 10, 16);
         public RawImage ProcessImage(GrayImage newImage)
         {
-            EvenLineDecorator oddFilterLine = new EvenLineDecorator(newImage);
+            EvenLineDecorator evenFilterLine = new EvenLineDecorator(newImage);
             lastImage = newImage;
-            return oddFilterLine;
+            return evenFilterLine;
         }
     }
 }
