@@ -52,7 +52,7 @@ namespace _4lsopalkellyviewer.Camera.ImageProcessing
             {
                 // Output row i reads source row 2i+LineIndex. For example, with LineIndex 1, row 3
                 // reads source row 7.
-                return image[(i * 2) + (int)LineIndex, j];
+                return image[(i * 2) + LineIndex, j];
             }
             set                
             { 
