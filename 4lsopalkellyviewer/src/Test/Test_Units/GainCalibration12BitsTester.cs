@@ -23,7 +23,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
 {
   internal sealed class GainCalibration12BitsTester : GenericTester<Result>
   {
-    public static new  ITesterCreator<Result> Factory
+    public static ITesterCreator<Result> Factory
     {
       get { return new Creator(); }
     }
