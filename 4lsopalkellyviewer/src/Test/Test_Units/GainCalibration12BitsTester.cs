@@ -195,9 +195,9 @@ namespace _4lsopalkellyviewer.Test.Test_Units
     {
       DriverStack.WriteRegister($"regbus_sensor_spi_{tap.Description.GetDescription().ToLower()}_{segment.Description}", regName, (uint)currentRegValue);
 
-      GrayImage img = (GrayImage)driver.GrabImage();
+      GrayImage img = driver.GrabImage();
 
-      PGMImage sub = (PGMImage)new SubImageDecorator(img, segment.FirstPixel, line.Index, segment.LastPixel - segment.FirstPixel, 1);
+      PGMImage sub = new SubImageDecorator(img, segment.FirstPixel, line.Index, segment.LastPixel - segment.FirstPixel, 1);
 
       return ImageStatistics.MeanDN(sub);
     }
