@@ -115,7 +115,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
 
       Trace.WriteLine($"Values range for register {regAgl}: [{start} , {stop}]");
 
-      double meanForOneBit = 0.0;
+      double mean = 0.0;
 
       int regValue = start;
 
@@ -147,13 +147,13 @@ namespace _4lsopalkellyviewer.Test.Test_Units
           break;
         }
 
-        meanForOneBit = this.MeanForGain(ref tap, ref line, ref segment, regAgl, regValue);
+        mean = this.MeanForGain(ref tap, ref line, ref segment, regAgl, regValue);
 
-        Trace.WriteLine($"Register value: {regValue} -> {meanForOneBit:0.00} DN");
+        Trace.WriteLine($"Register value: {regValue} -> {mean:0.00} DN");
 
-        meanPerRegValue.Add(regValue, meanForOneBit);
+        meanPerRegValue.Add(regValue, mean);
 
-        if (meanForOneBit < setPoint)
+        if (mean < setPoint)
         {
           start = regValue;
         }
@@ -167,18 +167,18 @@ namespace _4lsopalkellyviewer.Test.Test_Units
 
       if (Math.Abs(meanPerRegValue[start] - setPoint) < Math.Abs(meanPerRegValue[stop] - setPoint))
       {
-        meanForOneBit = meanPerRegValue[start];
+        mean = meanPerRegValue[start];
         regValue = start;
       }
       else
       {
-        meanForOneBit = meanPerRegValue[stop];
+        mean = meanPerRegValue[stop];
         regValue = stop;
       }
 
       DriverStack.WriteRegister($"regbus_sensor_spi_{tap.Description.GetDescription().ToLower()}_{segment.Description}", regAgl, (uint)regValue);
 
-      Trace.WriteLine($"Found ideal value: {meanForOneBit:0.00} at register value {regValue} ({Score.Pass})");
+      Trace.WriteLine($"Found ideal value: {mean:0.00} at register value {regValue} ({Score.Pass})");
 
       return new Result.SegmentAdjustmentResults()
       {
