@@ -139,7 +139,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
                 // Midpoints always fall strictly inside the current bounds, so this key is new.
                 values.Add(midPoint, result);
 
-                if (result < (double)setPoint)
+                if (result < setPoint)
                 {
                     start = midPoint;
                 }
@@ -150,7 +150,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
             }
 
             Trace.WriteLine(string.Format("Best values: {0}->{1:0.00} and {2}->{3:0.00}", start, values[start], stop, values[stop]));
-            if (Math.Abs(values[start] - (double)setPoint) < Math.Abs(values[stop] - (double)setPoint))
+            if (Math.Abs(values[start] - setPoint) < Math.Abs(values[stop] - setPoint))
             {
                 result = values[start];
                 midPoint = start;

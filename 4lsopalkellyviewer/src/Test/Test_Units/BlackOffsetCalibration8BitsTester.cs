@@ -144,7 +144,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
                 // has not been probed before.
                 values.Add(midPoint, result);
 
-                if (result < (double)setPoint)
+                if (result < setPoint)
                 {
                     start = midPoint;
                 }
@@ -157,7 +157,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
             // Both keys exist here because the exit branch fills any bound not probed as a
             // midpoint.
             Trace.WriteLine(string.Format("Best values: {0}->{1:0.00} and {2}->{3:0.00}", start, values[start], stop, values[stop]));
-            if (Math.Abs(values[start] - (double)setPoint) < Math.Abs(values[stop] - (double)setPoint))
+            if (Math.Abs(values[start] - setPoint) < Math.Abs(values[stop] - setPoint))
             {
                 result = values[start];
                 midPoint = start;

@@ -184,7 +184,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
                 // yet a key.
                 values.Add(midPoint, result);
 
-                if (result < (double)setPoint)
+                if (result < setPoint)
                 {
                     start = midPoint;
                 }
@@ -196,7 +196,7 @@ namespace _4lsopalkellyviewer.Test.Test_Units
 
 
             Trace.WriteLine(string.Format("Best values: {0}->{1:0.00} and {2}->{3:0.00}", start, values[start], stop, values[stop]));
-            if (Math.Abs(values[start] - (double)setPoint) < Math.Abs(values[stop] - (double)setPoint))
+            if (Math.Abs(values[start] - setPoint) < Math.Abs(values[stop] - setPoint))
             {
                 result = values[start];
                 midPoint = start;
