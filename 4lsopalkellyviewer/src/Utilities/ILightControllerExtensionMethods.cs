@@ -22,10 +22,10 @@ namespace _4lsopalkellyviewer.Utilities
         {
             // The channel is the colour the line is lit with, so Mono, TOP and BOTTOM lines find
             // theirs too.
-            DriverStackBase.COLOR descToChannel = line.LightColor;
+            DriverStackBase.COLOR channel = line.LightColor;
             // Single throws unless the step has exactly one entry for this channel.
-            var setpoint = step.LightMeter.Channel.Single(x => x.Channel == descToChannel).Setpoint;
-            var controlValue = step.Light.Channel.Single(x => x.Channel == descToChannel).Setpoint;
+            var setpoint = step.LightMeter.Channel.Single(x => x.Channel == channel).Setpoint;
+            var controlValue = step.Light.Channel.Single(x => x.Channel == channel).Setpoint;
 
             if (line.LightColor == DriverStackBase.COLOR.RED)
             {
