@@ -52,11 +52,11 @@ namespace _4lsopalkellyviewer.Utilities
                 {
                     // Out-of-range light only shows a message box and does not throw, so the
                     // caller keeps running.
-                    ThrowError("Reading more light than expected in channel Red. Review the lighting system for any defects.");
+                    ShowError("Reading more light than expected in channel Red. Review the lighting system for any defects.");
                 }
                 else if (meter.MeasureRed < (setpoint - step.LightMeter.Threshold))
                 {
-                    ThrowError("Reading less light than expected in channel Red. Review the lighting system for any defects.");
+                    ShowError("Reading less light than expected in channel Red. Review the lighting system for any defects.");
                 }
             }
             else if (line.LightColor == DriverStackBase.COLOR.GREEN)
@@ -83,11 +83,11 @@ namespace _4lsopalkellyviewer.Utilities
                 Trace.WriteLine(string.Format("Light values ({0}%): R:{1} G:{2} B:{3}", step.Percentage, meter.MeasureRed, meter.MeasureGreen, meter.MeasureBlue));
                 if (meter.MeasureGreen > (setpoint + step.LightMeter.Threshold))
                 {
-                    ThrowError("Reading more light than expected in channel Green. Review the lighting system for any defects.");
+                    ShowError("Reading more light than expected in channel Green. Review the lighting system for any defects.");
                 }
                 else if (meter.MeasureGreen < (setpoint - step.LightMeter.Threshold))
                 {
-                    ThrowError("Reading less light than expected in channel Green. Review the lighting system for any defects.");
+                    ShowError("Reading less light than expected in channel Green. Review the lighting system for any defects.");
                 }
             }
             else if (line.LightColor == DriverStackBase.COLOR.BLUE)
@@ -112,11 +112,11 @@ namespace _4lsopalkellyviewer.Utilities
                 Trace.WriteLine(string.Format("Light values ({0}%): R:{1} G:{2} B:{3}", step.Percentage, meter.MeasureRed, meter.MeasureGreen, meter.MeasureBlue));
                 if (meter.MeasureBlue > (setpoint + step.LightMeter.Threshold))
                 {
-                    ThrowError("Reading more light than expected in channel Blue. Review the lighting system for any defects.");
+                    ShowError("Reading more light than expected in channel Blue. Review the lighting system for any defects.");
                 }
                 else if (meter.MeasureBlue < (setpoint - step.LightMeter.Threshold))
                 {
-                    ThrowError("Reading less light than expected in channel Blue. Review the lighting system for any defects.");
+                    ShowError("Reading less light than expected in channel Blue. Review the lighting system for any defects.");
                 }
             }
         }
@@ -197,14 +197,14 @@ namespace _4lsopalkellyviewer.Utilities
             // above 50 can still pass.
             if (lightAverage > threshold)
             {
-                ThrowError("Reading more light than expected. Review the lighting system for any defects.");
+                ShowError("Reading more light than expected. Review the lighting system for any defects.");
             }
         }
 
         /// <summary>
-        /// Despite the name, this shows a modal error box and returns; it never throws.
+        /// Shows a modal error box and returns; it never throws.
         /// </summary>
-        static void ThrowError(string message)
+        static void ShowError(string message)
         {
             MessageBox.Show(message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
