@@ -24,85 +24,85 @@ namespace Ralveto.Imaging.ColorProcessing
             {
                 int pixel = unchecked((int)0xff000000);
                 //row in the intensity image, which is taller than this result image
-                int i_4 = ((4 * i + 3) / 3);
+                int sourceRow = ((4 * i + 3) / 3);
                 switch (i % 3)
                 {
                     case 0:
                         {
                             //Red component
-                            pixel |= (((image[i_4, j]) >> bits2Discard) & 0xff) << 16;
+                            pixel |= (((image[sourceRow, j]) >> bits2Discard) & 0xff) << 16;
                             //Green component
-                            if (i_4 - 3 < 0 && i_4 + 1 >= image.Height)
+                            if (sourceRow - 3 < 0 && sourceRow + 1 >= image.Height)
                                 //Green component will be 0
                                 pixel &= unchecked((int)0xffff00ff);
-                            else if (i_4 - 3 < 0)
-                                pixel |= (((image[i_4 + 1, j]) >> bits2Discard) & 0xff) << 8;
-                            else if (i_4 + 1 >= image.Height)
-                                pixel |= (((image[i_4 - 3, j]) >> bits2Discard) & 0xff) << 8;
+                            else if (sourceRow - 3 < 0)
+                                pixel |= (((image[sourceRow + 1, j]) >> bits2Discard) & 0xff) << 8;
+                            else if (sourceRow + 1 >= image.Height)
+                                pixel |= (((image[sourceRow - 3, j]) >> bits2Discard) & 0xff) << 8;
                             else
-                                pixel |= (((image[i_4 - 3, j] + 3 * image[i_4 + 1, j]) >> (2 + bits2Discard)) & 0xff) << 8;
+                                pixel |= (((image[sourceRow - 3, j] + 3 * image[sourceRow + 1, j]) >> (2 + bits2Discard)) & 0xff) << 8;
                             //Blue component
-                            if (i_4 - 2 < 0 && i_4 + 2 >= image.Height)
+                            if (sourceRow - 2 < 0 && sourceRow + 2 >= image.Height)
                                 //Blue component will be 0
                                 pixel &= unchecked((int)0xffffff00);
-                            else if (i_4 - 2 < 0)
-                                pixel |= ((image[i_4 + 2, j]) >> bits2Discard) & 0xff;
-                            else if (i_4 + 2 >= image.Height)
-                                pixel |= ((image[i_4 - 2, j]) >> bits2Discard) & 0xff;
+                            else if (sourceRow - 2 < 0)
+                                pixel |= ((image[sourceRow + 2, j]) >> bits2Discard) & 0xff;
+                            else if (sourceRow + 2 >= image.Height)
+                                pixel |= ((image[sourceRow - 2, j]) >> bits2Discard) & 0xff;
                             else
-                                pixel |= (((image[i_4 - 2, j] + image[i_4 + 2, j]) >> (1 + bits2Discard)) & 0xff);
+                                pixel |= (((image[sourceRow - 2, j] + image[sourceRow + 2, j]) >> (1 + bits2Discard)) & 0xff);
                             break;
                         }
                     case 1:
                         {
                             //Red component
-                            if (i_4 - 1 < 0 && i_4 + 3 >= image.Height)
+                            if (sourceRow - 1 < 0 && sourceRow + 3 >= image.Height)
                                 //Red component will be 0
                                 pixel &= unchecked((int)0xff00ffff);
-                            else if (i_4 - 1 < 0)
-                                pixel |= (((image[i_4 + 3, j]) >> bits2Discard) & 0xff) << 16;
-                            else if (i_4 + 3 >= image.Height)
-                                pixel |= (((image[i_4 - 1, j]) >> bits2Discard) & 0xff) << 16;
+                            else if (sourceRow - 1 < 0)
+                                pixel |= (((image[sourceRow + 3, j]) >> bits2Discard) & 0xff) << 16;
+                            else if (sourceRow + 3 >= image.Height)
+                                pixel |= (((image[sourceRow - 1, j]) >> bits2Discard) & 0xff) << 16;
                             else
-                                pixel |= ((((3 * image[i_4 - 1, j] + image[i_4 + 3, j]) >> (2 + bits2Discard)) & 0xff) << 16);
+                                pixel |= ((((3 * image[sourceRow - 1, j] + image[sourceRow + 3, j]) >> (2 + bits2Discard)) & 0xff) << 16);
                             //Green component
-                            pixel |= (((image[i_4, j]) >> bits2Discard) & 0xff) << 8;
+                            pixel |= (((image[sourceRow, j]) >> bits2Discard) & 0xff) << 8;
                             //Blue component
-                            if (i_4 - 3 < 0 && i_4 + 1 >= image.Height)
+                            if (sourceRow - 3 < 0 && sourceRow + 1 >= image.Height)
                                 //Blue component will be 0
                                 pixel &= unchecked((int)0xffffff00);
-                            else if (i_4 - 3 < 0)
-                                pixel |= ((image[i_4 + 1, j]) >> bits2Discard) & 0xff;
-                            else if (i_4 + 1 >= image.Height)
-                                pixel |= ((image[i_4 - 3, j]) >> bits2Discard) & 0xff;
+                            else if (sourceRow - 3 < 0)
+                                pixel |= ((image[sourceRow + 1, j]) >> bits2Discard) & 0xff;
+                            else if (sourceRow + 1 >= image.Height)
+                                pixel |= ((image[sourceRow - 3, j]) >> bits2Discard) & 0xff;
                             else
-                                pixel |= ((image[i_4 - 3, j] + 3 * image[i_4 + 1, j]) >> (2 + bits2Discard)) & 0xff;
+                                pixel |= ((image[sourceRow - 3, j] + 3 * image[sourceRow + 1, j]) >> (2 + bits2Discard)) & 0xff;
                             break;
                         }
                     case 2:
                         {
                             //Red component
-                            if (i_4 - 2 < 0 && i_4 + 2 >= image.Height)
+                            if (sourceRow - 2 < 0 && sourceRow + 2 >= image.Height)
                                 //Red component will be 0
                                 pixel &= unchecked((int)0xff00ffff);
-                            else if (i_4 - 2 < 0)
-                                pixel |= (((image[i_4 + 2, j]) >> bits2Discard) & 0xff) << 16;
-                            else if (i_4 + 2 >= image.Height)
-                                pixel |= (((image[i_4 - 2, j]) >> bits2Discard) & 0xff) << 16;
+                            else if (sourceRow - 2 < 0)
+                                pixel |= (((image[sourceRow + 2, j]) >> bits2Discard) & 0xff) << 16;
+                            else if (sourceRow + 2 >= image.Height)
+                                pixel |= (((image[sourceRow - 2, j]) >> bits2Discard) & 0xff) << 16;
                             else
-                                pixel |= (((image[i_4 - 2, j] + image[i_4 + 2, j]) >> (1 + bits2Discard)) & 0xff) << 16;
+                                pixel |= (((image[sourceRow - 2, j] + image[sourceRow + 2, j]) >> (1 + bits2Discard)) & 0xff) << 16;
                             //Green component
-                            if (i_4 - 1 < 0 && i_4 + 3 >= image.Height)
+                            if (sourceRow - 1 < 0 && sourceRow + 3 >= image.Height)
                                 //Green component will be 0
                                 pixel &= unchecked((int)0xffff00ff);
-                            else if (i_4 - 1 < 0)
-                                pixel |= (((image[i_4 + 3, j]) >> bits2Discard) & 0xff) << 8;
-                            else if (i_4 + 3 >= image.Height)
-                                pixel |= (((image[i_4 - 1, j]) >> bits2Discard) & 0xff) << 8;
+                            else if (sourceRow - 1 < 0)
+                                pixel |= (((image[sourceRow + 3, j]) >> bits2Discard) & 0xff) << 8;
+                            else if (sourceRow + 3 >= image.Height)
+                                pixel |= (((image[sourceRow - 1, j]) >> bits2Discard) & 0xff) << 8;
                             else
-                                pixel |= ((((3 * image[i_4 - 1, j] + image[i_4 + 3, j]) >> (2 + bits2Discard)) & 0xff) << 8);
+                                pixel |= ((((3 * image[sourceRow - 1, j] + image[sourceRow + 3, j]) >> (2 + bits2Discard)) & 0xff) << 8);
                             //Blue component
-                            pixel |= ((image[i_4, j]) >> bits2Discard) & 0xff;
+                            pixel |= ((image[sourceRow, j]) >> bits2Discard) & 0xff;
                             break;
                         }
                 }
@@ -110,13 +110,13 @@ namespace Ralveto.Imaging.ColorProcessing
             }
             set
             {
-                int i_4 = ((4 * i + 3) / 3);
+                int sourceRow = ((4 * i + 3) / 3);
                 switch (i % 3)
                 {
                     case 0:
                         {
                             //Red component
-                            image[i_4, j] = ((value >> 16) & 0xff) << bits2Discard;
+                            image[sourceRow, j] = ((value >> 16) & 0xff) << bits2Discard;
                             //Green component is currently set as zero
                             break;
                         }
@@ -124,7 +124,7 @@ namespace Ralveto.Imaging.ColorProcessing
                         {
                             //Red component currently set as zero
                             //Green component
-                            image[i_4, j] = ((value >> 8) & 0xff) << bits2Discard;
+                            image[sourceRow, j] = ((value >> 8) & 0xff) << bits2Discard;
                             //Blue component currently set as zero
                             break;
                         }
@@ -133,7 +133,7 @@ namespace Ralveto.Imaging.ColorProcessing
                             //Red component currently set as zero
                             //Green component currently set as zero
                             //Blue component
-                            image[i_4, j] = (value & 0xff) << bits2Discard;
+                            image[sourceRow, j] = (value & 0xff) << bits2Discard;
                             break;
                         }
                 }
