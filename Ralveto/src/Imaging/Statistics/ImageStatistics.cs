@@ -117,24 +117,22 @@ namespace Ralveto.Imaging.Statistics
             {
                 for (int j = 0; j < width; j++)
                 {
-                    double total = 0;
-                    double total2 = 0;
+                    double meanOfSquares = 0;
+                    double mean = 0;
                     for (int l = 0; l < totalImages; l++)
                     {
                         try
                         {
-                            // Despite the names, total2 accumulates the mean and total accumulates
-                            // the mean of squares.
-                            total2 += ((double)imgArray[l][i, j] / totalImages);
-                            total += (double)imgArray[l][i, j] * (double)imgArray[l][i, j] / totalImages;
+                            mean += ((double)imgArray[l][i, j] / totalImages);
+                            meanOfSquares += (double)imgArray[l][i, j] * (double)imgArray[l][i, j] / totalImages;
                         }
                         catch { }
                     }
                     // E[x²] minus E[x]², scaled by n / (n - 1), gives the unbiased sample
                     // variance. With 5 images the factor is 5/4, and a single image divides by
                     // zero.
-                    varImg[i, j] = total;                                                      // somatório do quadrado
-                    varImg[i, j] -= ((total2) * (total2));                                    //Somatório^2
+                    varImg[i, j] = meanOfSquares;                                              // somatório do quadrado
+                    varImg[i, j] -= ((mean) * (mean));                                        //Somatório^2
                     varImg[i, j] *= ((double)totalImages / ((double)totalImages - 1));       //*5/4
                 }
             });
@@ -187,8 +185,8 @@ namespace Ralveto.Imaging.Statistics
 
         public static double VarianceDN(this GrayImage image)
         {
-            double var2 = 0;
-            double total = 0;
+            double meanOfSquares = 0;
+            double mean = 0;
             int totalPixels = image.Width * image.Height;
 
             // A one-pixel image returns 0 to avoid the n / (n - 1) division by zero. An empty
@@ -199,13 +197,13 @@ namespace Ralveto.Imaging.Statistics
             for (int i = 0; i < image.Height; i++)
                 for (int j = 0; j < image.Width; j++)
                 {
-                    var2 += Math.Pow(image[i, j], 2) / totalPixels;
-                    total += (double)image[i, j] / totalPixels;
+                    meanOfSquares += Math.Pow(image[i, j], 2) / totalPixels;
+                    mean += (double)image[i, j] / totalPixels;
                 }
 
             // Unbiased spatial variance computed in one pass with the same mean-of-squares formula
             // used by VarianceImage.
-            return (var2 - (total * total)) * (totalPixels / ((double)totalPixels - 1));
+            return (meanOfSquares - (mean * mean)) * (totalPixels / ((double)totalPixels - 1));
         }
 
         public static Tuple<float[], float[], float[]> Histogram(PPMImage image, Rectangle bounds, out float maxRed, out float maxGreen, out float maxBlue)
@@ -333,23 +331,23 @@ namespace Ralveto.Imaging.Statistics
             if (!Rectangle.FromLTRB(0, 0, image.Width, image.Height).Contains(bounds))
                 throw new ArgumentException("The Rectangle bounds is outiside the image dimensions");
             
-            float pixel, var1, var2, temp;
+            float pixel, meanOfSquares, mean, temp;
             for (int i = 0; i < bounds.Width; i++)
             {
-                var1 = 0;
-                var2 = 0;
+                meanOfSquares = 0;
+                mean = 0;
                 for (int j = 0; j < bounds.Height; j++)
                 {
                     pixel = image[bounds.Top + j, bounds.Left + i];
                     // Same single-pass form as VarianceDN. A box only one row tall divides by
                     // zero.
-                    var2 += pixel / bounds.Height;
-                    var1 += pixel * pixel / bounds.Height;
+                    mean += pixel / bounds.Height;
+                    meanOfSquares += pixel * pixel / bounds.Height;
                 }
 
-                temp = var1;
+                temp = meanOfSquares;
                 
-                temp -= (var2 * var2);                                      //Somatório^2
+                temp -= (mean * mean);                                      //Somatório^2
                 temp *= (float)bounds.Height / (float)(bounds.Height - 1);  //*5/4
 
                 colsVar.Add(new Tuple<int, float>(bounds.Left + i, temp));
