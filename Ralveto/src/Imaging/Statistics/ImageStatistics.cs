@@ -25,9 +25,9 @@ namespace Ralveto.Imaging.Statistics
             int width = images.First().Width;
             int height = images.First().Height;
             int totalImages = images.Count();
-            int bitsPerPixel = images.First().BitsPerPixel / 3;
+            int bitsPerColorChannel = images.First().BitsPerPixel / 3;
 
-            var outputImage = new PPMImage(width, height, bitsPerPixel);
+            var outputImage = new PPMImage(width, height, bitsPerColorChannel);
 
             // Each row is written by exactly one task, so pixels are never shared between threads.
             // The series is enumerated once per pixel, so it should be a materialised collection.
