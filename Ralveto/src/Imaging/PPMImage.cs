@@ -495,18 +495,18 @@ namespace Ralveto.Imaging
             {
                 // One byte per sample below 256, else two, for example 255 gives 1 byte and
                 // 256 gives 2.
-                int bitsPerColorChannel = value < 256 ? 1 : 2;
+                int bytesPerColorChannel = value < 256 ? 1 : 2;
                 maxColorIntensity = value;
 
                 // BitsPerPixel becomes 24 or 48, so depths such as 36 are never produced here.
-                BitsPerPixel = bitsPerColorChannel * 8 * 3;
+                BitsPerPixel = bytesPerColorChannel * 8 * 3;
 
                 // Width and Height must already be set, because the pixel buffer is sized from
                 // them here.
                 if (Width < 0 || Height < 0)
                     throw new ArgumentException("Invalid image dimensions.");
                 // Computed as long so very large dimensions are rejected instead of overflowing.
-                long size = (long)Width * Height * bitsPerColorChannel * 3;
+                long size = (long)Width * Height * bytesPerColorChannel * 3;
                 if (size > int.MaxValue)
                     throw new ArgumentException("Image dimensions are too large.");
 
