@@ -606,14 +606,12 @@ namespace Ralveto.Imaging
                     for (int j = 0; j < width; j++)
                     {
                         int val = this[i, j];
-                        // The variable names are swapped relative to the ARGB layout; writing b
-                        // first still puts red first in the output.
-                        byte r = (byte)val;
+                        byte b = (byte)val;
                         byte g = (byte)(val >> 8);
-                        byte b = (byte)(val >> 16);
+                        byte r = (byte)(val >> 16);
 
-                        sw.Write("{0} {1} {2}{3}", (ushort)(b * intensityFactor),
-                            (ushort)(g * intensityFactor), (ushort)(r * intensityFactor),
+                        sw.Write("{0} {1} {2}{3}", (ushort)(r * intensityFactor),
+                            (ushort)(g * intensityFactor), (ushort)(b * intensityFactor),
                             j == width - 1 ? sw.NewLine : " ");
                     }
             }
