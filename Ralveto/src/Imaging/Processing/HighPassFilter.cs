@@ -16,14 +16,13 @@ namespace Ralveto.Imaging.Processing
         {
             get
             {
-                // The local holds the largest pixel value for the bit depth, not a bit count; for
-                // 8 bits it is 255.
-                int bitsPerPixel = (1 << image.BitsPerPixel) - 1;
+                // The largest pixel value for the bit depth; for 8 bits it is 255.
+                int maxValue = (1 << image.BitsPerPixel) - 1;
                 // Subtracting the median leaves only local detail, and the offset lifts negative
                 // detail above zero before clamping.
                 int res = image[i, j] - medianImg[i, j];
                 res += offset;
-                return res <= 0 ? 0 : (res <= bitsPerPixel ? res : bitsPerPixel);
+                return res <= 0 ? 0 : (res <= maxValue ? res : maxValue);
             }
         }
     }
