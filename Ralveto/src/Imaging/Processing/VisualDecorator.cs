@@ -46,10 +46,9 @@ namespace Ralveto.Imaging.Processing
             set
             {
                 int val;
-                int validPtr = value;
                 // The setter reverses the getter in the opposite order, subtracting first then
                 // dividing; a contrast of 0 divides by zero.
-                val = validPtr - offset;
+                val = value - offset;
                 val /= scale;
                 if (((int)this.format & 0x1) == 0)
                     image[i, j] = (val > 0) ? ((val < masks[(int)this.format]) ? val : masks[(int)this.format]) : 0;
