@@ -39,7 +39,7 @@ namespace Ralveto.MathStatistics
             // n is the number of samples in the range, for example start 2 and end 7 give n = 5.
             double n = exclusiveEnd - inclusiveStart;
 
-            for (int ii = (int)inclusiveStart; ii < exclusiveEnd; ii++)
+            for (int ii = inclusiveStart; ii < exclusiveEnd; ii++)
             {
                 double x = xVals[ii];
                 double y = yVals[ii];

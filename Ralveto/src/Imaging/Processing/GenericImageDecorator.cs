@@ -117,7 +117,7 @@ namespace Ralveto.Imaging.Processing
                 {
                     // Scaled to 8 bits before the cast; for 12 bits, 4095 maps to 255 and 2048 to
                     // 127. Values above the bit depth wrap when cast to byte.
-                    curval = (byte)(((int)this[i, j] * 255) / dynrange);
+                    curval = (byte)((this[i, j] * 255) / dynrange);
                     // Rows are addressed by stride so that padding bytes stay untouched.
                     idx = i * bmpData.Stride + k;
                     // All three channels get the same byte, giving grey.
