@@ -36,6 +36,12 @@ namespace Program.Tests
             // StorageDirectory roots its folder in %USERPROFILE%, read once.
             if (Environment.GetEnvironmentVariable("USERPROFILE") == null)
                 Environment.SetEnvironmentVariable("USERPROFILE", Path.Combine(Path.GetTempPath(), "stf-tests"));
+            // A run ends with a system sound. Mono plays it through ALSA, and where there is no sound
+            // card it never ends: a pool thread spins on it for good, and the pool then adds no thread
+            // for the frames that later tests wait on. ALSA's default device is made a null one.
+            var alsa = Path.Combine(Path.GetTempPath(), "asound-null.conf");
+            File.WriteAllText(alsa, "pcm.!default { type null }");
+            Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", alsa);
         }
 
         public CalibrationTests()
